@@ -1,0 +1,17 @@
+namespace TorlaTra.Dialogs
+{
+	/// <summary>
+	/// The dialog's content is a ChangeRepositoryPasswordUserControl handed to the base dialog.
+	/// </summary>
+	public class ChangeRepositoryPasswordDLG : BaseDialog
+	{
+		#region Constructor
+		
+		public ChangeRepositoryPasswordDLG() : base(new ChangeRepositoryPasswordUserControl())
+		{
+			HelpLinkID = 5040;
+		}
+		
+		#endregion
+	}
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using TorlaTra.DataObjects;
+using TorlaTra.UserControls;
+
+namespace TorlaTra.Dialogs
+{
+    class CreateFilterDLG : BaseDialog
+    {
+        /// <summary>
+        /// The dialog body is a CreateFilterUserControl built on the given filter object.
+        /// </summary>
+        internal CreateFilterDLG(FilterDOType filterDO)
+            : base(new CreateFilterUserControl(filterDO))
+        {
+            HelpLinkID = 5120;
+        }
+    }
+}

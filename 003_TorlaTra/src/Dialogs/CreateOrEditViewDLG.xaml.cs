@@ -1,0 +1,13 @@
+namespace TorlaTra.Dialogs
+{
+    public class CreateOrEditViewDLG : TorlaTra.Dialogs.BaseDialog
+    {
+        // Constructors
+        public CreateOrEditViewDLG(Solvofen.Shared.ViewDOType viewDO, ViewModeEnumType viewModeEnum)
+            : base(new CreateOrEditViewUserControl(viewDO, viewModeEnum))
+        {
+            // Help link for this dialog.
+            this.HelpLinkID = 5145;
+        }
+    }
+}

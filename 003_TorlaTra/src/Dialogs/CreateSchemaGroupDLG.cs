@@ -1,0 +1,15 @@
+using System.Windows;
+using TorlaTra.DataObjects;
+
+namespace TorlaTra.Dialogs
+{
+    /// <summary>
+    /// Hosts a CreateSchemaGroupUserControl built from the given schema group object.
+    /// </summary>
+    public class CreateSchemaGroupDLG : BaseDialog
+    {
+        public CreateSchemaGroupDLG(SchemaGroupDOType schemaGroupDO)
+            : base(new CreateSchemaGroupUserControl(schemaGroupDO))
+        { HelpLinkID = 5020; }
+    }
+}

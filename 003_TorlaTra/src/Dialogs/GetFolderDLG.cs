@@ -1,0 +1,26 @@
+namespace TorlaTra.Dialogs
+{
+	internal class GetFolderDLG : BaseDialog
+	{
+		public GetFolderDLG() : base(new GetFolderUserControl("Select directory in which to store the generated .html files"))
+		{
+			HelpLinkID = 5190;
+		}
+
+		/// <summary>
+		/// Both accessors delegate to GetFolderUserControl, and this dialog keeps no path of its
+		/// own.
+		/// </summary>
+		public string SelectedPath
+		{
+			get
+			{
+				return ((GetFolderUserControl)UserControl).SelectedPath;
+			}
+			set
+			{
+				((GetFolderUserControl)UserControl).SelectedPath = value;
+			}
+		}
+	}
+}

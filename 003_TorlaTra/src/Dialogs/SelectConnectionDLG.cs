@@ -1,0 +1,20 @@
+namespace TorlaTra.Dialogs
+{
+	public class SelectConnectionDLG : BaseDialog
+	{
+		public SelectConnectionDLG(string dialogTitle)
+			: base(new SelectConnectionUserControl(dialogTitle))
+		{
+			this.HelpLinkID = 5390;
+		}
+		
+		internal TorlaTra.Public.ConnectionDOType ConnectionDO
+		{
+			get
+			{
+				// Reads the choice from the hosted SelectConnectionUserControl.
+				return ((SelectConnectionUserControl)(this.UserControl)).ConnectionDO;
+			}
+		}
+	}
+}

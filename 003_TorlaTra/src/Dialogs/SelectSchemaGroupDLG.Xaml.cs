@@ -1,0 +1,15 @@
+using System.Windows;
+using TorlaTra.Utilities;
+using TorlaTra.DataObjects;
+
+namespace TorlaTra.Dialogs
+{
+    public class SelectSchemaGroupDLG : BaseDialog
+    {
+        public SelectSchemaGroupDLG(SchemaGroupMembersDOType schemaGroupTablesDO) : 
+            base(new SelectSchemaGroupUserControl(schemaGroupTablesDO))
+        {
+            this.HelpLinkID = 5410;
+        }
+    }
+}
