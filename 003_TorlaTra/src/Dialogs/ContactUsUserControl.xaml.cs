@@ -136,6 +136,11 @@ namespace TorlaTra.Dialogs
 
         private void SetEmailConfig(Email.SendMail sm)
         {
+            // With no saved SMTP settings the message goes out unconfigured and the send reports why.
+            if (this.emailConfig == null)
+            {
+                return;
+            }
             sm.ServerName = this.emailConfig.ServerName;
             try
             {

@@ -20,7 +20,7 @@ namespace TorlaTra.Utilities
             {
                 System.IO.FileStream fileStream = new System.IO.FileStream(
                     pdfFilePath, System.IO.FileMode.Create);
-                Rectangle rectangle = new Rectangle(PageSize.A4_LANDSCAPE);
+                Rectangle rectangle = new Rectangle(PageSize.A4.Rotate());
 
                 // Margins are left 10, right 10, top 50, bottom 50, in points.
                 document = new Document(rectangle, 10, 10, 50, 50);
@@ -86,7 +86,7 @@ namespace TorlaTra.Utilities
                     }
                     else
                     {
-                        table.DefaultCell.BackgroundColor = BaseColor.WHITE;
+                        table.DefaultCell.BackgroundColor = BaseColor.White;
                     }
 
                     if (tableRow is System.Data.DataRowView)

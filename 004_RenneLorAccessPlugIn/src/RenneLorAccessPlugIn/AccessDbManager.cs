@@ -1319,6 +1319,31 @@ namespace RenneLorAccessPlugIn
         }
 
         /// <summary>
+        /// Gets the foreign keys of a table, one row for each column of each key
+        /// </summary>
+        /// <param name="catalog"></param>
+        /// <param name="schema"></param>
+        /// <param name="tableName"></param>
+        /// <returns></returns>
+        internal DataTable GetForeignKeys(string catalog, string schema, string tableName)
+        {
+            DataTable foreignKeys = null;
+
+            using (OleDbConnection connection = (OleDbConnection) GetConnection())
+            {
+                // The Foreign_Keys restrictions are PK catalog, schema and table, then FK catalog,
+                // schema and table; position 5 picks the keys declared on this table.
+                string[] restrictions = new string[6];
+
+                restrictions[5] = tableName;
+
+                foreignKeys = connection.GetOleDbSchemaTable(OleDbSchemaGuid.Foreign_Keys, restrictions);
+            }
+
+            return foreignKeys;
+        }
+
+        /// <summary>
         /// Gets Columns In Index - The Sequence may not be correct
         /// </summary>
         /// <param name="catalog"></param>
