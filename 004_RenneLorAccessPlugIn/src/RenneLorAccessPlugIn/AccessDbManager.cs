@@ -2052,7 +2052,7 @@ namespace RenneLorAccessPlugIn
             {
                 // These DELETE prototypes always carry FROM, consistent with
                 // IsFromClauseRequiredInDeleteStatement.
-                case SQLType.Delete:
+                case SQLType.DELETE:
                     retVal =  "DELETE FROM " + NonUIConstants.AUTOTEXT_TABLE_NAME + " WHERE <Condition>";
                     break;
                 case SQLType.DeleteAll:

@@ -217,7 +217,7 @@ namespace RenneLorAccessPlugIn
         /// </summary>
         private ConnectionParamsType CreateConnectionParams(string dbFullPath, string password)
         {
-            ConnectionParamsType cp = new ConnectionParamsType(Solvofen.Shared.DataSourceEnumType.Access);
+            ConnectionParamsType cp = new ConnectionParamsType(Solvofen.Shared.DataSourceEnumType.MicrosoftAccess);
             cp.FilePath = dbFullPath;
             cp.Password = password;
             cp.ConnectionString = PlugInImpl.GetConnectionString(cp, false);

@@ -122,7 +122,7 @@ namespace RenneLorAccessPlugIn
         /// <returns>Returns the database type tat grid will be shown from.</returns>
         public override DataSourceEnumType GetDataSourceType()
         {
-            return DataSourceEnumType.Access;
+            return DataSourceEnumType.MicrosoftAccess;
         } 
         #endregion
 
@@ -239,7 +239,7 @@ namespace RenneLorAccessPlugIn
         /// <returns><see cref="ConnectionParamsType"/></returns>
         public override ConnectionParamsType DecodeConnectionString(string connectionString)
         {
-            ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.Access);
+            ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.MicrosoftAccess);
 
             // Empty segments from trailing or doubled semicolons are dropped. Values that contain
             // ";" are not supported, because no quoting is honoured.

@@ -50,7 +50,7 @@ namespace RenneLorAccessPlugIn.Dialogs {
                 this.owner.DbManager.ChangePassword(this.txtNewPwd.Password, this.txtOldPwd.Password);
                 // parentDialog is set only in the Loaded handler from Tag, so this assumes the
                 // control has loaded inside a BaseDialog.
-                this.parentDialog.ShowMessage("Password successfully set / reset", MessageType.INFO);
+                this.parentDialog.ShowMessage("Password successfully set / reset", MessageType.Info);
                
             } catch (Exception e) {
                 
