@@ -4,7 +4,6 @@ using System.Data.OleDb;
 using System.Data.Odbc;
 using System.Data.SqlClient;
 using System.Collections.Generic;
-using Solvofen.Logger;
 
 namespace Solvofen.Shared
 {

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using Solvofen.Shared;
+using Xunit;
+
+namespace TorlaTra.Tests.Shared
+{
+    public class SharedLibraryTests
+    {
+        [Fact]
+        public void LogManagerWritesEnabledCategoriesAndSkipsDisabledOnes()
+        {
+            string logFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+            try
+            {
+                LogManagerType logManager = new LogManagerType(new LogConfigType { LogFileName = logFile, BufferSize = 10 });
+                logManager.Enable(LogCategory.Info);
+                logManager.Enable(LogCategory.Exception);
+
+                Assert.True(logManager.LogInfo("connected, 2 tables"));
+                Assert.False(logManager.LogDebug("not wanted"));
+                Assert.True(logManager.LogException(new InvalidOperationException("boom")));
+                logManager.Close();
+
+                string[] lines = File.ReadAllLines(logFile);
+                Assert.Equal("Date/Time,Category,Message", lines[0]);
+                // the exception gives two lines: its message, then its (here empty) stack trace
+                Assert.Equal(4, lines.Length);
+                Assert.EndsWith(",Info,\"connected, 2 tables\"", lines[1]);
+                Assert.EndsWith(",Exception,\"boom\"", lines[2]);
+                Assert.Contains(",Exception,", lines[3]);
+            }
+            finally
+            {
+                File.Delete(logFile);
+            }
+        }
+
+        [Fact]
+        public void IndexFieldsAreOrderedByOrdinalPositionAndQuoted()
+        {
+            IndexDO index = new IndexDO("[", "]");
+            Assert.Equal(string.Empty, index.IndexFields);
+
+            index.AddIndexField(new IndexField { ColumnName = "C", OrdinalPosition = 3 });
+            index.AddIndexField(new IndexField { ColumnName = "A", OrdinalPosition = 1 });
+            index.AddIndexField(new IndexField { ColumnName = "B", OrdinalPosition = 2 });
+
+            Assert.Equal("[A], [B], [C]", index.IndexFields);
+            Assert.Equal(new[] { "A", "B", "C" }, Array.ConvertAll(index.GetIndexFields(), f => f.ColumnName));
+        }
+    }
+}
