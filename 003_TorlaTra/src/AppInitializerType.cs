@@ -246,7 +246,7 @@ namespace TorlaTra
                         RegistryManager.UpdateOkToProceedCheckDate(_customerDO);
 
                     // A non-success status or an error message in the reply lets startup continue.
-                    if (resp.StatusCode == OkToProceedStatusCode.Success && string.IsNullOrEmpty(resp.ErrorMessage))
+                    if (resp.StatusCode == STATUS_CODE.Success && string.IsNullOrEmpty(resp.ErrorMessage))
                     {
                         if (!string.IsNullOrEmpty(resp.ShutdownMessage))
                         {

@@ -175,7 +175,7 @@ namespace TorlaTra
 
                 if (response != null)
                 {
-                    if (response.StatusCode == StatusCodeType.Success && response.ErrorMessage != null)
+                    if (response.StatusCode == STATUS_CODE.Success && response.ErrorMessage != null)
                     {
                         returnValue = false;
                     }
@@ -282,7 +282,7 @@ namespace TorlaTra
                 RenneLorWebServicesSoapClient proxy = new RenneLorWebServicesSoapClient();
                 GetPendingApprovalsResponse response = proxy.GetPendingApprovals(request);
 
-                if (response.StatusCode == StatusCodeType.Success && String.IsNullOrEmpty(response.ErrorMessage))
+                if (response.StatusCode == STATUS_CODE.Success && String.IsNullOrEmpty(response.ErrorMessage))
                 {
                     return response.CustomerDOList;
                 }

@@ -59,7 +59,7 @@ namespace TorlaTra.Dialogs
             // service reports success.
             CreateCorporateAccountResponse resp = CreateCorporateAccount();
 
-            if(resp.StatusCode!=StatusCodes.Succeeded)
+            if(resp.StatusCode!=STATUS_CODE.Success)
             {
                 // The service's own message is shown, with no control to focus.
                 return new ErrorType(resp.ErrorMessage);
@@ -88,7 +88,7 @@ namespace TorlaTra.Dialogs
             {
                 GetCorpDetailsResponse resp = WebServicesManager.GetCorpDetails(GlobalData.CorpId);
                 // If the lookup fails, the fields stay empty and no error is shown.
-                if (resp.StatusCode == StatusCodes.Succeeded)
+                if (resp.StatusCode == STATUS_CODE.Success)
                 {
                     txtCompanyName.Text = resp.CorporateAccountInfo.CompanyName;
                     txtAddress.Text = resp.CorporateAccountInfo.Address;

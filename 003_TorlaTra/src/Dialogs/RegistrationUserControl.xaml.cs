@@ -138,7 +138,7 @@ namespace TorlaTra.Dialogs
                     if (GlobalData.CorpId != corpId)
                     {
                         GetCorpDetailsResponse resp = WebServicesManager.GetCorpDetails(corpId);
-                        if (StatusCodeType.Success != resp.StatusCode)
+                        if (STATUS_CODE.Success != resp.StatusCode)
                         {
                             return new ErrorType(resp.ErrorMessage, this.txtCorpId);
                         }

@@ -89,7 +89,7 @@ namespace TorlaTra.Dialogs
                     RenneLorWebServices.CreateAccountV3Response response = WebServicesManager.CreateOrUpdateAccount3(customerDO, false); //only change the status
 
                     //only continue if there was a successful update
-                    if (response == null || response.StatusCode != RenneLorWebServices.BasicStatusCode.NoError ||
+                    if (response == null || response.StatusCode != RenneLorWebServices.STATUS_CODE.Success ||
                         !String.IsNullOrEmpty(response.ErrorMessage))
                     {
                         successful = false;

@@ -12,5 +12,17 @@ namespace TorlaTra.Properties {
                 return defaultInstance;
             }
         }
+        
+        // The vendor's service can't be had: the default points at this machine, where the refusing
+        // stand-in (stubs/RenneLorWebServicesStandIn) listens.
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8731/RenneLorWebServices.asmx")]
+        public string RenneLorWebServicesUrl {
+            get {
+                return ((string)(this["RenneLorWebServicesUrl"]));
+            }
+        }
     }
 }
