@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using TorlaTra.Dialogs;
-using TorlaTra.Controls;
 using TorlaTra.Utilities;
 using TorlaTra.RenneLorWebServices;
 using TorlaTra.DbManager;
