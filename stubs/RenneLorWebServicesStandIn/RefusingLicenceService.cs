@@ -25,7 +25,14 @@ namespace RenneLorWebServicesStandIn
 
         private readonly HttpListener listener = new HttpListener();
 
+        private int requestsRefused;
+
         public string Url { get; private set; }
+
+        /// <summary>
+        /// How many requests were answered with the fault: shows a caller really reached the stand-in.
+        /// </summary>
+        public int RequestsRefused { get { return requestsRefused; } }
 
         /// <summary>
         /// Starts answering at url (http://127.0.0.1:port/...) until disposed.
@@ -54,6 +61,7 @@ namespace RenneLorWebServicesStandIn
                 {
                     return; // the listener was closed
                 }
+                Interlocked.Increment(ref requestsRefused);
                 Refuse(context);
             }
         }
