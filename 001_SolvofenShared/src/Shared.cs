@@ -232,7 +232,8 @@ namespace Solvofen.Shared
         ADD_UNIQUE_INDEX,
         DROP_INDEX,
         ADD_PRIMARY_KEY,
-        DROP_PRIMARY_KEY
+        DROP_PRIMARY_KEY,
+        DELETE_ALL
     }
 
 }
