@@ -17,13 +17,13 @@ namespace TorlaTra.Dialogs
         /// return the title to appear on window's title bar
         /// </summary>
         /// <returns></returns>
-        public abstract string GetTitle();
+        public virtual string GetTitle() { return null; }
 
         /// <summary>
         /// Return the message to display immediately below window's title bar
         /// </summary>
         /// <returns></returns>
-        public abstract string GetInitialMessage();
+        public virtual string GetInitialMessage() { return null; }
 
         /// <summary>
         /// Return an array of buttons representing the window buttons to display (on the right side at the bottom of the window).
@@ -35,7 +35,7 @@ namespace TorlaTra.Dialogs
         /// </summary>
         /// <param name="existingButtons"></param>
         /// <returns></returns>
-        public abstract Button[] GetButtons(Button[] existingButtons);
+        public virtual Button[] GetButtons(Button[] existingButtons) { return existingButtons; }
 
         /// <summary>
         /// OK button was pressed.
@@ -45,6 +45,24 @@ namespace TorlaTra.Dialogs
         /// to closing it after the error is shown.
         /// </summary>
         /// <returns></returns>
-        public abstract ErrorType ValidateData();
+        public virtual ErrorType ValidateData() { return null; }
+
+        /// <summary>
+        /// A new button looking like the dialog's own buttons; the caller sets Content and Click.
+        /// </summary>
+        protected Button CreateDefaultButton() {
+            Button button = new Button();
+            SetButtonDefaults(button);
+            return button;
+        }
+
+        /// <summary>
+        /// Gives a button the size and spacing of the dialog's own buttons.
+        /// </summary>
+        protected internal void SetButtonDefaults(Button button) {
+            button.MinWidth = 75;
+            button.Margin = new System.Windows.Thickness(5, 0, 0, 10);
+            button.Padding = new System.Windows.Thickness(8, 2, 8, 2);
+        }
     }
 }
