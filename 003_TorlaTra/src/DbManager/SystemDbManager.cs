@@ -1052,7 +1052,7 @@ namespace TorlaTra.DbManager
             return ExecuteSQL(sqlStmtType);
         }
 
-        private void AddRelationFieldsForRelation (List<DataObjects.TableRelationFieldDOType> tableRelationFieldDOs
+        internal void AddRelationFieldsForRelation (List<DataObjects.TableRelationFieldDOType> tableRelationFieldDOs
             , DbConnection connection = null, DbTransaction transaction = null)
         {
             string insertSQL = GetInsertSQL(null, null, "RelationFields");
