@@ -8,9 +8,7 @@ using TorlaTra.Public;
 using Microsoft.Win32;
 using TorlaTra.DataObjects;
 using TorlaTra.RenneLorWebServices;
-using TorlaTra.DataLayer;
 using Ionic.Zip;
-using TorlaTra.Logic;
 
 namespace TorlaTra.Dialogs
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using BaseDbManager.DataObjects;
 using TorlaTra.DataObjects;
 
 namespace TorlaTra.Dialogs

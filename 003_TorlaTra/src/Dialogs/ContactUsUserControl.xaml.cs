@@ -2,16 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using TorlaTra.Xml;
-using TorlaTra.Utility;
-using TorlaTra.UICommon;
 using TorlaTra.DataObjects;
 using TorlaTra.Public;
 using System.Windows.Controls.Primitives;
 using Microsoft.Win32;
-using BaseDbManager;
 using System.ServiceModel;
-using Logger;
-using TorlaTra.WCFUserManagementService;
 
 namespace TorlaTra.Dialogs
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows;
 using TorlaTra.DbManager;
 using System.Diagnostics.CodeAnalysis;
-using Logger;
 
 namespace TorlaTra.Dialogs
 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using TorlaTra;
 using TorlaTra.DbManager;
 using TorlaTra.Public;
-using WindowsFormsClasses;
 using System.Data.Common;
 
 namespace TorlaTra.Dialogs

@@ -1,6 +1,5 @@
 using System.Windows;
 using TorlaTra.DataObjects;
-using TorlaTra.UserControls;
 
 namespace TorlaTra.Dialogs
 {

@@ -2,12 +2,9 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
-using Logger;
 using Microsoft.Win32;
 using TorlaTra.DataObjects;
-using TorlaTra.Dialogs.Reports;
 using TorlaTra.Public;
-using BaseDbManager;
 
 namespace TorlaTra.Dialogs
 {

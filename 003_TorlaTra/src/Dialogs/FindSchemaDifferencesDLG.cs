@@ -1,5 +1,4 @@
 using System.Windows;
-using BaseDbManager.DataObjects;
 using TorlaTra.Public;
 using TorlaTra.DataObjects;
 

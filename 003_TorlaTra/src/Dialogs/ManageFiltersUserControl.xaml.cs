@@ -1,4 +1,3 @@
-using Dbx.Utility;
 using Microsoft.Win32;
 using TorlaTra.DataObjects;
 using TorlaTra.Public;
@@ -7,11 +6,7 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using System.Windows;
 using System.Windows.Controls;
-using Common;
-using TorlaTra.ToBeRemoved;
-using Logger;
 using System.Linq;
-using TorlaTra.Util;
 
 namespace TorlaTra.Dialogs
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using Logger;
 using TorlaTra.Public;
 using TorlaTra.DataObjects;
 using Solvofen.Shared;
