@@ -160,7 +160,7 @@ namespace TorlaTra.Dialogs
 
         private void btnHelp_Click(object sender, RoutedEventArgs e)
         {
-            UserSettingsDOType[] links = GlobalData.DbManager.GetUserSettings(((int)UserSettingsID.UserDefinedHelp + helpLinkID).ToString(), null, null);
+            UserSettingsDOType[] links = GlobalData.DbManager.GetUserSettings(((int)SettingID.UserDefinedHelp + helpLinkID).ToString(), null, null);
             if (links == null || links.Length == 0 || string.IsNullOrEmpty(links[0].Value))
             {
                 ShowMessage("No help is available for this window yet. Use 'Refresh Help Links...' to fetch it.", MessageType.Info);

@@ -55,7 +55,7 @@ namespace TorlaTra.Dialogs
                 return new ErrorType(ex.Message, txtNewEmailAddress);
             }
 
-            if (response == null || response.StatusCode != BasicStatusCode.NoError ||
+            if (response == null || response.StatusCode != STATUS_CODE.Success ||
                 !string.IsNullOrEmpty(response.ErrorMessage))
             {
                 _customerDO.EmailAddress = oldEmailAddress;

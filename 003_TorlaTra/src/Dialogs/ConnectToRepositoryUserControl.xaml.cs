@@ -162,7 +162,7 @@ namespace TorlaTra.Dialogs
 
             // Get a FileSecurity object that represents the 
             // current security settings.
-            var fSecurity = File.GetAccessControl(filePath);
+            var fSecurity = new FileInfo(filePath).GetAccessControl();
 
             // Add the FileSystemAccessRule to the security settings.
             FileSystemAccessRule accessRule = new FileSystemAccessRule(user, rights, ctrlType);
@@ -170,7 +170,7 @@ namespace TorlaTra.Dialogs
             fSecurity.AddAccessRule(accessRule);
 
             // Set the new access settings.
-            File.SetAccessControl(filePath, fSecurity);
+            new FileInfo(filePath).SetAccessControl(fSecurity);
         }
 
         private void RenneLorUserControl_Loaded(object sender, RoutedEventArgs e)

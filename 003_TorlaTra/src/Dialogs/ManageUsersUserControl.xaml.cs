@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using TorlaTra.Public;
 
 namespace TorlaTra.Dialogs
 {
