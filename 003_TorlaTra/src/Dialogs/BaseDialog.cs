@@ -79,7 +79,6 @@ namespace TorlaTra.Dialogs
             DockPanel.SetDock(bottomPanel, Dock.Bottom);
             mainPanel.Children.Add(messageBorder);
             mainPanel.Children.Add(bottomPanel);
-            userControl.Margin = new Thickness(5);
             mainPanel.Children.Add(userControl);
             Content = mainPanel;
         }
