@@ -318,18 +318,18 @@ namespace TorlaTra
             // Each setting falls back to a default when nothing is stored (30, 100 and 14). A
             // stored value that is not numeric makes Convert throw, which Initialize turns into a
             // failed start.
-            UserSettingsDOType[] usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.UNUSED_INIT_TIMEOUT, null, null);
+            UserSettingsDOType[] usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.ExecutionTimeOut, null, null);
             if (usArr == null || usArr.Length == 0)
                 GlobalData.ExecutionTimeOut = 30;
             else
                 GlobalData.ExecutionTimeOut = Convert.ToInt32(usArr[0].Value);
 
-            usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.UNUSED_INIT_MAX_RECS, null, null);
+            usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.MaxRecordsToShowWhileBrowsingTable, null, null);
             if (usArr == null || usArr.Length == 0)
                 GlobalData.MaxRecordsToShowWhileBrowsingTable = 100;
             else
                 GlobalData.MaxRecordsToShowWhileBrowsingTable = Convert.ToInt64(usArr[0].Value);
-            usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.UNUSED_INIT_FONT_HEIGHT, null, null);
+            usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.SystemFontSize, null, null);
             if (usArr == null || usArr.Length == 0)
                 GlobalData.SystemFontSize = 14;
             else
@@ -458,12 +458,12 @@ namespace TorlaTra
         {
             // Local settings for this Windows user come first. When none are found, the registry
             // id is used and checked against the service.
-            UserSettingsDOType[] usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.CUSTOMER_ID.ToString(), null, GlobalData.WindowsUserName);
+            UserSettingsDOType[] usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.CustomerId, null, GlobalData.WindowsUserName);
             if (usArr != null && usArr.Length > 0)
             {
                 // long.Parse throws on a non-numeric stored id, which fails startup.
                 GlobalData.CustomerId = long.Parse(usArr[0].Value);
-                usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.CORP_ID.ToString(), null, GlobalData.WindowsUserName);
+                usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.CorpId, null, GlobalData.WindowsUserName);
                 if(usArr !=null && usArr.Length >0)
                     GlobalData.CorpId = long.Parse(usArr[0].Value);
             }
@@ -527,7 +527,7 @@ namespace TorlaTra
 
             // The id is read back from local settings, so only an id stored there during
             // registration counts. Without one, a non-positive id ends in false.
-            usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.CUSTOMER_ID, null, GlobalData.WindowsUserName);
+            usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.CustomerId, null, GlobalData.WindowsUserName);
             if (usArr != null && usArr.Length > 0)
             {
                 GlobalData.CustomerId = long.Parse(usArr[0].Value);
@@ -764,7 +764,7 @@ namespace TorlaTra
             long custId = RegistryManager.GetCustomerIdFromRegistry();
             if (custId > 0)
             {
-                usDO.SettingID = UserSettings.CUSTOMER_ID.ToString();
+                usDO.SettingID = ((int)SettingID.CustomerId).ToString();
                 usDO.Value = custId.ToString();
                 GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
             }
@@ -774,14 +774,14 @@ namespace TorlaTra
             string licenseKey = RegistryManager.GetLicenseKeyForPlugInFromRegistry("ba0310c5-6ee0-4114-ad2b-933ae12ec84b");
             if (!string.IsNullOrEmpty(licenseKey))
             {
-                usDO.SettingID = UserSettings.LICENSE_KEY_MSSQLSERVER.ToString();
+                usDO.SettingID = ((int)SettingID.SQLServerLicenseKey).ToString();
                 usDO.Value = licenseKey;
                 GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
             }
             licenseKey = RegistryManager.GetLicenseKeyForPlugInFromRegistry("6c900562-d74c-476d-bbac-ea80f1cba933");
             if (!string.IsNullOrEmpty(licenseKey))
             {
-                usDO.SettingID = UserSettings.LICENSE_KEY_MYSQL.ToString();
+                usDO.SettingID = ((int)SettingID.MySQLLicenseKey).ToString();
                 usDO.Value = licenseKey;
                 GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
             }
@@ -789,21 +789,21 @@ namespace TorlaTra
             licenseKey = RegistryManager.GetLicenseKeyForPlugInFromRegistry("98ed16fb-c513-4935-ab7e-c1cedb0eb37a");
             if (!string.IsNullOrEmpty(licenseKey))
             {
-                usDO.SettingID = UserSettings.LICENSE_KEY_ORACLE.ToString();
+                usDO.SettingID = ((int)SettingID.OracleLicenseKey).ToString();
                 usDO.Value = licenseKey;
                 GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
             }
             licenseKey = RegistryManager.GetLicenseKeyForPlugInFromRegistry("e38544b5-f4fc-4b26-bce9-12359df45138");
             if (!string.IsNullOrEmpty(licenseKey))
             {
-                usDO.SettingID = UserSettings.LICENSE_KEY_ACCESS2000.ToString();
+                usDO.SettingID = ((int)SettingID.AccessLicenseKey).ToString();
                 usDO.Value = licenseKey;
                 GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
             }
             licenseKey = RegistryManager.GetLicenseKeyForPlugInFromRegistry("e1256dd8-3076-452c-a496-5c7a0d125ba1");
             if (!string.IsNullOrEmpty(licenseKey))
             {
-                usDO.SettingID = UserSettings.LICENSE_KEY_ACCESS2007.ToString();
+                usDO.SettingID = ((int)SettingID.Access2007LicenseKey).ToString();
                 usDO.Value = licenseKey;
                 GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
             }
@@ -811,7 +811,7 @@ namespace TorlaTra
             licenseKey = RegistryManager.GetLicenseKeyForPlugInFromRegistry("c15d16e7-12e1-4977-9c12-8f618df14b1e");
             if (!string.IsNullOrEmpty(licenseKey))
             {
-                usDO.SettingID = UserSettings.LICENSE_KEY_SQLITE.ToString();
+                usDO.SettingID = ((int)SettingID.SQLiteLicenseKey).ToString();
                 usDO.Value = licenseKey;
                 GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
             }
@@ -1179,18 +1179,18 @@ namespace TorlaTra
         private void SaveVersionInfoInLocalRepository()
         {
             UserSettingsDOType usDO = new UserSettingsDOType();
-            usDO.SettingID = UserSettings.PREV_VER_EDITION.ToString();
+            usDO.SettingID = ((int)SettingID.PreviousVersionEdition).ToString();
             usDO.UserID = GlobalData.WindowsUserName;
             usDO.Value = ((int)GlobalData.Edition).ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
 
             usDO = new UserSettingsDOType();
-            usDO.SettingID = UserSettings.PREV_VER_MAJOR.ToString();
+            usDO.SettingID = ((int)SettingID.PreviousVersionMajor).ToString();
             usDO.UserID = GlobalData.WindowsUserName;
             usDO.Value = GlobalData.MajorVersion.ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
 
-            usDO.SettingID = UserSettings.PREV_VER_MINOR.ToString();
+            usDO.SettingID = ((int)SettingID.PreviousVersionMinor).ToString();
             usDO.UserID = GlobalData.WindowsUserName;
             usDO.Value = GlobalData.MinorVersion.ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
@@ -1199,18 +1199,18 @@ namespace TorlaTra
         private void SavePreviousVersionInfoInLocalRepository()
         {
             UserSettingsDOType usDO = new UserSettingsDOType();
-            usDO.SettingID = UserSettings.CURR_VER_EDITION.ToString();
+            usDO.SettingID = ((int)SettingID.CurrentVersionEdition).ToString();
             usDO.UserID = GlobalData.WindowsUserName;
             usDO.Value = ((int)GlobalData.PreviousEdition).ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
 
             usDO = new UserSettingsDOType();
-            usDO.SettingID = UserSettings.CURR_VER_MAJOR.ToString();
+            usDO.SettingID = ((int)SettingID.CurrentVersionMajor).ToString();
             usDO.UserID = GlobalData.WindowsUserName;
             usDO.Value = GlobalData.PreviousMajorVersion.ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
 
-            usDO.SettingID = UserSettings.CURR_VER_MINOR.ToString();
+            usDO.SettingID = ((int)SettingID.CurrentVersionMinor).ToString();
             usDO.UserID = GlobalData.WindowsUserName;
             usDO.Value = GlobalData.PreviousMinorVersion.ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(usDO);
@@ -1219,7 +1219,7 @@ namespace TorlaTra
         //The RunMode indicates what actions the AppInitializer needs to perform
         private static RunMode DetermineRunMode()
         {
-            UserSettingsDOType[] usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.PREV_VER_EDITION, null, GlobalData.WindowsUserName);
+            UserSettingsDOType[] usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.PreviousVersionEdition, null, GlobalData.WindowsUserName);
             if (usArr == null || usArr.Length == 0)
             {
                 // No stored edition for this Windows user. Without the plug-in config file this is
@@ -1237,11 +1237,11 @@ namespace TorlaTra
                 // text. When the major version is missing, the minor is not read either, so both
                 // keep the values already in GlobalData.
                 GlobalData.PreviousEdition = (EditionType)Enum.Parse(typeof(EditionType), usArr[0].Value);
-                usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.PREV_VER_MAJOR, null, GlobalData.WindowsUserName);
+                usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.PreviousVersionMajor, null, GlobalData.WindowsUserName);
                 if (usArr != null && usArr.Length > 0)
                 {
                     GlobalData.PreviousMajorVersion = Convert.ToInt32(usArr[0].Value);
-                    usArr = GlobalData.LocalSysDbManager.GetUserSettings(UserSettings.PREV_VER_MINOR, null, GlobalData.WindowsUserName);
+                    usArr = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.PreviousVersionMinor, null, GlobalData.WindowsUserName);
                     if (usArr != null && usArr.Length > 0)
                         GlobalData.PreviousMinorVersion = Convert.ToInt32(usArr[0].Value);
                 }

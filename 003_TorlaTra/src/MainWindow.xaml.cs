@@ -177,7 +177,7 @@ namespace TorlaTra
         {
             var setting = new UserSettingsDOType();
             //saving last executed query/statement
-            setting.SettingID = ((int)SettingID.ConnectionLastQueryText).ToString();
+            setting.SettingID = ((int)SettingID.EditorTextForConnection).ToString();
             // GUIDs are comma-joined in CurrentlyOpenConnections order, for example "g1,g2". No
             // open connections give an empty string, which InitializeConnections reads back as
             // nothing to open.
@@ -202,7 +202,7 @@ namespace TorlaTra
                 if (tabItem != null)
                 {
                     var uc = (ConnectionTabItemUserControl)tabItem.Content;
-                    setting.SettingID = ((int)SettingID.ConnectionLastQueryText).ToString();
+                    setting.SettingID = ((int)SettingID.EditorTextForConnection).ToString();
                     setting.ConnectionGuid = connDo.ConnectionGuid;
                     setting.Value = uc.tbQuery.Text;
                     GlobalData.LocalSysDbManager.SaveUserSettings(setting);
@@ -1634,7 +1634,7 @@ namespace TorlaTra
             AutoOpenBehaviourType autoOpenBehaviour = AutoOpenBehaviourType.AutoOpenAsMarked;
             // Default is AutoOpenAsMarked. Any other stored behaviour falls to the else branch,
             // which reopens the connections that were open when the app last closed.
-            var settings = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.ConnectionsAutoOpenBehavior, null, null);
+            var settings = GlobalData.LocalSysDbManager.GetUserSettings(SettingID.AutoOpenBehaviour, null, null);
             if (settings != null && settings.Length > 0)
             {
                 // Enum.Parse throws on text that names no AutoOpenBehaviourType member. The

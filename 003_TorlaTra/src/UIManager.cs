@@ -631,7 +631,7 @@ namespace TorlaTra
                 // Only the first stored entry is used. It was written with ToString() at the end
                 // of this method, so it is parsed back in the same number format, e.g. "1.5" under
                 // a culture using a decimal point.
-                UserSettingsDOType[] arr = GlobalData.DbManager.GetUserSettings((int)UserSettingsID.HelpVersion, null, null);
+                UserSettingsDOType[] arr = GlobalData.DbManager.GetUserSettings((int)SettingID.HelpVersion, null, null);
                 if (arr == null || arr.Length == 0)
                 {
                     // No stored version means help was never fetched.
@@ -660,11 +660,11 @@ namespace TorlaTra
             // Each link is keyed by the UserDefinedHelp ID plus pair.Id as a decimal string, e.g.
             // a base of 100 and Id 3 give "103".
             foreach (IdValuePairType pair in helpLinks)
-                GlobalData.DbManager.SaveUserSettings(((int)UserSettingsID.UserDefinedHelp + pair.Id).ToString(), pair.Value);
+                GlobalData.DbManager.SaveUserSettings(((int)SettingID.UserDefinedHelp + pair.Id).ToString(), pair.Value);
 
             // Saved last, so if saving a link throws, the old version stays stored and the next
             // refresh fetches the links again.
-            GlobalData.DbManager.SaveUserSettings(((int)UserSettingsID.HelpVersion).ToString(), helpVersion.ToString());
+            GlobalData.DbManager.SaveUserSettings(((int)SettingID.HelpVersion).ToString(), helpVersion.ToString());
         }
         #endregion
     }

@@ -1445,6 +1445,11 @@ namespace TorlaTra.DbManager
             return (sqlStmtType.RecordsImpacted >= 0) ? true : false;
         }
 
+        internal DataObjects.UserSettingsDOType[] GetUserSettings(DataObjects.SettingID settingID, string connectionGuid = null, string userID = null)
+        {
+            return GetUserSettings((int)settingID, connectionGuid, userID);
+        }
+
         internal DataObjects.UserSettingsDOType[] GetUserSettings(int settingID, string connectionGuid = null, string userID = null)
         {
             return GetUserSettings(settingID.ToString(), connectionGuid, userID);

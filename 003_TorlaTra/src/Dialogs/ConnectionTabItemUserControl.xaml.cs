@@ -2489,7 +2489,7 @@ namespace TorlaTra.Dialogs
         {
             if (checkUserPreference)
             {
-                var usls = GlobalData.LocalSysDbManager.GetUserSettings((int)SettingID.SortTableColumns, null, null);
+                var usls = GlobalData.LocalSysDbManager.GetUserSettings((int)SettingID.AutoSortResultGridColumns, null, null);
                 if (usls != null && usls.Length > 0)
                 {
                     string value = usls[0].Value;

@@ -74,7 +74,7 @@ namespace TorlaTra.Dialogs
                 }
                 else if (this.rbDrop.IsChecked == true)
                 {
-                    return TorlaTra.DbManager.CopyModeEnum.Drop;
+                    return TorlaTra.DbManager.CopyModeEnum.DropAndRecreate;
                 }
                 else
                 {

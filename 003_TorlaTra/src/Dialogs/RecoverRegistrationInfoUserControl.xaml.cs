@@ -77,13 +77,13 @@ namespace TorlaTra.Dialogs
         {
             UserSettingsDOType userSettingsSetup = new UserSettingsDOType();
             userSettingsSetup.UserID = mdl.WindowsUserName;
-            userSettingsSetup.SettingID = ((int)eUserSettingsType.CustomerId).ToString();
+            userSettingsSetup.SettingID = ((int)SettingID.CustomerId).ToString();
             userSettingsSetup.Value = mdl.CustomerId.ToString();
             mdl.LocalSysDbManager.SaveUserSettings(userSettingsSetup);
 
             userSettingsSetup = new UserSettingsDOType();
             userSettingsSetup.UserID = mdl.WindowsUserName;
-            userSettingsSetup.SettingID = ((int)eUserSettingsType.CorpId).ToString();
+            userSettingsSetup.SettingID = ((int)SettingID.CorpId).ToString();
             userSettingsSetup.Value = mdl.CorpId.ToString();
             mdl.LocalSysDbManager.SaveUserSettings(userSettingsSetup);
         }

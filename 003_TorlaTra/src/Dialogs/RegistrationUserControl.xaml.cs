@@ -429,13 +429,13 @@ namespace TorlaTra.Dialogs
             // Windows user keeps separate ids.
             UserSettingsDOType userSettingsDO = new UserSettingsDOType();
             userSettingsDO.UserID = GlobalData.WindowsUserName;
-            userSettingsDO.SettingID = ((int)StaticSettingID.CustomerId).ToString();
+            userSettingsDO.SettingID = ((int)SettingID.CustomerId).ToString();
             userSettingsDO.Value = GlobalData.CustomerId.ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(userSettingsDO);
 
             userSettingsDO = new UserSettingsDOType();
             userSettingsDO.UserID = GlobalData.WindowsUserName;
-            userSettingsDO.SettingID = ((int)StaticSettingID.CorpId).ToString();
+            userSettingsDO.SettingID = ((int)SettingID.CorpId).ToString();
             userSettingsDO.Value = GlobalData.CorpId.ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(userSettingsDO);
         }

@@ -49,7 +49,7 @@ namespace TorlaTra.Xml
         internal static EmailConfig ReadEmailConfig()
         {
 
-            UserSettingsDOType[] userSettings = GlobalData.DbManager.GetUserSettings((int)UserSettingType.EmailConfig, null, null);
+            UserSettingsDOType[] userSettings = GlobalData.DbManager.GetUserSettings((int)SettingID.EmailConfig, null, null);
             if ((userSettings == null) || (userSettings.Length == 0))
             {
                 return null;
@@ -113,7 +113,7 @@ namespace TorlaTra.Xml
             }
 
             UserSettingsDOType u = new UserSettingsDOType();
-            u.SettingID = ((int)UserSettingType.EmailConfig).ToString();
+            u.SettingID = ((int)SettingID.EmailConfig).ToString();
             StringBuilder sb = new StringBuilder();
 
             // Values are written unescaped, so a ';' or '=' inside one breaks the split in
