@@ -714,7 +714,7 @@ namespace TorlaTra
                     }
                     else if (plugIn.HasCapability(DataSourceCapability.SCHEMA))
                     {
-                        if (plugIn.GetDataSourceType() == DataSourceEnumType.SQLServer)
+                        if (plugIn.GetDataSourceType() == DataSourceEnumType.MicrosoftSqlServer)
                             qry.SchemaName = "dbo";
                     }
                 }

@@ -56,7 +56,7 @@ namespace TorlaTra
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            Utils.LogIt(LogCategory.Information, "Window Closing...");
+            Utils.LogIt(LogCategory.Info, "Window Closing...");
             // Window layout and open connections are persisted only after a successful
             // initialisation. The status dialog and log manager are closed either way.
             if (!appInitializer.InitializationFailed)
@@ -224,7 +224,7 @@ namespace TorlaTra
             {
                 return;
             }
-            Utils.LogIt(LogCategory.Information, "Connections Tab Control Selection Changed...");
+            Utils.LogIt(LogCategory.Info, "Connections Tab Control Selection Changed...");
             //show a random tip on the web browser
             webBrowser1.NavigateToString(Utils.GetRandomTip());
 
@@ -243,7 +243,7 @@ namespace TorlaTra
 
         private void cmbRememberedConnections_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            Utils.LogIt(LogCategory.Information, "Remembered Connections Selection Changed...");
+            Utils.LogIt(LogCategory.Info, "Remembered Connections Selection Changed...");
             //show a random tip on the web browser
             webBrowser1.NavigateToString(Utils.GetRandomTip());
 
@@ -254,7 +254,7 @@ namespace TorlaTra
 
         private void cmbOpenConnections_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            Utils.LogIt(LogCategory.Information, "Open Connections Selection Changed...");
+            Utils.LogIt(LogCategory.Info, "Open Connections Selection Changed...");
             //show a random tip on the web browser
             webBrowser1.NavigateToString(Utils.GetRandomTip());
             
@@ -277,7 +277,7 @@ namespace TorlaTra
 
         private void CustomizeMainMenuForCurrentOwner()
         {
-            Utils.LogIt(LogCategory.Information, "Customizing Main Menu...");
+            Utils.LogIt(LogCategory.Info, "Customizing Main Menu...");
             
             if (GetActiveConnectionTabItemUserControl() == null)
             {
@@ -1620,7 +1620,7 @@ namespace TorlaTra
         }
         internal void InitializeConnections()
         {
-            Utils.LogIt(LogCategory.Information, "Opening Auto Open Connections...");
+            Utils.LogIt(LogCategory.Info, "Opening Auto Open Connections...");
             AvailableRememberedConnections.Clear();
             CurrentlyOpenConnections.Clear();
             AvailableRememberedConnections.AddRange(GlobalData.DbManager.GetConnectionsAvailable());
@@ -1769,7 +1769,7 @@ namespace TorlaTra
         {
             try
             {
-                Utils.LogIt(LogCategory.Information, "Opening Connection: " + pConnectionDO.Title);
+                Utils.LogIt(LogCategory.Info, "Opening Connection: " + pConnectionDO.Title);
                 //First let us find the right plugin DO that is associated with this connection DO
                 PlugInDOType plugInDO = GlobalData.FindPlugInDOByGUID(pConnectionDO.AssemblyGuid);
                 // No plugin is registered for this assembly GUID, so the connection stays
@@ -1800,12 +1800,12 @@ namespace TorlaTra
                 connParams.Title = pConnectionDO.Title;
 
                 //NOW CONNECT TO THE DATA SOURCE
-                Utils.LogIt(LogCategory.Information, "Establishing Connection: " + pConnectionDO.Title);
+                Utils.LogIt(LogCategory.Info, "Establishing Connection: " + pConnectionDO.Title);
                 bool success = pluginHandler.EstablishConnection(connParams);
                 // When the plugin cannot connect, nothing has been moved or added yet, so the
                 // connection stays in the remembered list.
                 if (!success) return;
-                Utils.LogIt(LogCategory.Information, "Connection successfully established: " + pConnectionDO.Title);
+                Utils.LogIt(LogCategory.Info, "Connection successfully established: " + pConnectionDO.Title);
 
                 // On success the connection moves from the remembered list to the open list, so an
                 // instance is in exactly one of the two. CloseConnection moves it back.

@@ -3347,7 +3347,7 @@ namespace TorlaTra.DbManager
         {
             DbConnection connection = null;
 
-            if (_connectionParams.DataSourceType == DataSourceEnumType.MSSqlServer)
+            if (_connectionParams.DataSourceType == DataSourceEnumType.MicrosoftSqlServer)
                 connection = new SqlConnection(_connectionParams.ConnectionString);
             else if (_connectionParams.DataSourceType == DataSourceEnumType.SQLite)
             {
@@ -3691,7 +3691,7 @@ namespace TorlaTra.DbManager
             {
                 foreach (TableConstraintType constraint in tableDefinition.TableConstraints)
                 {
-                    if ((constraint.ConstraintType == ConstraintTypeEnum.PrimaryKey) || (constraint.ConstraintType == ConstraintTypeEnum.Unique))
+                    if ((constraint.ConstraintType == ConstraintTypeEnum.PrimaryKey) || (constraint.ConstraintType == ConstraintTypeEnum.UniqueKey))
                     {
                         PrimaryOrUniqueKeyConstraintType primaryOrUniqueKeyConstraint = (PrimaryOrUniqueKeyConstraintType)constraint;
 

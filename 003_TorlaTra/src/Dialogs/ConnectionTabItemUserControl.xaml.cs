@@ -932,7 +932,7 @@ namespace TorlaTra.Dialogs
 
         internal void ExportSchema()
         {
-            if (GlobalData.Edition == EditionType.FreeEdition)
+            if (GlobalData.Edition == EditionType.CommunityEdition)
             {
                 ShowMessage.ShowError("This feature is available in Personal and Team Edition Only.");
                 return;
@@ -1602,7 +1602,7 @@ namespace TorlaTra.Dialogs
 
         internal void ExportTable()
         {
-            if (GlobalData.Edition == EditionType.FreeEdition)
+            if (GlobalData.Edition == EditionType.CommunityEdition)
             {
                 ShowMessage.ShowError("This feature is available in Personal and Team Edition Only.");
                 return;
@@ -1618,7 +1618,7 @@ namespace TorlaTra.Dialogs
 
         internal void FindDataDifferences()
         {
-            if (GlobalData.Edition == EditionType.FreeEdition)
+            if (GlobalData.Edition == EditionType.CommunityEdition)
             {
                 ShowMessage.ShowError("This feature is available in Personal and Team Edition Only.");
                 return;
@@ -1635,7 +1635,7 @@ namespace TorlaTra.Dialogs
 
         internal void GenerateCSharpEntityClasses()
         {
-            if (GlobalData.Edition == EditionType.FreeEdition)
+            if (GlobalData.Edition == EditionType.CommunityEdition)
             {
                 ShowMessage.ShowError("This feature is available in Personal and Team Edition Only.");
                 return;
@@ -1731,7 +1731,7 @@ namespace TorlaTra.Dialogs
 
         internal void GenerateCSharpEntityClass()
         {
-            if (GlobalData.Edition == EditionType.FreeEdition)
+            if (GlobalData.Edition == EditionType.CommunityEdition)
             {
                 ShowMessage.ShowError("This feature is available in Personal and Team Edition Only.");
                 return;
@@ -1796,13 +1796,13 @@ namespace TorlaTra.Dialogs
             switch (buttonText)
             {
                 case "select":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.Select, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.SELECT, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "insert":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.Insert, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.INSERT, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "update":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.Update, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.UPDATE, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
             }
 
@@ -2700,46 +2700,46 @@ namespace TorlaTra.Dialogs
             switch (buttonText)
             {
                 case "select":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.Select, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.SELECT, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "insert":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.Insert, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.INSERT, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "update":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.Update, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.UPDATE, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "delete":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.Delete, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DELETE, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "create table":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.CreateTable, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.CREATE_TABLE, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "drop table":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DropTable, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DROP_TABLE, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "truncate table":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.TruncateTable, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.TRUNCATE_TABLE, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "add column":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.AddColumn, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.ADD_COLUMN, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "drop column":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DropColumn, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DROP_COLUMN, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "add index":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.AddIndex, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.ADD_INDEX, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "add unique index":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.AddUniqueIndex, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.ADD_UNIQUE_INDEX, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "drop index":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DropIndex, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DROP_INDEX, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "add primary key":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.AddPrimaryKey, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.ADD_PRIMARY_KEY, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
                 case "drop primary key":
-                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DropPrimaryKey, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
+                    sqlTemplate = _owner.GetSQLPrototype(SQLType.DROP_PRIMARY_KEY, _currentCatalogName, _currentSchemaName, _currentTable.TableName);
                     break;
             }
             var fqtn = _owner.GetFullyQualifiedTableName(_currentCatalogName, _currentSchemaName, _currentTable.TableName);
