@@ -45,7 +45,8 @@ namespace Solvofen.Shared
         SupportsAttachDetachDatabase,
         SupportsChangeDatabasePassword,
         SupportsRepairDatabase,
-        SupportsCompactDatabase
+        SupportsCompactDatabase,
+        CreateDatabaseUser
     }
 
 

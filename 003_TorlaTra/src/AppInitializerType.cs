@@ -706,13 +706,13 @@ namespace TorlaTra
                     // If the data source has no catalogs, the stored database name moves to
                     // SchemaName when schemas exist, and the catalog is cleared. A SQL Server
                     // source with both gets schema dbo.
-                    if (!plugIn.HasCapability(DataSourceCapability.CATALOG))
+                    if (!plugIn.HasCapability(DataSourceCapability.SupportsCatalogs))
                     {
-                        if (plugIn.HasCapability(DataSourceCapability.SCHEMA))
+                        if (plugIn.HasCapability(DataSourceCapability.SupportsSchemas))
                             qry.SchemaName = qry.CatalogName;
                         qry.CatalogName = string.Empty;
                     }
-                    else if (plugIn.HasCapability(DataSourceCapability.SCHEMA))
+                    else if (plugIn.HasCapability(DataSourceCapability.SupportsSchemas))
                     {
                         if (plugIn.GetDataSourceType() == DataSourceEnumType.MicrosoftSqlServer)
                             qry.SchemaName = "dbo";

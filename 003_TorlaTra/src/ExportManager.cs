@@ -176,7 +176,7 @@ namespace TorlaTra
         {
             if ((sourceCatalog == null) || (sourceCatalog.Trim().Length == 0))
             {
-                if (source.HasCapability(DataSourceCapability.SupportsCatalog))
+                if (source.HasCapability(DataSourceCapability.SupportsCatalogs))
                 {
                     string[] catalogNames = source.GetCatalogNames();
                     if  (catalogNames != null && catalogNames.Length > 0)
@@ -218,7 +218,7 @@ namespace TorlaTra
         {
             if ((sourceSchema == null) || (sourceSchema.Trim().Length == 0))
             {
-                if (source.HasCapability(DataSourceCapability.SupportsSchema))
+                if (source.HasCapability(DataSourceCapability.SupportsSchemas))
                 {
                     string[] schemaNames = source.GetSchemaNames(sourceCatalog);
                     if (schemaNames != null && schemaNames.Length > 0)
@@ -238,7 +238,7 @@ namespace TorlaTra
                             sourceSchema = selectSchemaDLG.SelectedSchema;
                             // The schema becomes current only on sources without catalogs;
                             // otherwise the catalog set earlier is the current context.
-                            if (!source.HasCapability(DataSourceCapability.SupportsCatalog))
+                            if (!source.HasCapability(DataSourceCapability.SupportsCatalogs))
                             {
                                 source.SetCurrentSchemaName(sourceSchema);
                             }
@@ -246,7 +246,7 @@ namespace TorlaTra
                         else
                         {
                             sourceSchema = schemaNames[0];
-                            if (!source.HasCapability(DataSourceCapability.SupportsCatalog))
+                            if (!source.HasCapability(DataSourceCapability.SupportsCatalogs))
                             {
                                 source.SetCurrentSchemaName(sourceSchema);
                             }
@@ -265,7 +265,7 @@ namespace TorlaTra
         private bool GetTargetCatalog()
         {
             // get the catalog of the target - needed to create the correct filters
-            if (target.HasCapability(DataSourceCapability.SupportsCatalog))
+            if (target.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 string[] catalogNames = target.GetCatalogNames();
                 if (catalogNames != null && catalogNames.Length > 0)
@@ -303,7 +303,7 @@ namespace TorlaTra
         private bool GetTargetSchema()
         {
             // get the schema of the target - needed to create the correct filters
-            if (target.HasCapability(DataSourceCapability.SupportsSchema))
+            if (target.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 string[] schemaNames = target.GetSchemaNames(targetCatalog);
                 if (schemaNames != null && schemaNames.Length > 0)
@@ -322,7 +322,7 @@ namespace TorlaTra
                         Utils.OperationStarting();
                         targetSchema = selectSchemaDLG.SelectedSchema;
 
-                        if (!target.HasCapability(DataSourceCapability.SupportsCatalog))
+                        if (!target.HasCapability(DataSourceCapability.SupportsCatalogs))
                         {
                             target.SetCurrentSchemaName(targetSchema);
                         }
@@ -330,7 +330,7 @@ namespace TorlaTra
                     else
                     {
                         targetSchema = schemaNames[0];
-                        if (!target.HasCapability(DataSourceCapability.SupportsCatalog))
+                        if (!target.HasCapability(DataSourceCapability.SupportsCatalogs))
                         {
                             target.SetCurrentSchemaName(targetSchema);
                         }

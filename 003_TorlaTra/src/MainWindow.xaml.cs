@@ -308,11 +308,11 @@ namespace TorlaTra
             // enable Catalogs menu item
             miCatalogs.Visibility = Visibility.Visible;
 
-            // The Schemas menu is collapsed unless the owner reports DoesNotProvideSchemas. In
+            // The Schemas menu is collapsed unless the owner reports SupportsSchemas. In
             // that case the two schema commands appear under Catalogs after their separator
             // instead. The flag is used exactly as written here and in miSchemas_MouseEnter, so
             // keep them consistent.
-            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideSchemas))
+            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 miSchemas.Visibility = Visibility.Collapsed;
                 SeparatorForMenuItemsAlsoInSchema.Visibility = Visibility.Visible;
@@ -535,9 +535,9 @@ namespace TorlaTra
         #region Object Explorer
         private void miObjectExplorer_MouseEnter(object sender, MouseEventArgs e)
         {
-            // Show Catalogs follows the DoesNotProvideCatalogs flag directly: enabled when it is
-            // set, disabled when not. Show Schemas follows DoesNotProvideSchemas the same way.
-            bool hasCap = GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs);
+            // Show Catalogs follows the SupportsCatalogs flag directly: enabled when it is
+            // set, disabled when not. Show Schemas follows SupportsSchemas the same way.
+            bool hasCap = GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsCatalogs);
             if (!hasCap)
             {
                 miShowCatalogs.IsEnabled = false;
@@ -546,7 +546,7 @@ namespace TorlaTra
             {
                 miShowCatalogs.IsEnabled = true;
             }
-            bool hasCap1 = GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.DoesNotProvideSchemas);
+            bool hasCap1 = GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsSchemas);
             if (!hasCap1)
             {
                 miShowSchemas.IsEnabled = false;
@@ -606,7 +606,7 @@ namespace TorlaTra
             }
             else
             {
-                if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesStoredProcedures))
+                if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsStoredProcedures))
                 {
                     miShowStoredProcs.IsEnabled = true;
                 }
@@ -614,7 +614,7 @@ namespace TorlaTra
                 {
                     miShowStoredProcs.IsEnabled = false;
                 }
-                if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesTriggers))
+                if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsTriggers))
                 {
                     miShowTriggers.IsEnabled = true;
                 }
@@ -623,7 +623,7 @@ namespace TorlaTra
                     miShowTriggers.IsEnabled = false;
                 }
                 
-                if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesUsersOrLogins))
+                if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsUsers))
                 {
                     miShowUsers.IsEnabled = true;
                 }
@@ -699,14 +699,14 @@ namespace TorlaTra
             var name = string.Empty;
             var catName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
             var schName = GetActiveConnectionTabItemUserControl().CurrentSchemaName;
-            // Choice of the displayed name: the catalog name if DoesNotProvideCatalogs is set,
-            // else the schema name if DoesNotProvideSchemas is set, else the connection title. An
+            // Choice of the displayed name: the catalog name if SupportsCatalogs is set,
+            // else the schema name if SupportsSchemas is set, else the connection title. An
             // empty result shows the "<No database selected>" placeholder.
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 name = catName;
             }
-            else if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.DoesNotProvideSchemas))
+            else if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 name = schName;
             }
@@ -724,7 +724,7 @@ namespace TorlaTra
             {
                 miDisplayCatalogName.Header = name;
             }
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesDatabaseOperations))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsCreateDatabase))
             {
                 miCreateDatabase.IsEnabled = true;
             }
@@ -732,7 +732,7 @@ namespace TorlaTra
             {
                 miCreateDatabase.IsEnabled = false;
             }
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesDatabaseDrop))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsDropDatabase))
             {
                 miDropDatabase.IsEnabled = true;
             }
@@ -740,7 +740,7 @@ namespace TorlaTra
             {
                 miDropDatabase.IsEnabled = false;
             }
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesDatabaseRename))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsRenameDatabase))
             {
                 miRenameDatabase.IsEnabled = true;
             }
@@ -748,7 +748,7 @@ namespace TorlaTra
             {
                 miRenameDatabase.IsEnabled = false;
             }
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesDatabaseBackupRestore))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsBackupRestoreDatabase))
             {
                 miBackupDatabase.IsEnabled = true;
                 miRestoreDatabase.IsEnabled = true;
@@ -758,7 +758,7 @@ namespace TorlaTra
                 miBackupDatabase.IsEnabled = false;
                 miRestoreDatabase.IsEnabled = false;
             }
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesDatabaseAttachDetach))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsAttachDetachDatabase))
             {
                 miAttachDatabase.IsEnabled = true;
                 miDetachDatabase.IsEnabled = true;
@@ -768,7 +768,7 @@ namespace TorlaTra
                 miAttachDatabase.IsEnabled = false;
                 miDetachDatabase.IsEnabled = false;
             }
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesDatabasePwdChange))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsChangeDatabasePassword))
             {
                 miChangeDatabasePwd.IsEnabled = true;
             }
@@ -776,7 +776,7 @@ namespace TorlaTra
             {
                 miChangeDatabasePwd.IsEnabled = false;
             }
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesDatabaseRepair))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsRepairDatabase))
             {
                 miRepairDatabase.IsEnabled = true;
             }
@@ -784,7 +784,7 @@ namespace TorlaTra
             {
                 miRepairDatabase.IsEnabled = false;
             }
-            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.ProvidesDatabaseCompact))
+            if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsCompactDatabase))
             {
                 miCompactDatabase.IsEnabled = true;
             }
@@ -855,7 +855,7 @@ namespace TorlaTra
         {
             // Refresh Schemas is only toggled when the catalog flag is set. It then requires a
             // selected catalog; otherwise it keeps its previous state.
-            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs))
+            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 var catName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
                 if (string.IsNullOrEmpty(catName))
@@ -922,11 +922,11 @@ namespace TorlaTra
             // Same name selection as the other menus, but the schema flag is checked before the
             // catalog flag. When both are set, the schema name decides. An empty name disables
             // create and refresh.
-            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideSchemas))
+            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentSchemaName;
             }
-            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs))
+            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
             }
@@ -1114,11 +1114,11 @@ namespace TorlaTra
             // Same name selection as the Tables menu. Manage Enums needs a non-empty catalog,
             // schema or title.
             var catOrSchName = string.Empty;
-            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideSchemas))
+            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentSchemaName;
             }
-            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs))
+            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
             }
@@ -1166,11 +1166,11 @@ namespace TorlaTra
         private void miQueries_MouseEnter(object sender, MouseEventArgs e)
         {
             var catOrSchName = string.Empty;
-            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideSchemas))
+            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentSchemaName;
             }
-            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs))
+            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
             }
@@ -1256,11 +1256,11 @@ namespace TorlaTra
         private void miFilters_MouseEnter(object sender, MouseEventArgs e)
         {
             var catOrSchName = string.Empty;
-            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideSchemas))
+            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentSchemaName;
             }
-            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs))
+            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
             }
@@ -1325,11 +1325,11 @@ namespace TorlaTra
         private void miRelations_MouseEnter(object sender, MouseEventArgs e)
         {
             var catOrSchName = string.Empty;
-            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideSchemas))
+            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentSchemaName;
             }
-            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs))
+            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
             }
@@ -1394,11 +1394,11 @@ namespace TorlaTra
         private void miColumnSets_MouseEnter(object sender, MouseEventArgs e)
         {
             var catOrSchName = string.Empty;
-            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideSchemas))
+            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentSchemaName;
             }
-            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DoesNotProvideCatalogs))
+            else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 catOrSchName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
             }

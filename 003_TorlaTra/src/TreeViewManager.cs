@@ -650,71 +650,71 @@ namespace TorlaTra
 			parent.AddNode(DbxNodeType.DataSourceInformationCollectionTag, GetStringResource("DataSourceInformation"));
 			parent.AddNode(DbxNodeType.DataTypesCollectionTag, GetStringResource("DataTypes"));
 			parent.AddNode(DbxNodeType.ReservedWordsCollectionTag, GetStringResource("ReservedWords"));
-			if (_plugInImpl.HasCapability(DataSourceCapability.Catalogs))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsCatalogs))
 			{
 				parent.AddNode(DbxNodeType.CatalogsCollectionTag, GetStringResource("Catalogs"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.Schemas))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsSchemas))
 			{
 				parent.AddNode(DbxNodeType.SchemasCollectionTag, GetStringResource("Schemas"));
 			}
 			parent.AddNode(DbxNodeType.TablesCollectionTag, GetStringResource("Tables"));
 			parent.AddNode(DbxNodeType.TableColumnsCollectionTag, GetStringResource("TableColumns"));
 			parent.AddNode(DbxNodeType.ViewsCollectionTag, GetStringResource("Views"));
-			if (_plugInImpl.HasCapability(DataSourceCapability.ViewColumns))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsViewColumns))
 			{
 				parent.AddNode(DbxNodeType.ViewColumnsCollectionTag, GetStringResource("ViewColumns"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.Procedures))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsStoredProcedures))
 			{
 				parent.AddNode(DbxNodeType.ProceduresCollectionTag, GetStringResource("Procedures"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.ProcedureParameters))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsProcedureParameters))
 			{
 				parent.AddNode(DbxNodeType.ProcedureParametersCollectionTag, GetStringResource("ProcedureParameters"));
 			}
 			parent.AddNode(DbxNodeType.IndexesCollectionTag, GetStringResource("Indexes"));
-			if (_plugInImpl.HasCapability(DataSourceCapability.IndexColumns))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsIndexColumns))
 			{
 				parent.AddNode(DbxNodeType.IndexColumnsCollectionTag, GetStringResource("IndexColumns"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.PrimaryKeys))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsPrimaryKeys))
 			{
 				parent.AddNode(DbxNodeType.PrimaryKeysCollectionTag, GetStringResource("PrimaryKeys"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.UniqueKeys))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsUniqueKeys))
 			{
 				parent.AddNode(DbxNodeType.UniqueKeysCollectionTag, GetStringResource("UniqueKeys"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.ForeignKeys))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsForeignKeys))
 			{
 				parent.AddNode(DbxNodeType.ForeignKeysCollectionTag, GetStringResource("ForeignKeys"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.ForeignKeyColumns))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsForeignKeyColumns))
 			{
 				parent.AddNode(DbxNodeType.ForeignKeyColumnsCollectionTag, GetStringResource("ForeignKeyColumns"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.Sequences))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsSequences))
 			{
 				parent.AddNode(DbxNodeType.SequencesCollectionTag, GetStringResource("Sequences"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.Synonyms))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsSynonyms))
 			{
 				parent.AddNode(DbxNodeType.SynonymsCollectionTag, GetStringResource("Synonyms"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.Triggers))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsTriggers))
 			{
 				parent.AddNode(DbxNodeType.TriggersCollectionTag, GetStringResource("Triggers"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.UDFs))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsUDFs))
 			{
 				parent.AddNode(DbxNodeType.UDFsCollectionTag, GetStringResource("UDFs"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.Functions))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsFunctions))
 			{
 				parent.AddNode(DbxNodeType.FunctionsCollectionTag, GetStringResource("Functions"));
 			}
-			if (_plugInImpl.HasCapability(DataSourceCapability.Users))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsUsers))
 			{
 				parent.AddNode(DbxNodeType.UsersCollectionTag, GetStringResource("Users"));
 			}
@@ -974,7 +974,7 @@ namespace TorlaTra
 			connectionTagNode.Items.Clear();
 
 			// Allow catalog selection
-			if (_plugInImpl.HasCapability(DataSourceCapability.Catalogs))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsCatalogs))
 			{
 				// Only one structural level goes under the connection node. Catalogs take
 				// precedence over schemas, and with neither capability the schema object tags go
@@ -985,7 +985,7 @@ namespace TorlaTra
 			}
 
 			// Each schema node gets a placeholder and loads its object tags when expanded.
-			if (_plugInImpl.HasCapability(DataSourceCapability.Schemas))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsSchemas))
 			{
 				DbxTreeNode schemasTagNode = AddSchemasTagNode(connectionTagNode);
 				AddSchemas(schemasTagNode);
@@ -1029,7 +1029,7 @@ namespace TorlaTra
 		{
 			catalogNode.Items.Clear();
 
-			if (_plugInImpl.HasCapability(DataSourceCapability.Schemas))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsSchemas))
 			{
 				DbxTreeNode schemasTagNode = AddSchemasTagNode(catalogNode);
 				AddSchemas(schemasTagNode);
@@ -1115,7 +1115,7 @@ namespace TorlaTra
 		{
 			DbxTreeNode proceduresTagNode = null;
 
-			if (_plugInImpl.HasCapability(DataSourceCapability.Procedures))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsStoredProcedures))
 			{
 				string[] strCatalogAndSchema = GetCatalogAndSchema(parent);
 				proceduresTagNode = parent.AddNode(DbxNodeType.ProceduresTag, GetStringResource("Procedures"));
@@ -1135,7 +1135,7 @@ namespace TorlaTra
 		{
 			DbxTreeNode triggersTagNode = null;
 
-			if (_plugInImpl.HasCapability(DataSourceCapability.Triggers))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsTriggers))
 			{
 				string[] strCatalogAndSchema = GetCatalogAndSchema(parent);
 				triggersTagNode = parent.AddNode(DbxNodeType.TriggersTag, GetStringResource("Triggers"));
@@ -1160,7 +1160,7 @@ namespace TorlaTra
 		{
 			DbxTreeNode usersTagNode = null;
 
-			if (_plugInImpl.HasCapability(DataSourceCapability.Users))
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsUsers))
 			{
 				string[] strCatalogAndSchema = GetCatalogAndSchema(parent);
 				usersTagNode = parent.AddNode(DbxNodeType.UsersTag, GetStringResource("Users"));
@@ -1253,7 +1253,7 @@ namespace TorlaTra
 		/// </summary>
 		private void AddViewColumnNodes(DbxTreeNode viewColumnsTagNode)
 		{
-			if (_plugInImpl.HasCapability(DataSourceCapability.ViewColumns) == false)
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsViewColumns) == false)
 			{
 				return;
 			}
@@ -1403,7 +1403,7 @@ namespace TorlaTra
 		/// </summary>
 		private void AddViewSubObjects(DbxTreeNode viewNode)
 		{
-			if (_plugInImpl.HasCapability(DataSourceCapability.ViewColumns) == false)
+			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsViewColumns) == false)
 			{
 				return;
 			}

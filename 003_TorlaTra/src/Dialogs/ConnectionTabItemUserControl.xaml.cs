@@ -120,7 +120,7 @@ namespace TorlaTra.Dialogs
                     Utils.LogIt(LogCategory.Debug, "CurrentSchemaName set to: " + value);
                     // With a catalog level the schema is only a local selection, and the
                     // connection is not closed.
-                    if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+                    if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
                     {
                         _currentSchemaName = value;
                         cmbSchemas.SelectedItem = value;
@@ -269,7 +269,7 @@ namespace TorlaTra.Dialogs
 
             // Toolbars for levels the data source does not have are collapsed. With a catalog
             // level, the catalog list is loaded now.
-            if (!_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 catalogsToolBar.Visibility = Visibility.Collapsed;
             }
@@ -278,7 +278,7 @@ namespace TorlaTra.Dialogs
                 RefreshCatalogsCombo();
             }
 
-            if (!_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 schemasToolBar.Visibility = Visibility.Collapsed;
             }
@@ -286,7 +286,7 @@ namespace TorlaTra.Dialogs
             {
                 // With a catalog level, schemas need a current catalog and are loaded when one is
                 // selected. Here they are refreshed only when there is no catalog level.
-                if (!_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+                if (!_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
                 {
                     RefreshSchemasCombo();
                 }
@@ -370,7 +370,7 @@ namespace TorlaTra.Dialogs
             // Without a catalog level the schema plays the database role, so it is passed to the
             // owner and the connection is closed. With a catalog level it only changes the local
             // selection.
-            if (!_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 _owner.SetCurrentSchemaName(newSchemaName);
                 var connection = _owner.GetConnection();
@@ -948,11 +948,11 @@ namespace TorlaTra.Dialogs
         /// </summary>
         internal void RefreshCatalogs()
         {
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 RefreshCatalogsCombo();
             }
-            else if (_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+            else if (_owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 RefreshSchemasCombo();
             }
@@ -968,7 +968,7 @@ namespace TorlaTra.Dialogs
                 RefreshCatalogs();
                 // The new name is selected in the catalog combo, or in the schema combo when
                 // schemas play the database role, which runs that combo's selection handler.
-                if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+                if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
                 {
                     cmbCatalogs.SelectedItem = dbName;
                 }
@@ -1036,7 +1036,7 @@ namespace TorlaTra.Dialogs
 
         internal void RenameDatabase()
         {
-            if (!_owner.HasCapability(DataSourceCapability.RenameDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsRenameDatabase))
             {
                 ShowMessage.ShowError(String.Format("{0} does not support the selected operation", _owner.GetName()));
                 return;
@@ -1064,12 +1064,12 @@ namespace TorlaTra.Dialogs
                 RefreshCatalogs();
                 // The new name is selected, and passed to the owner, at the level the data source
                 // uses for databases.
-                if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+                if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
                 {
                     cmbCatalogs.SelectedItem = renameDbDLG.NewDatabaseName;
                     _owner.SetCurrentCatalogName(renameDbDLG.NewDatabaseName);
                 }
-                else if (_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+                else if (_owner.HasCapability(DataSourceCapability.SupportsSchemas))
                 {
                     cmbSchemas.SelectedItem = renameDbDLG.NewDatabaseName;
                     _owner.SetCurrentSchemaName(renameDbDLG.NewDatabaseName);
@@ -1079,7 +1079,7 @@ namespace TorlaTra.Dialogs
 
         internal void BackupDatabase()
         {
-            if (!_owner.HasCapability(DataSourceCapability.BackupRestoreDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsBackupRestoreDatabase))
             {
                 ShowMessage.ShowError(String.Format("{0} does not support the selected operation", _owner.GetName()));
                 return;
@@ -1101,7 +1101,7 @@ namespace TorlaTra.Dialogs
 
         internal void RestoreDatabase()
         {
-            if (!_owner.HasCapability(DataSourceCapability.BackupRestoreDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsBackupRestoreDatabase))
             {
                 ShowMessage.ShowError(String.Format("{0} does not support the selected operation", _owner.GetName()));
                 return;
@@ -1122,7 +1122,7 @@ namespace TorlaTra.Dialogs
 
         internal void AttachDatabase()
         {
-            if (!_owner.HasCapability(DataSourceCapability.AttachDetachDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsAttachDetachDatabase))
             {
                 ShowMessage.ShowError(String.Format("{0} does not support the selected operation", _owner.GetName()));
                 return;
@@ -1136,7 +1136,7 @@ namespace TorlaTra.Dialogs
 
         internal void DetachDatabase()
         {
-            if (!_owner.HasCapability(DataSourceCapability.AttachDetachDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsAttachDetachDatabase))
             {
                 ShowMessage.ShowError(String.Format("{0} does not support the selected operation", _owner.GetName()));
                 return;
@@ -1193,7 +1193,7 @@ namespace TorlaTra.Dialogs
         internal void TruncateAllTablesInSchema()
         {
             string caption = String.Empty;
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 // The caption reads the catalog combo, while the owner call uses
                 // _currentCatalogName and _currentSchemaName.
@@ -1216,7 +1216,7 @@ namespace TorlaTra.Dialogs
         internal void DropAllTablesInSchema()
         {
             string caption = String.Empty;
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 caption = String.Format("Are you sure you want to drop All tables in catalog '{0}'?", (string)cmbCatalogs.SelectedItem);
             }
@@ -1424,7 +1424,7 @@ namespace TorlaTra.Dialogs
         internal void DropAllViewsInSchema()
         {
             string caption = String.Empty;
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 caption = String.Format("Are you sure you want to drop All views in catalog '{0}'?", (string)cmbCatalogs.SelectedItem);
             }
@@ -1565,7 +1565,7 @@ namespace TorlaTra.Dialogs
         {
             // The capability check comes before the selection check, so an unsupported data source
             // reports it even with no table selected.
-            if (!_owner.HasCapability(DataSourceCapability.RenameTable))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsRenameTable))
             {
                 ShowMessage.ShowInfo("This datasource does not support renaming a table");
                 return;
@@ -1645,7 +1645,7 @@ namespace TorlaTra.Dialogs
             // generator. A supported level with no selection aborts.
             var catalogName = String.Empty;
             var schemaName = String.Empty;
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 if (cmbCatalogs.SelectedItem == null)
                 {
@@ -1653,7 +1653,7 @@ namespace TorlaTra.Dialogs
                 }
                 catalogName = Convert.ToString(cmbCatalogs.SelectedItem);
             }
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+            if (_owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 if (cmbSchemas.SelectedItem == null)
                 {
@@ -2422,11 +2422,11 @@ namespace TorlaTra.Dialogs
                 }
             }
             // Levels the data source does not have are passed on as null.
-            if (!_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 catalogName = null;
             }
-            if (!_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 schemaName = null;
             }
@@ -2678,13 +2678,13 @@ namespace TorlaTra.Dialogs
 
             // Unsupported statement kinds are refused before the table check, so the message names
             // the data source even with no table selected.
-            if (!_owner.HasCapability(DataSourceCapability.DeleteExistingColumn) && cbiGenerateDefaultSQLForDropColumn.IsSelected)
+            if (!_owner.HasCapability(DataSourceCapability.DeleteColumn) && cbiGenerateDefaultSQLForDropColumn.IsSelected)
             {
                 ShowMessage.ShowError(String.Format("{0} does not support deleting existing columns", _owner.GetName()));
                 return;
             }
 
-            if (!_owner.HasCapability(DataSourceCapability.TrunacateTable) && cbiGenerateDefaultSQLForTruncateTable.IsSelected)
+            if (!_owner.HasCapability(DataSourceCapability.SupportsTruncateTable) && cbiGenerateDefaultSQLForTruncateTable.IsSelected)
             {
                 ShowMessage.ShowError(String.Format("{0} does not support truncating a table", _owner.GetName()));
                 return;
@@ -2933,7 +2933,7 @@ namespace TorlaTra.Dialogs
             // _currentCatalogName becomes null. Without a catalog level the field is cleared and
             // the combo left alone.
             var catalogName = (String)cmbCatalogs.SelectedItem;
-            if (!_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 _currentCatalogName = null;
                 return;
@@ -2956,11 +2956,11 @@ namespace TorlaTra.Dialogs
 
             // Nothing is loaded while a catalog level exists but no catalog is current. The
             // catalog passed on is the combo's selection.
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName) && String.IsNullOrEmpty(_currentCatalogName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs) && String.IsNullOrEmpty(_currentCatalogName))
             {
                 return;
             }
-            if (!_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 _currentSchemaName = null;
                 return;
@@ -2982,12 +2982,12 @@ namespace TorlaTra.Dialogs
 
             // Tables load only when every level the data source has is current. The previous entry
             // is reselected through Equals; otherwise _currentTable becomes null.
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName) && String.IsNullOrEmpty(_currentCatalogName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs) && String.IsNullOrEmpty(_currentCatalogName))
             {
                 return;
             }
 
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner) && String.IsNullOrEmpty(_currentSchemaName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsSchemas) && String.IsNullOrEmpty(_currentSchemaName))
             {
                 return;
             }
@@ -3104,7 +3104,7 @@ namespace TorlaTra.Dialogs
         /// </summary>
         private String GetSelectedCatalogOrSchema()
         {
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 return _currentCatalogName;
             }
@@ -3578,9 +3578,9 @@ namespace TorlaTra.Dialogs
         /// </summary>
         private void SetupContextMenuForConnection_Catalogs_Schemas(DbxTreeNode nodeClicked)
         {
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
-                if (_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+                if (_owner.HasCapability(DataSourceCapability.SupportsSchemas))
                 {
                     if (nodeClicked.NodeType == DbxNodeType.ConnectionTag)
                     {
@@ -3640,7 +3640,7 @@ namespace TorlaTra.Dialogs
 
 
             }
-            else if (_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+            else if (_owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 if (nodeClicked.NodeType == DbxNodeType.ConnectionTag)
                 {
@@ -3686,13 +3686,13 @@ namespace TorlaTra.Dialogs
 
             String menuHeader = null;
             menuHeader = Application.Current.FindResource("CreateDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.CreateDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsCreateDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("CreateSchema").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.CreateSchema))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsCreateSchema))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
@@ -3714,55 +3714,55 @@ namespace TorlaTra.Dialogs
 
             String menuHeader = null;
             menuHeader = Application.Current.FindResource("DropDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.DropDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsDropDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("RenameDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.RenameDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsRenameDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("BackupDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.BackupRestoreDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsBackupRestoreDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("RestoreDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.BackupRestoreDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsBackupRestoreDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("AttachDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.AttachDetachDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsAttachDetachDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("DetachDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.AttachDetachDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsAttachDetachDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("ChangeDatabasePassword").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.ChangeDatabasePassword))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsChangeDatabasePassword))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("RepairDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.RepairDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsRepairDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
 
             menuHeader = Application.Current.FindResource("CompactDatabase").ToString();
-            if (!_owner.HasCapability(DataSourceCapability.CompactDatabase))
+            if (!_owner.HasCapability(DataSourceCapability.SupportsCompactDatabase))
             {
                 EnableDisableMenuItem(tvEmplorerContextMenu, menuHeader);
             }
@@ -3825,12 +3825,12 @@ namespace TorlaTra.Dialogs
         private String SelectCatalogOrSchema(string dlgTitle)
         {
             SelectSchemaDLG selectSchemaDLG = null;
-            if (_owner.HasCapability(DataSourceCapability.SingleLevelCatalogOrDbName))
+            if (_owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 selectSchemaDLG = new SelectSchemaDLG(true, "Database");
                 selectSchemaDLG.AddSchemas(_owner.GetCatalogNames());
             }
-            else if (_owner.HasCapability(DataSourceCapability.SingleLevelSchemaOrOwner))
+            else if (_owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 selectSchemaDLG = new SelectSchemaDLG(false, "Database / Schema");
                 selectSchemaDLG.AddSchemas(_owner.GetSchemaNames(null));

@@ -86,12 +86,12 @@ namespace TorlaTra.Dialogs
         /// </summary>
         public override string GetInitialMessage() {
             string message = null;
-            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_UPDATE_A_COLUMN) &&
-                GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_DELETE_A_COLUMN)) {
+            if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.EditColumn) &&
+                GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DeleteColumn)) {
                 message = "Use this form to change the table structure";
-            } else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_UPDATE_A_COLUMN)) {
+            } else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.EditColumn)) {
                 message = String.Format("{0} does not support deleting existing columns", GlobalData.CurrentOwner.GetName());
-            } else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_DELETE_A_COLUMN)) {
+            } else if (GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DeleteColumn)) {
                 message = String.Format("{0} does not support editing existing columns", GlobalData.CurrentOwner.GetName());
             } else {
                 message = String.Format("{0} does not support editing or deleting existing columns", GlobalData.CurrentOwner.GetName());
@@ -263,7 +263,7 @@ namespace TorlaTra.Dialogs
         }
 
         /// <summary>
-        /// A new table allows every cell to be edited. Without CAN_UPDATE_A_COLUMN, the loaded
+        /// A new table allows every cell to be edited. Without EditColumn, the loaded
         /// columns are locked. Only columns added here (negative OrdinalPosition) can be renamed.
         /// </summary>
         private void dataGrid1_PreparingCellForEdit(object sender, DataGridPreparingCellForEditEventArgs e) {
@@ -273,7 +273,7 @@ namespace TorlaTra.Dialogs
                 return;
             }
 
-            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_UPDATE_A_COLUMN)) {
+            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.EditColumn)) {
                 if (e.Row.GetIndex() < initialNbrOfColumnsInTable) {
                     e.EditingElement.IsEnabled = false;
                     e.EditingEventArgs.Handled = true;
@@ -309,7 +309,7 @@ namespace TorlaTra.Dialogs
                 return;
             }
 
-            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_UPDATE_A_COLUMN)) {
+            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.EditColumn)) {
                 if (e.Row.GetIndex() < initialNbrOfColumnsInTable) {
                     e.Cancel = true;
                     return;
@@ -357,18 +357,18 @@ namespace TorlaTra.Dialogs
             dataGrid1.ItemsSource = tableDef.ColumnDefinitions;
             dataGrid1.Items.Refresh();
 
-            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_CREATE_A_TABLE_WITH_COMMENTS)) {
+            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.TableCommentsAreSupported)) {
                 lblTableComments.Visibility = Visibility.Collapsed;
                 tbTableComments.Visibility = Visibility.Collapsed;
             }
 
-            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_SET_A_COLUMN_S_COMMENTS)) {
+            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.ColumnCommentsAreSupported)) {
                 dgcol_Comments.Visibility = Visibility.Collapsed;
             }
 
-            // Without CAN_DELETE_A_COLUMN, rows cannot be deleted, so loaded columns cannot be
+            // Without DeleteColumn, rows cannot be deleted, so loaded columns cannot be
             // removed.
-            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_DELETE_A_COLUMN)) {
+            if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.DeleteColumn)) {
                 dataGrid1.CanUserDeleteRows = false;
             }
 
@@ -377,7 +377,7 @@ namespace TorlaTra.Dialogs
             if (newTable == true) {
                 tbTableName.Focus();
             } else {
-                if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.CAN_CREATE_A_TABLE_WITH_COMMENTS)) {
+                if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.TableCommentsAreSupported)) {
                     dataGrid1.Focus();
                 } else {
                     tbTableComments.Focus();

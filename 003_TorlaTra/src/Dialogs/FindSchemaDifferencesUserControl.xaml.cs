@@ -249,7 +249,7 @@ namespace TorlaTra.Dialogs
         private string GetCatalog(PlugInInterface owner, string connectionTitle)
         {
             string catalog = null;
-            if (owner.HasCapability(DataSourceCapability.Catalogs))
+            if (owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 var catalogs = owner.GetCatalogNames();
 
@@ -282,7 +282,7 @@ namespace TorlaTra.Dialogs
         private string GetSchema(PlugInInterface owner, string catalog, string connectionTitle)
         {
             string schema = null;
-            if (owner.HasCapability(DataSourceCapability.Schemas))
+            if (owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 var schemas = owner.GetSchemaNames(catalog);
 

@@ -122,14 +122,14 @@ namespace TorlaTra.Dialogs
             // Only the first level the source supports is filled here. Lower levels are filled by
             // the selection handlers down the chain, so tables wait for a catalog or schema
             // choice.
-            if (owner.HasCapability(DataSourceCapability.HasCatalogs))
+            if (owner.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 PopulateCatalogs();
                 return;
             }
 
             cmbCatalogs.IsEnabled = false;
-            if (owner.HasCapability(DataSourceCapability.HasSchemas))
+            if (owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 PopulateSchemas();
                 return;
@@ -144,7 +144,7 @@ namespace TorlaTra.Dialogs
             // This also fires when a new ItemsSource clears the selection, so the name passed here
             // can be null.
             owner.SetCurrentCatalogName((string)cmbCatalogs.SelectedItem);
-            if (owner.HasCapability(DataSourceCapability.HasSchemas))
+            if (owner.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 PopulateSchemas();
                 return;
@@ -179,7 +179,7 @@ namespace TorlaTra.Dialogs
             // Stays empty when the source has no catalogs; an unselected catalog also converts to
             // empty.
             string catalog = string.Empty;
-            if (owner.HasCapability(DataSourceCapability.HasCatalogs))
+            if (owner.HasCapability(DataSourceCapability.SupportsCatalogs))
                 catalog = Convert.ToString(cmbCatalogs.SelectedItem);
 
             string[] schemas = owner.GetSchemaNames(catalog);
@@ -193,11 +193,11 @@ namespace TorlaTra.Dialogs
         private void PopulateTables()
         {
             string catalog = string.Empty;
-            if (owner.HasCapability(DataSourceCapability.HasCatalogs))
+            if (owner.HasCapability(DataSourceCapability.SupportsCatalogs))
                 catalog = Convert.ToString(cmbCatalogs.SelectedItem);
 
             string schema = string.Empty;
-            if (owner.HasCapability(DataSourceCapability.HasSchemas))
+            if (owner.HasCapability(DataSourceCapability.SupportsSchemas))
                 schema = Convert.ToString(cmbSchemas.SelectedItem);
 
             ListOfTablesDOType[] listOfTables = owner.GetTablesEx(catalog, schema, false, false, false, null);

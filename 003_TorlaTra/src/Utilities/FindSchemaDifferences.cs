@@ -89,15 +89,15 @@ namespace TorlaTra.Utilities
                 return;
             }
             
-            // CatalogDependent takes precedence; when a source has both capabilities, only the
+            // SupportsCatalogs takes precedence; when a source has both capabilities, only the
             // catalog is set.
-            if (baseVersionPlugInObj.HasCapability(DataSourceCapability.CatalogDependent))
+            if (baseVersionPlugInObj.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 baseVersionPlugInObj.SetCurrentCatalogName(
                         baseCatalog);
             }
 
-            else if (baseVersionPlugInObj.HasCapability(DataSourceCapability.SchemaDependent))
+            else if (baseVersionPlugInObj.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 baseVersionPlugInObj.SetCurrentSchemaName(baseSchema);
             }
@@ -112,13 +112,13 @@ namespace TorlaTra.Utilities
                 return;
             }
 
-            if (laterVersionPlugInObj.HasCapability(DataSourceCapability.CatalogDependent))
+            if (laterVersionPlugInObj.HasCapability(DataSourceCapability.SupportsCatalogs))
             {
                 laterVersionPlugInObj.SetCurrentCatalogName(
                         laterCatalog);
             }
 
-            else if (laterVersionPlugInObj.HasCapability(DataSourceCapability.SchemaDependent))
+            else if (laterVersionPlugInObj.HasCapability(DataSourceCapability.SupportsSchemas))
             {
                 laterVersionPlugInObj.SetCurrentSchemaName(laterSchema);
             }
@@ -487,9 +487,9 @@ namespace TorlaTra.Utilities
             
             // Column descriptions are compared only when both plug-ins support table comments.
             bool verifyComments = baseVersionPlugInObj.HasCapability(
-                DataSourceCapability.SupportsTableComments) && 
+                DataSourceCapability.TableCommentsAreSupported) && 
                 laterVersionPlugInObj.HasCapability(
-                DataSourceCapability.SupportsTableComments);
+                DataSourceCapability.TableCommentsAreSupported);
 
             int modifiedColumnCount = 0;
             foreach (string columnName in explicitColumnsToVerify)
