@@ -975,7 +975,7 @@ namespace RenneLorBDBPlugIn
             string sql = null;
             switch (sqlType)
             { 
-                case SQLType.Delete:
+                case SQLType.DELETE:
                     {
                         // A delete prototype always names the shared auto-text table constant,
                         // whatever table was passed. All other prototype types go to the base

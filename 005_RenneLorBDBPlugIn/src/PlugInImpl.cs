@@ -60,7 +60,7 @@ namespace RenneLorBDBPlugIn
 
         public override DataSourceEnumType GetDataSourceType ()
         {
-            return DataSourceEnumType.BerkleyDb;
+            return DataSourceEnumType.BerkleyDB;
         }
 
         public override bool HasCapability (DataSourceCapability capability)
@@ -135,7 +135,7 @@ namespace RenneLorBDBPlugIn
         /// </summary>
         public override ConnectionParamsType DecodeConnectionString (string connectionString)
         {
-            ConnectionParamsType cp = new ConnectionParamsType (DataSourceEnumType.BerkleyDb);
+            ConnectionParamsType cp = new ConnectionParamsType (DataSourceEnumType.BerkleyDB);
             string[] splitList =
                 connectionString.Split (new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string str in splitList)
@@ -275,7 +275,7 @@ namespace RenneLorBDBPlugIn
         /// </summary>
         public override DataTable GetCatalogs ()
         {
-            return DbManager.GetCollection (CollectionIdEnumType.Databases);
+            return DbManager.GetCollection (CollectionIdEnumType.Catalogs);
         }
 
         public override DataTable GetSchemas (string catalog)

@@ -135,7 +135,7 @@ namespace RenneLorSQLitePlugIn
         }
 
         /// <summary>
-        /// Each call opens and disposes its own connection. Databases maps to the "Catalogs"
+        /// Each call opens and disposes its own connection. Catalogs maps to the "Catalogs"
         /// collection, and any value not listed returns null.
         /// </summary>
         internal DataTable GetCollection(TorlaTra.Public.CollectionIdEnumType collectionIdEnum)
@@ -162,11 +162,11 @@ namespace RenneLorSQLitePlugIn
                         schemaTable = conn.GetSchema("ReservedWords");
                         break;
 
-                    case TorlaTra.Public.CollectionIdEnumType.Databases:
+                    case TorlaTra.Public.CollectionIdEnumType.Catalogs:
                         schemaTable = conn.GetSchema("Catalogs");
                         break;
 
-                    case TorlaTra.Public.CollectionIdEnumType.TableColumns:
+                    case TorlaTra.Public.CollectionIdEnumType.Columns:
                         schemaTable = conn.GetSchema("Columns");
                         break;
 
@@ -174,11 +174,11 @@ namespace RenneLorSQLitePlugIn
                         schemaTable = conn.GetSchema("ForeignKeys");
                         break;
 
-                    case TorlaTra.Public.CollectionIdEnumType.TableIndexes:
+                    case TorlaTra.Public.CollectionIdEnumType.Indexes:
                         schemaTable = conn.GetSchema("Indexes");
                         break;
 
-                    case TorlaTra.Public.CollectionIdEnumType.TableIndexColumns:
+                    case TorlaTra.Public.CollectionIdEnumType.IndexColumns:
                         schemaTable = conn.GetSchema("IndexColumns");
                         break;
 
@@ -994,7 +994,7 @@ namespace RenneLorSQLitePlugIn
             switch (sqlType)
             {
                 // The autotext prototype deletes every row of the autotext table.
-                case SQLType.SQL_AUTOTEXT:
+                case SQLType.DELETE:
                     sql = "DELETE FROM " + NonUIConstants.AUTOTEXT_TABLE_NAME;
                     break;
 
