@@ -271,7 +271,7 @@ namespace RenneLorBDBPlugIn
         #region "Adiminstration"
 
         /// <summary>
-        /// Catalogs are read from the Databases collection rather than from a dedicated call.
+        /// Catalogs are read from the Catalogs collection rather than from a dedicated call.
         /// </summary>
         public override DataTable GetCatalogs ()
         {

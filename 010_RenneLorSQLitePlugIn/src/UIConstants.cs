@@ -1,0 +1,20 @@
+using System;
+
+namespace RenneLorSQLitePlugIn
+{
+    /// <summary>
+    /// Message texts for this add-in.
+    /// </summary>
+    internal class UIConstants
+    {
+        #region UI Constants
+
+        internal const String
+            MSG_001 = "Database file name must be entered";
+        internal const String
+            MSG_002 = "Database file does not exist";
+        internal const String
+            MSG_003 = "Database file already exists";
+        #endregion
+    }
+}
