@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using TorlaTra.DataObjects;
-using TorlaTra.DataObjects.Design;
 using TorlaTra.Dialogs;
 using TorlaTra.Public;
 using TorlaTra.Utilities;

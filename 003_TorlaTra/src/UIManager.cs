@@ -5,7 +5,6 @@ using System.Windows;
 using TorlaTra.Utilities;
 using TorlaTra.Public;
 using TorlaTra.DataObjects;
-using TorlaTra.BaseDbManager;
 using TorlaTra.RenneLorWebServices;
 using System.Windows.Controls;
 

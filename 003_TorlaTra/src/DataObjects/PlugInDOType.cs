@@ -5,8 +5,6 @@ using System.Reflection;
 using System.Windows;
 using TorlaTra.Utilities;
 using System.ServiceModel;
-using TorlaTra.DbUtilities;
-using TorlaTra.Common;
 
 namespace TorlaTra.DataObjects
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using System.Management;
 using System.Reflection;
 using TorlaTra.DataObjects;
 using TorlaTra.Dialogs;

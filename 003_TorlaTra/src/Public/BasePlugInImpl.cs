@@ -5,7 +5,6 @@ using System.Data.Common;
 using System.Windows.Controls;
 using Solvofen.Shared;
 using TorlaTra.Dialogs;
-using TorlaTra.ResourceStrings;
 
 namespace TorlaTra.Public
 {
