@@ -349,7 +349,7 @@ namespace TorlaTra
             // The folder must exist before SQLite can create the repository file in it.
             if (!Directory.Exists(fi.DirectoryName))
                 Directory.CreateDirectory(fi.DirectoryName);
-            GlobalData.LocalSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, LocalDbManager:true);
+            GlobalData.LocalSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, isLocalRepository:true);
             // Only a freshly created file is keyed, and this happens before the system tables are
             // created, so they are written into the keyed database. On later starts the file
             // already carries the key.
@@ -496,7 +496,7 @@ namespace TorlaTra
                     if (String.IsNullOrEmpty(_customerDO.ComputerName))
                     {
                         _customerDO.ComputerName = Dns.GetHostName();
-                        WebServicesManager.CreateOrUpdateAccount3(_customerDO,checkEmailDup:false);
+                        WebServicesManager.CreateOrUpdateAccount3(_customerDO,dontSendInfoUpdatedEmail:false);
                     }
                     // A known customer passes without the dialog on an unchanged version, or after
                     // an upgrade once the email is verified. Otherwise control falls through to
@@ -1045,7 +1045,7 @@ namespace TorlaTra
                 connectionParams.FilePath = uncPath + "\\RenneLorRepository.db";
                 connectionParams.ConnectionString = SystemDbManager.GetConnectionString(connectionParams, false);
                 connectionParams.ConnectionStringForDisplay = SystemDbManager.GetConnectionString(connectionParams, true);
-                GlobalData.SharedSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, LocalDbManager:false);
+                GlobalData.SharedSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, isLocalRepository:false);
 
                 // A new shared file is keyed before its tables are created, as with the local
                 // repository.
@@ -1140,7 +1140,7 @@ namespace TorlaTra
             connectionParams.FilePath = filePath;
             connectionParams.ConnectionString = SystemDbManager.GetConnectionString(connectionParams);
             connectionParams.ConnectionStringForDisplay = SystemDbManager.GetConnectionString(connectionParams, true);
-            GlobalData.SharedSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, LocalDbManager:false);
+            GlobalData.SharedSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, isLocalRepository:false);
             GlobalData.SharedSysDbManager.CreateSystemTablesIfRequired();
             UserDOType userDO = new UserDOType();
             userDO.UserID = defaultRepo.UserID;

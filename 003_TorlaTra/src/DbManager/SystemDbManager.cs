@@ -1730,7 +1730,7 @@ namespace TorlaTra.DbManager
 
         internal DataTable GetMyRepositoriesAsDataTable()
         {
-            string sqlCmd = GetSelectSQL(null, null, "MyRepositories");
+            string sqlCmd = GetSelectSQL(null, null, "MyRepositories", null);
             sqlCmd += " ORDER BY TITLE";
             SQLStatementType sqlStmtType = new SQLStatementType(sqlCmd);
 

@@ -2648,7 +2648,7 @@ namespace TorlaTra.Dialogs
                 // The columns are copied into a new list for the dialog.
                 var listOffColumnDOs = new List<ListOfColumnsDOType>();
                 listOffColumnDOs.AddRange(listOfColumnDOTemp);
-                ColumnSelectorDLG columnSelectorDLG = new ColumnSelectorDLG(listOffColumnDOs);
+                ColumnSelectorDLG columnSelectorDLG = new ColumnSelectorDLG(listOffColumnDOs, new List<ListOfColumnsDOType>());
                 var response = columnSelectorDLG.ShowDialog();
                 if (response == null || !(bool)response)
                 {

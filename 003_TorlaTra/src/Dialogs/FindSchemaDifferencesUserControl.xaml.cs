@@ -181,7 +181,7 @@ namespace TorlaTra.Dialogs
 
                 // The mappings are shown read-only; cancelling the dialog aborts the run with no
                 // error.
-                var dtMappingsDlg = new CopyDatabaseOptionsDLG(isDataMappingsReadOnly: true);
+                var dtMappingsDlg = new CopyDatabaseOptionsDLG(showOnlyMapper: true);
                 dtMappingsDlg.SetDataMappings(mappings, compareDataTypes , baseOwner, compareOwner);
                 dtMappingsDlg.LogPath = Application.UserAppDataPath;
                 var result = dtMappingsDlg.ShowDialog();

@@ -18,6 +18,7 @@ namespace TorlaTra.Public
     using TorlaTra;
     using TorlaTra.DataObjects;
     using TorlaTra.Dialogs;
+    using NonUIConstants = TorlaTra.NonUIConstants;
 
     using System.Security.Cryptography;
 
