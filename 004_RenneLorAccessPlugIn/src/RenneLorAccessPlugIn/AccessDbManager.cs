@@ -1466,11 +1466,8 @@ namespace RenneLorAccessPlugIn
                     case CollectionIdEnumType.Views:
                          dt = GetViews(null, null, null);
                          break;
-                    case CollectionIdEnumType.None:
                     case CollectionIdEnumType.Users:
                     case CollectionIdEnumType.ViewColumns:
-                    case CollectionIdEnumType.TableConstraints:
-                    case CollectionIdEnumType.ProviderTypes:
                     case CollectionIdEnumType.ForeignKeys:
                     case CollectionIdEnumType.PrimaryKeys:
                     default:
@@ -2055,7 +2052,7 @@ namespace RenneLorAccessPlugIn
                 case SQLType.DELETE:
                     retVal =  "DELETE FROM " + NonUIConstants.AUTOTEXT_TABLE_NAME + " WHERE <Condition>";
                     break;
-                case SQLType.DeleteAll:
+                case SQLType.DELETE_ALL:
                     retVal = "DELETE FROM " + NonUIConstants.AUTOTEXT_TABLE_NAME;
                     break;
                 default:
