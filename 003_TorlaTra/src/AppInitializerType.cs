@@ -410,7 +410,7 @@ namespace TorlaTra
                     // The interface is matched by its simple name, case-sensitively. The first
                     // matching class wins. CreateInstance needs a public parameterless
                     // constructor.
-                    if (type.IsClass && type.GetInterface("PlugInInterface", false) != null)
+                    if (type.IsClass && !type.IsAbstract && type.GetInterface("PlugInInterface", false) != null)
                     {
                         plugInDO.Assembly = plugInAssembly;
                         plugIn = (PlugInInterface)plugInAssembly.CreateInstance(type.FullName);
@@ -434,6 +434,12 @@ namespace TorlaTra
             catch (FileLoadException)
             {
                 //ignore
+                plugInDO.IsDisabled = true;
+            }
+            catch (BadImageFormatException)
+            {
+                // a native library, not an assembly
+                plugInDO.IsDisabled = true;
             }
             catch (Exception excp)
             {
