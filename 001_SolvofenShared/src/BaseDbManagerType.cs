@@ -329,21 +329,21 @@ namespace Solvofen.Shared
                         try
                         {
                             cmdBuilder.GetInsertCommand();
-                            solvofenDataTableReturned.CanAddRows = false;
+                            solvofenDataTableReturned.CanAddRows = true;
                         }
                         catch (Exception) { }
 
                         try
                         {
                             cmdBuilder.GetUpdateCommand();
-                            solvofenDataTableReturned.CanEditRows = false;
+                            solvofenDataTableReturned.CanEditRows = true;
                         }
                         catch (Exception) { }
 
                         try
                         {
                             cmdBuilder.GetDeleteCommand();
-                            solvofenDataTableReturned.CanDeleteRows = false;
+                            solvofenDataTableReturned.CanDeleteRows = true;
                         }
                         catch (Exception) { }
                     }

@@ -123,6 +123,8 @@ namespace RenneLorBDBPlugIn
                     else
                         conn = new SQLiteConnection(this.cp.ConnectionString);
                     conn.Open();
+                    // Open does not read the file; a first read is what fails on a wrong or missing key.
+                    new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master", conn).ExecuteScalar();
                     // A success clears any message left by an earlier failed attempt. The dialog
                     // below therefore appears only when every attempt failed.
                     this.LastErrorMessage = string.Empty;
@@ -1504,7 +1506,7 @@ namespace RenneLorBDBPlugIn
         /// <returns></returns>
         public override bool IsFromClauseRequiredInDeleteStatement()
         {
-            return false;
+            return true; // SQLite accepts only DELETE FROM
         }
 
         /// <summary>

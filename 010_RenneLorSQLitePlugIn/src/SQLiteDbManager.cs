@@ -111,6 +111,8 @@ namespace RenneLorSQLitePlugIn
                     }
 
                     conn.Open();
+                    // Open does not read the file; a first read is what fails on a wrong or missing key.
+                    new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master", conn).ExecuteScalar();
                     LastErrorMessage = string.Empty;
                 }
                 catch (Exception ex)
@@ -1479,7 +1481,7 @@ namespace RenneLorSQLitePlugIn
 
         public override bool IsFromClauseRequiredInDeleteStatement()
         {
-            return false;
+            return true; // SQLite accepts only DELETE FROM
         }
 
         public override DbCommandBuilder GetCommandBuilder()
