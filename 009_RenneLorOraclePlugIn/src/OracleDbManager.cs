@@ -4,7 +4,7 @@ using System.Collections;
 using System.Data;
 using System.Data.Common;
 using System.Text;
-using Oracle.DataAccess.Client;
+using Oracle.ManagedDataAccess.Client;
 
 using Solvofen.Shared;
 using TorlaTra.Public;
@@ -753,7 +753,7 @@ namespace RenneLorOraclePlugIn
                         case CollectionIdEnumType.DataSourceInformation: dataTable = conn.GetSchema("DataSourceInformation"); break;
                         case CollectionIdEnumType.DataTypes: dataTable = conn.GetSchema("DataTypes"); break;
                         case CollectionIdEnumType.ReservedWords: dataTable = conn.GetSchema("ReservedWords"); break;
-                        case CollectionIdEnumType.Databases: dataTable = conn.GetSchema("Databases"); break;
+                        case CollectionIdEnumType.Catalogs: dataTable = conn.GetSchema("Databases"); break;
                         case CollectionIdEnumType.Schemas: dataTable = conn.GetSchema("Schemas"); break;
                         case CollectionIdEnumType.Tables: dataTable = conn.GetSchema("Tables"); break;
                         case CollectionIdEnumType.Columns: dataTable = conn.GetSchema("Columns"); break;
@@ -1450,12 +1450,12 @@ namespace RenneLorOraclePlugIn
             string sql = string.Empty;
             switch (sqlType)
             {
-                case SQLType.AddColumn:
+                case SQLType.ADD_COLUMN:
                     sql = "ALTER TABLE " + NonUIConstants.AUTOTEXT_TABLE_NAME + " ADD " + NonUIConstants.AUTOTEXT_COLUMN_NAME + " "
                           + NonUIConstants.AUTOTEXT_DATA_TYPE + " " + NonUIConstants.AUTOTEXT_NULL_OR_NOT_NULL;
                     break;
 
-                case SQLType.DropIndex: sql = "DROP INDEX " + NonUIConstants.AUTOTEXT_INDEX_NAME; break;
+                case SQLType.DROP_INDEX: sql = "DROP INDEX " + NonUIConstants.AUTOTEXT_INDEX_NAME; break;
 
                 default: sql = base.GetSQLPrototype(sqlType, catalog, schema, tableName); break;
             }
@@ -1493,7 +1493,7 @@ namespace RenneLorOraclePlugIn
 
         public override System.Data.Common.DbProviderFactory GetFactory()
         {
-            return Oracle.DataAccess.Client.OracleClientFactory.Instance;
+            return Oracle.ManagedDataAccess.Client.OracleClientFactory.Instance;
         }
     }
 }

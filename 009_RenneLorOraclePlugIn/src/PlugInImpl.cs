@@ -8,7 +8,7 @@ using TorlaTra.Dialogs;
 using TorlaTra.Public;
 using Solvofen.Shared;
 using TorlaTra;
-using Oracle.DataAccess.Client;
+using Oracle.ManagedDataAccess.Client;
 namespace RenneLorOraclePlugIn
 {
 	/// <summary>

@@ -1,4 +1,3 @@
-using Assitant;
 using TorlaTra.Public;
 
 using System.Windows.Controls;
@@ -54,7 +53,7 @@ namespace RenneLorSQLServerPlugIn
         }
         private ConnectionParamsType CreateConnectionParams()
         {
-            var cp = new ConnectionParamsType(DataSourceEnumType.MicrosoftSQLServer);
+            var cp = new ConnectionParamsType(DataSourceEnumType.MicrosoftSqlServer);
             cp.ServerName = this.txtSQLComputerName.Text;
             cp.InstanceName = this.txtSQLInstanceName.Text;
             // Any state other than checked, including null, is treated as SQL Server

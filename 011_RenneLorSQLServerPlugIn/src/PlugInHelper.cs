@@ -1,4 +1,3 @@
-using Assitant;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -7,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Forms;
 using TorlaTra.Public;
-using TorlaTra.DataModel;
 using TorlaTra.Dialogs;
 
 namespace RenneLorSQLServerPlugIn

@@ -64,7 +64,7 @@ namespace RenneLorSQLServerPlugIn
 		// =========================================================================
 		public override DataSourceEnumType GetDataSourceType()
 		{
-			return DataSourceEnumType.MSSQLServer;
+			return DataSourceEnumType.MicrosoftSqlServer;
 		}
 
 		// =========================================================================
@@ -139,7 +139,7 @@ namespace RenneLorSQLServerPlugIn
 		// =========================================================================
 		public override ConnectionParamsType DecodeConnectionString(string connectionString)
 		{
-			ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.MSSQLServer);
+			ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.MicrosoftSqlServer);
 
 			string[] strArray;
 			string[] stringSeparators = new string[] { ";" };
@@ -888,7 +888,7 @@ namespace RenneLorSQLServerPlugIn
 		// ========================================================================================
 		private string GetSchemaName()
 		{
-			var tialog = new TorlaTra.Dialogs.CreateDatabaseDLG(createSchema: true);
+			var tialog = new TorlaTra.Dialogs.CreateDatabaseDLG(getSchemaName: true);
 			bool? ret = tialog.ShowDialog();
 
 			if ((ret == null) || (ret == false))

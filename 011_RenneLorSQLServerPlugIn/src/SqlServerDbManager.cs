@@ -1227,7 +1227,7 @@ namespace RenneLorSQLServerPlugIn
                         case CollectionIdEnumType.ReservedWords:
                             dtCollection = conn.GetSchema("ReservedWords");
                             break;
-                        case CollectionIdEnumType.Databases:
+                        case CollectionIdEnumType.Catalogs:
                             dtCollection = conn.GetSchema("Databases");
                             break;
                         case CollectionIdEnumType.Schemas:
@@ -1260,10 +1260,10 @@ namespace RenneLorSQLServerPlugIn
                         case CollectionIdEnumType.ViewColumns:
                             dtCollection = conn.GetSchema("ViewColumns");
                             break;
-                        case CollectionIdEnumType.StoredProcedures:
+                        case CollectionIdEnumType.Procedures:
                             dtCollection = conn.GetSchema("Procedures");
                             break;
-                        case CollectionIdEnumType.PackageStoredProcedureParameters:
+                        case CollectionIdEnumType.ProcedureParameters:
                             dtCollection = conn.GetSchema("ProcedureParameters");
                             break;
                     }
