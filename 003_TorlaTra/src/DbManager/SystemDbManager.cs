@@ -1052,7 +1052,7 @@ namespace TorlaTra.DbManager
             return ExecuteSQL(sqlStmtType);
         }
 
-        private void AddRelationFieldsForRelation (List<DataObjects.TableRelationFieldDOType> tableRelationFieldDOs
+        internal void AddRelationFieldsForRelation (List<DataObjects.TableRelationFieldDOType> tableRelationFieldDOs
             , DbConnection connection = null, DbTransaction transaction = null)
         {
             string insertSQL = GetInsertSQL(null, null, "RelationFields");
@@ -1443,6 +1443,11 @@ namespace TorlaTra.DbManager
             ExecuteSQL(sqlStmtType);
 
             return (sqlStmtType.RecordsImpacted >= 0) ? true : false;
+        }
+
+        internal DataObjects.UserSettingsDOType[] GetUserSettings(DataObjects.SettingID settingID, string connectionGuid = null, string userID = null)
+        {
+            return GetUserSettings((int)settingID, connectionGuid, userID);
         }
 
         internal DataObjects.UserSettingsDOType[] GetUserSettings(int settingID, string connectionGuid = null, string userID = null)
@@ -3342,7 +3347,7 @@ namespace TorlaTra.DbManager
         {
             DbConnection connection = null;
 
-            if (_connectionParams.DataSourceType == DataSourceEnumType.MSSqlServer)
+            if (_connectionParams.DataSourceType == DataSourceEnumType.MicrosoftSqlServer)
                 connection = new SqlConnection(_connectionParams.ConnectionString);
             else if (_connectionParams.DataSourceType == DataSourceEnumType.SQLite)
             {
@@ -3686,7 +3691,7 @@ namespace TorlaTra.DbManager
             {
                 foreach (TableConstraintType constraint in tableDefinition.TableConstraints)
                 {
-                    if ((constraint.ConstraintType == ConstraintTypeEnum.PrimaryKey) || (constraint.ConstraintType == ConstraintTypeEnum.Unique))
+                    if ((constraint.ConstraintType == ConstraintTypeEnum.PrimaryKey) || (constraint.ConstraintType == ConstraintTypeEnum.UniqueKey))
                     {
                         PrimaryOrUniqueKeyConstraintType primaryOrUniqueKeyConstraint = (PrimaryOrUniqueKeyConstraintType)constraint;
 

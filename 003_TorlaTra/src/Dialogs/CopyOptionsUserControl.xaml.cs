@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using TorlaTra;
 using TorlaTra.DbManager;
 using TorlaTra.Public;
-using WindowsFormsClasses;
 using System.Data.Common;
 
 namespace TorlaTra.Dialogs
@@ -74,7 +73,7 @@ namespace TorlaTra.Dialogs
                 }
                 else if (this.rbDrop.IsChecked == true)
                 {
-                    return TorlaTra.DbManager.CopyModeEnum.Drop;
+                    return TorlaTra.DbManager.CopyModeEnum.DropAndRecreate;
                 }
                 else
                 {
