@@ -349,7 +349,7 @@ namespace TorlaTra
             // The folder must exist before SQLite can create the repository file in it.
             if (!Directory.Exists(fi.DirectoryName))
                 Directory.CreateDirectory(fi.DirectoryName);
-            GlobalData.LocalSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, LocalDbManager:true);
+            GlobalData.LocalSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, isLocalRepository:true);
             // Only a freshly created file is keyed, and this happens before the system tables are
             // created, so they are written into the keyed database. On later starts the file
             // already carries the key.
@@ -410,7 +410,7 @@ namespace TorlaTra
                     // The interface is matched by its simple name, case-sensitively. The first
                     // matching class wins. CreateInstance needs a public parameterless
                     // constructor.
-                    if (type.IsClass && type.GetInterface("PlugInInterface", false) != null)
+                    if (type.IsClass && !type.IsAbstract && type.GetInterface("PlugInInterface", false) != null)
                     {
                         plugInDO.Assembly = plugInAssembly;
                         plugIn = (PlugInInterface)plugInAssembly.CreateInstance(type.FullName);
@@ -434,6 +434,12 @@ namespace TorlaTra
             catch (FileLoadException)
             {
                 //ignore
+                plugInDO.IsDisabled = true;
+            }
+            catch (BadImageFormatException)
+            {
+                // a native library, not an assembly
+                plugInDO.IsDisabled = true;
             }
             catch (Exception excp)
             {
@@ -496,7 +502,7 @@ namespace TorlaTra
                     if (String.IsNullOrEmpty(_customerDO.ComputerName))
                     {
                         _customerDO.ComputerName = Dns.GetHostName();
-                        WebServicesManager.CreateOrUpdateAccount3(_customerDO,checkEmailDup:false);
+                        WebServicesManager.CreateOrUpdateAccount3(_customerDO,dontSendInfoUpdatedEmail:false);
                     }
                     // A known customer passes without the dialog on an unchanged version, or after
                     // an upgrade once the email is verified. Otherwise control falls through to
@@ -1045,7 +1051,7 @@ namespace TorlaTra
                 connectionParams.FilePath = uncPath + "\\RenneLorRepository.db";
                 connectionParams.ConnectionString = SystemDbManager.GetConnectionString(connectionParams, false);
                 connectionParams.ConnectionStringForDisplay = SystemDbManager.GetConnectionString(connectionParams, true);
-                GlobalData.SharedSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, LocalDbManager:false);
+                GlobalData.SharedSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, isLocalRepository:false);
 
                 // A new shared file is keyed before its tables are created, as with the local
                 // repository.
@@ -1140,7 +1146,7 @@ namespace TorlaTra
             connectionParams.FilePath = filePath;
             connectionParams.ConnectionString = SystemDbManager.GetConnectionString(connectionParams);
             connectionParams.ConnectionStringForDisplay = SystemDbManager.GetConnectionString(connectionParams, true);
-            GlobalData.SharedSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, LocalDbManager:false);
+            GlobalData.SharedSysDbManager = new SystemDbManager(connectionParams, SetupDbConfigForSQLite(), GlobalData.LogManager, isLocalRepository:false);
             GlobalData.SharedSysDbManager.CreateSystemTablesIfRequired();
             UserDOType userDO = new UserDOType();
             userDO.UserID = defaultRepo.UserID;
