@@ -289,7 +289,7 @@ namespace RenneLorAccessPlugIn
 
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(NonUIConstants.MICROSOFT_DATABASE_ENGINE_DOWNLOAD_URL);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(NonUIConstants.MICROSOFT_DATABASE_ENGINE_DOWNLOAD_URL) { UseShellExecute = true });
         }   
         #endregion Event Handlers
     }
