@@ -2049,9 +2049,9 @@ namespace TorlaTra.DbManager
             values[i++] = SetEmptyIfNull(listOfTablesDO.SchemaName);
             values[i++] = SetEmptyIfNull(listOfTablesDO.TableName);
             values[i++] = listOfTablesDO.TableDefinition;
+            values[i++] = listOfTablesDO.Description;
             values[i++] = listOfTablesDO.NumberOfRows;
             values[i++] = listOfTablesDO.NumberOfColumns;
-            values[i++] = listOfTablesDO.Description;
             values[i++] = listOfTablesDO.TableGuid;
 
             SQLStatementType sqlStmtType = new SQLStatementType(updateSQL, values);
@@ -2308,7 +2308,7 @@ namespace TorlaTra.DbManager
 
             string updateSQL = GetUpdateSQL(null, null, "ListOfColumns", parameters);
 
-            object[] values = new object[21];
+            object[] values = new object[19];
 
             int i = 0;
 
@@ -2329,8 +2329,6 @@ namespace TorlaTra.DbManager
             values[i++] = listOfColumnsDO.EDMType;
             values[i++] = listOfColumnsDO.IsAutoIncrement;
             values[i++] = listOfColumnsDO.IsUnique;
-            values[i++] = listOfColumnsDO.TypeName;
-            values[i++] = listOfColumnsDO.NetDataType;
             values[i++] = listOfColumnsDO.TableGuid;
             values[i++] = SetEmptyIfNull(listOfColumnsDO.ColumnName);
 
@@ -3318,17 +3316,17 @@ namespace TorlaTra.DbManager
         static string GetLicenseKeySettingIdForPlugGuid(string plugInGUID)
         {
             int settingId = -1;
-            if ("ba0310c5-6ee0-4114-ad2b-933ae12ec84b".Equals(plugInGUID))
+            if (NonUIConstants.GUID_ORACLE_PLUGIN.Equals(plugInGUID))
                 settingId = (int)TorlaTra.DataObjects.SettingID.OracleLicenseKey;
-            else if ("6c900562-d74c-476d-bbac-ea80f1cba933".Equals(plugInGUID))
+            else if (NonUIConstants.GUID_MYSQL_PLUGIN.Equals(plugInGUID))
                 settingId = (int)TorlaTra.DataObjects.SettingID.MySQLLicenseKey;
-            else if ("98ed16fb-c513-4935-ab7e-c1cedb0eb37a".Equals(plugInGUID))
-                settingId = (int)TorlaTra.DataObjects.SettingID.PostgreSQLLicenseKey;
-            else if ("e38544b5-f4fc-4b26-bce9-12359df45138".Equals(plugInGUID))
+            else if (NonUIConstants.GUID_SQLITE_PLUGIN.Equals(plugInGUID))
+                settingId = (int)TorlaTra.DataObjects.SettingID.SQLiteLicenseKey;
+            else if (NonUIConstants.GUID_DB2_PLUGIN.Equals(plugInGUID))
                 settingId = (int)TorlaTra.DataObjects.SettingID.IBMDB2LicenseKey;
-            else if ("e1256dd8-3076-452c-a496-5c7a0d125ba1".Equals(plugInGUID))
+            else if (NonUIConstants.GUID_ACCESS_PLUGIN.Equals(plugInGUID))
                 settingId = (int)TorlaTra.DataObjects.SettingID.AccessLicenseKey;
-            else if ("c15d16e7-12e1-4977-9c12-8f618df14b1e".Equals(plugInGUID))
+            else if (NonUIConstants.GUID_SQL_SERVER_PLUGIN.Equals(plugInGUID))
                 settingId = (int)TorlaTra.DataObjects.SettingID.SQLServerLicenseKey;
 
             //We need to convert the final string to string, since this combined string is used as the lookup key, and it is of type string
@@ -3557,7 +3555,7 @@ namespace TorlaTra.DbManager
 
         internal bool DeleteAllSchemaGroupMembersForSchemaGroup(string schemaGroupGuid)
         {
-            string[] parameters = new string[4] { "SchemaGroupGuid", null, null, null };
+            string[] parameters = new string[] { "SchemaGroupGuid" };
 
             string deleteSQL = GetDeleteSQL(null, null, "SchemaGroupMembers", parameters);
 
@@ -3878,6 +3876,7 @@ namespace TorlaTra.DbManager
             DataTable indexes = null;
             using (System.Data.SQLite.SQLiteConnection connection = (System.Data.SQLite.SQLiteConnection)GetConnection())
             {
+                connection.Open();
                 string[] dataTypesFieldCriteria = new string[] { null, null, tableName, null };
                 indexes = connection.GetSchema("Indexes", dataTypesFieldCriteria);
             }
@@ -3890,6 +3889,7 @@ namespace TorlaTra.DbManager
             DataTable indexColumns = null;
             using (System.Data.SQLite.SQLiteConnection connection = (System.Data.SQLite.SQLiteConnection)GetConnection())
             {
+                connection.Open();
                 string[] dataTypesFieldCriteria = new string[] { null, null, tableName, indexName };
                 indexColumns = connection.GetSchema("IndexColumns", dataTypesFieldCriteria);
             }
