@@ -1906,6 +1906,15 @@ namespace TorlaTra.DbManager
 
                     transaction = connection.BeginTransaction();
 
+                    foreach (TorlaTra.Public.ListOfTablesDOType doRec in docsToBeDeleted)
+                    {
+                        if (!DeleteListOfTables(doRec, connection, transaction))
+                        {
+                            isSaveSuccessful = false;
+                            break;
+                        }
+                    }
+
                     if (isSaveSuccessful)
                     {
                         foreach (TorlaTra.Public.ListOfTablesDOType doRec in DOsToBeAdded)
