@@ -3719,7 +3719,9 @@ namespace TorlaTra.DbManager
 
             sb.Append(_dbConfig.IdentifierPrefix + columnDefinition.ColumnName + _dbConfig.IdentifierSuffix);
 
-            sb.Append(_dbConfig.IdentifierPrefix + columnDefinition.DataTypeName + _dbConfig.IdentifierSuffix);
+            // Unquoted: SQLite keeps "[nvarchar](100)" as the type "nvarchar](100", which the provider
+            // can't map, so an empty result has Object columns that DataTable.Merge refuses.
+            sb.Append(" " + columnDefinition.DataTypeName);
 
             if (columnDefinition.MaxSize > 0) //Even varchar(max) will give max value in MaxSize
             {
