@@ -589,7 +589,7 @@ namespace RenneLorFirebirdPlugIn
                     case CollectionIdEnumType.Tables: dtResult = this.GetTables(null, null, null); break;
                     case CollectionIdEnumType.Views: dtResult = this.GetViews(null, null, null); break;
                     case CollectionIdEnumType.ViewColumns: dtResult = this.GetViewColumns(null, null, null, null); break;
-                    case CollectionIdEnumType.StoredProcedures: dtResult = this.GetStoredProcedures(null, null); break;
+                    case CollectionIdEnumType.Procedures: dtResult = this.GetStoredProcedures(null, null); break;
                     case CollectionIdEnumType.Triggers: dtResult = this.GetTriggers(null, null); break;
                     case CollectionIdEnumType.Columns: dtResult = this.GetTableColumns(null, null, null, null); break;
                     case CollectionIdEnumType.Indexes: dtResult = this.GetIndexes(null, null, null, null); break;
@@ -1127,23 +1127,23 @@ namespace RenneLorFirebirdPlugIn
 
             switch (sqlType)
             {
-                case SQLType.DeleteOneTable:
+                case SQLType.DELETE:
                     sqlPrototype = "DELETE FROM " + NonUIConstants.AUTOTEXT_TABLE_NAME + " WHERE <Condition>";
                     break;
-                case SQLType.DeleteManyRows:
+                case SQLType.TRUNCATE_TABLE:
                     sqlPrototype = "DELETE FROM " + NonUIConstants.AUTOTEXT_TABLE_NAME;
                     break;
                 
-                case SQLType.TableAddColumn:
+                case SQLType.ADD_COLUMN:
                     sqlPrototype = "ALTER TABLE " + NonUIConstants.AUTOTEXT_TABLE_NAME + " ADD " +
                         NonUIConstants.AUTOTEXT_COLUMN_NAME + " " + NonUIConstants.AUTOTEXT_DATA_TYPE + " " + NonUIConstants.AUTOTEXT_NOT_NULL;
                     break;
 
-                case SQLType.TableDropColumn:
+                case SQLType.DROP_COLUMN:
                     sqlPrototype = "ALTER TABLE " + NonUIConstants.AUTOTEXT_TABLE_NAME + " DROP " + NonUIConstants.AUTOTEXT_COLUMN_NAME;
                     break;
 
-                case SQLType.IndexDrop:
+                case SQLType.DROP_INDEX:
                     sqlPrototype = "DROP INDEX " + NonUIConstants.AUTOTEXT_INDEX_NAME;
                     break;
 

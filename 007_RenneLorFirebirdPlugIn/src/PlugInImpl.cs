@@ -9,9 +9,7 @@ using FirebirdSql.Data.FirebirdClient;
 using Solvofen.Shared;
 using TorlaTra.Public;
 using TorlaTra.Dialogs;
-using TorlaTra.Controls;
 
-using Logger;
 
 namespace RenneLorFirebirdPlugIn {
     /// <summary>

@@ -56,7 +56,7 @@ namespace RenneLorMySqlPlugIn
             Solvofen.Shared.ConnectionParamsType cp;
 
             // create the object
-            cp = new Solvofen.Shared.ConnectionParamsType(Solvofen.Shared.DataSourceEnumType.MySqlServer);
+            cp = new Solvofen.Shared.ConnectionParamsType(Solvofen.Shared.DataSourceEnumType.MySql);
 
             cp.ServerName = txtComputerName.Text;
 

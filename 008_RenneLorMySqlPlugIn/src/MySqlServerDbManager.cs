@@ -798,7 +798,7 @@ namespace RenneLorMySqlPlugIn
                     case CollectionIdEnumType.ReservedWords:
                         dataTable = conn.GetSchema("ReservedWords");
                         break;
-                    case CollectionIdEnumType.Databases:
+                    case CollectionIdEnumType.Catalogs:
                         dataTable = conn.GetSchema("Databases");
                         break;
                     case CollectionIdEnumType.Columns:
@@ -828,7 +828,7 @@ namespace RenneLorMySqlPlugIn
                     case CollectionIdEnumType.Triggers:
                         dataTable = conn.GetSchema("Triggers");
                         break;
-                    case CollectionIdEnumType.UDFs:
+                    case CollectionIdEnumType.UDF:
                         dataTable = conn.GetSchema("UDF");
                         break;
                     case CollectionIdEnumType.Users:
@@ -1584,7 +1584,7 @@ namespace RenneLorMySqlPlugIn
 
             switch (sqlType)
             {
-                case SQLType.AlterTableDropPKSql:
+                case SQLType.DROP_PRIMARY_KEY:
 
                     // MySQL drops a primary key without naming a constraint.
                     retVal = "ALTER TABLE " + NonUIConstants.AUTOTEXT_TABLE_NAME + " DROP PRIMARY KEY";

@@ -70,7 +70,7 @@ namespace RenneLorMySqlPlugIn
 
         public override DataSourceEnumType GetDataSourceType()
         {
-            return DataSourceEnumType.DbxMySql;
+            return DataSourceEnumType.MySql;
         }
 
         public override bool HasCapability(DataSourceCapability capability)
@@ -132,7 +132,7 @@ namespace RenneLorMySqlPlugIn
 
         public override ConnectionParamsType DecodeConnectionString(string connectionString)
         {
-            ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.DbxMySql);
+            ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.MySql);
             // Splitting on ";" with RemoveEmptyEntries drops the empty piece after a trailing
             // separator, so "Server=h;Port=1;" yields two pairs. A value that itself contains ";"
             // is split apart.
