@@ -45,7 +45,8 @@ namespace Solvofen.Shared
         SupportsAttachDetachDatabase,
         SupportsChangeDatabasePassword,
         SupportsRepairDatabase,
-        SupportsCompactDatabase
+        SupportsCompactDatabase,
+        CreateDatabaseUser
     }
 
 
@@ -232,7 +233,8 @@ namespace Solvofen.Shared
         ADD_UNIQUE_INDEX,
         DROP_INDEX,
         ADD_PRIMARY_KEY,
-        DROP_PRIMARY_KEY
+        DROP_PRIMARY_KEY,
+        DELETE_ALL
     }
 
 }

@@ -2,16 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using TorlaTra.Xml;
-using TorlaTra.Utility;
-using TorlaTra.UICommon;
 using TorlaTra.DataObjects;
 using TorlaTra.Public;
 using System.Windows.Controls.Primitives;
 using Microsoft.Win32;
-using BaseDbManager;
 using System.ServiceModel;
-using Logger;
-using TorlaTra.WCFUserManagementService;
 
 namespace TorlaTra.Dialogs
 {
@@ -136,6 +131,11 @@ namespace TorlaTra.Dialogs
 
         private void SetEmailConfig(Email.SendMail sm)
         {
+            // With no saved SMTP settings the message goes out unconfigured and the send reports why.
+            if (this.emailConfig == null)
+            {
+                return;
+            }
             sm.ServerName = this.emailConfig.ServerName;
             try
             {

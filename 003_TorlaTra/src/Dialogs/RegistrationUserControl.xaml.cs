@@ -138,7 +138,7 @@ namespace TorlaTra.Dialogs
                     if (GlobalData.CorpId != corpId)
                     {
                         GetCorpDetailsResponse resp = WebServicesManager.GetCorpDetails(corpId);
-                        if (StatusCodeType.Success != resp.StatusCode)
+                        if (STATUS_CODE.Success != resp.StatusCode)
                         {
                             return new ErrorType(resp.ErrorMessage, this.txtCorpId);
                         }
@@ -429,13 +429,13 @@ namespace TorlaTra.Dialogs
             // Windows user keeps separate ids.
             UserSettingsDOType userSettingsDO = new UserSettingsDOType();
             userSettingsDO.UserID = GlobalData.WindowsUserName;
-            userSettingsDO.SettingID = ((int)StaticSettingID.CustomerId).ToString();
+            userSettingsDO.SettingID = ((int)SettingID.CustomerId).ToString();
             userSettingsDO.Value = GlobalData.CustomerId.ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(userSettingsDO);
 
             userSettingsDO = new UserSettingsDOType();
             userSettingsDO.UserID = GlobalData.WindowsUserName;
-            userSettingsDO.SettingID = ((int)StaticSettingID.CorpId).ToString();
+            userSettingsDO.SettingID = ((int)SettingID.CorpId).ToString();
             userSettingsDO.Value = GlobalData.CorpId.ToString();
             GlobalData.LocalSysDbManager.SaveUserSettings(userSettingsDO);
         }
