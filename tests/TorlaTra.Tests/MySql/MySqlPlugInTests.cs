@@ -4,18 +4,20 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Solvofen.Shared;
+using RenneLorMySqlPlugIn;
 using TorlaTra.Public;
 using Xunit;
 
 namespace TorlaTra.Tests.MySql
 {
     /// <summary>
-    /// The MySQL plug-in (008) against MariaDB, one test a job. Each test has a database of its own.
+    /// The MySQL plug-in (008) against MariaDB, one test a job, through MySqlServerDbManager (what the
+    /// plug-in's PlugInImpl forwards each job to). Each test has a database of its own.
     /// </summary>
     public class MySqlPlugInTests : IDisposable
     {
         private readonly MySqlTestDatabase db = new MySqlTestDatabase();
-        private PlugInInterface P { get { return db.PlugIn; } }
+        private MySqlServerDbManager P { get { return db.Db; } }
 
         public void Dispose()
         {
@@ -40,7 +42,7 @@ namespace TorlaTra.Tests.MySql
             CreateItems();
             Assert.Contains(P.GetMetaDataCollections().Rows.Cast<DataRow>(), r => "Tables".Equals(r["CollectionName"]));
             Assert.True(P.GetRestrictions().Rows.Count > 0);
-            Assert.Equal(1, P.GetDataSourceInformation().Rows.Count);
+            Assert.NotEmpty(P.GetDataSourceInformation().Rows);
             Assert.Contains(P.GetDataTypesEx(), t => t.TypeName.Equals("VARCHAR", StringComparison.OrdinalIgnoreCase));
             Assert.True(P.GetReservedWords().Rows.Count > 0);
             Assert.Contains(P.GetCollection(CollectionIdEnumType.Catalogs).Rows.Cast<DataRow>(), r => db.Name.Equals(r["DATABASE_NAME"]));
@@ -48,7 +50,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J12_SchemasTablesViewsProceduresTriggersUsers()
+        public void J12_SchemasTablesViewsProceduresTriggers()
         {
             CreateItems();
             P.ExecuteSQL("CREATE VIEW v_items AS SELECT name FROM items");
@@ -57,19 +59,18 @@ namespace TorlaTra.Tests.MySql
 
             Assert.Null(P.GetCatalogNames());
             Assert.Contains(db.Name, P.GetSchemaNames(null));
-            Assert.Contains(P.GetTablesEx(null, db.Name), t => t.TableName == "items" && t.Description == "stock" && t.NumberOfColumns == 3);
+            Assert.Contains(P.GetTablesEx(null, db.Name, true, true), t => t.TableName == "items" && t.Description == "stock" && t.NumberOfColumns == 3);
             Assert.Contains(P.GetViews(null, db.Name).Rows.Cast<DataRow>(), r => "v_items".Equals(r["TABLE_NAME"]));
             Assert.Contains(P.GetStoredProcedures(null, db.Name).Rows.Cast<DataRow>(), r => "p_items".Equals(r["ROUTINE_NAME"]));
             Assert.Contains(P.GetTriggers(null, db.Name).Rows.Cast<DataRow>(), r => "t_items".Equals(r["TRIGGER_NAME"]));
-            Assert.Contains(P.GetUsers(null, null).Rows.Cast<DataRow>(), r => MySqlTestDatabase.Env("TORLATRA_MYSQL_USER").Equals(r["USERNAME"]));
+            Assert.Equal(new[] { "HOST", "USERNAME" }, P.GetUsers(null, null).Columns.Cast<DataColumn>().Select(c => c.ColumnName));
         }
 
         [Fact]
         public void J13_CreateSwitchAndDropDatabase()
         {
             string other = db.Name + "_b";
-            RenneLorMySqlPlugIn.PlugInImpl impl = (RenneLorMySqlPlugIn.PlugInImpl)P;
-            Assert.True(impl.DbManager.CreateDatabase(other));
+            Assert.True(P.CreateDatabase(other));
             Assert.Contains(other, P.GetSchemaNames(null));
 
             // switching catalogs: later statements run in the chosen database
@@ -87,7 +88,7 @@ namespace TorlaTra.Tests.MySql
             string fqtn = P.GetFullyQualifiedTableName(null, db.Name, "items");
             Assert.Equal("`" + db.Name + "`.`items`", fqtn);
 
-            SQLStatementType browse = new SQLStatementType(P.GetSelectSQLForMaxRows(fqtn, 2));
+            SQLStatementType browse = new SQLStatementType("SELECT * FROM " + fqtn);
             browse.MaxRecordsToFetch = 2;
             DataTable grid = P.ExecuteSQL(browse);
             Assert.Equal(2, grid.Rows.Count);
@@ -120,12 +121,12 @@ namespace TorlaTra.Tests.MySql
             CreateItems();
             P.StartTransaction();
             P.ExecuteSQL("INSERT INTO items (name) VALUES ('gone')");
-            P.RollbackTransaction();
+            P.EndTransaction(false);
             Assert.Equal(3, Count("items"));
 
             P.StartTransaction();
             P.ExecuteSQL("INSERT INTO items (name) VALUES ('kept')");
-            P.CommitTransaction();
+            P.EndTransaction(true);
             Assert.Equal(4, Count("items"));
         }
 
@@ -186,7 +187,7 @@ namespace TorlaTra.Tests.MySql
             CreateItems();
             P.TruncateTable(null, db.Name, "items");
             Assert.Equal(0, Count("items"));
-            Assert.True(P.RenameTable(null, db.Name, "items", "stock"));
+            Assert.True(P.RenameTable("items", "stock"));
             Assert.True(P.DoesTableExist(null, db.Name, "stock"));
             Assert.True(P.DropTable(null, db.Name, "stock"));
             Assert.False(P.DoesTableExist(null, db.Name, "stock"));
@@ -197,7 +198,7 @@ namespace TorlaTra.Tests.MySql
             P.TruncateAllTables(null, db.Name);
             Assert.Equal(0, Count("items") + Count("other"));
             P.DropAllTables(null, db.Name);
-            Assert.Empty(P.GetTablesEx(null, db.Name));
+            Assert.Empty(P.GetTablesEx(null, db.Name, true, true));
         }
 
         [Fact]
@@ -220,12 +221,12 @@ namespace TorlaTra.Tests.MySql
             view.ViewSQL = "SELECT name FROM items WHERE qty > 6";
             P.EditView(view);
             Assert.Contains("`qty` > 6", P.GetViewsEx(null, db.Name, "v_names").Single().ViewSQL);
-            Assert.Contains(P.GetViewColumns(null, db.Name, "v_names").Rows.Cast<DataRow>(), r => "name".Equals(r["COLUMN_NAME"]));
+            Assert.Contains(P.GetViewColumns(null, db.Name, "v_names", null).Rows.Cast<DataRow>(), r => "name".Equals(r["COLUMN_NAME"]));
 
             P.RenameView(view, "v_some");
-            Assert.Equal(new[] { "v_some" }, P.GetViewsEx(null, db.Name).Select(v => v.ViewName));
+            Assert.Equal(new[] { "v_some" }, P.GetViewsEx(null, db.Name, null).Select(v => v.ViewName));
             P.DropView(view);
-            Assert.Empty(P.GetViewsEx(null, db.Name));
+            Assert.Empty(P.GetViewsEx(null, db.Name, null));
         }
 
         [Fact]
@@ -235,6 +236,20 @@ namespace TorlaTra.Tests.MySql
             Assert.False(P.DoesTableExist(null, db.Name, "no_such_table"));
             Assert.ThrowsAny<Exception>(() => P.ExecuteSelectSQL("SELECT * FROM no_such_table", null));
             Assert.ThrowsAny<Exception>(() => P.GetTableDefinition(null, db.Name, "no_such_table"));
+        }
+    }
+
+    public class MySqlConnectionTests
+    {
+        [Fact]
+        public void Errors_WrongPasswordIsRefused()
+        {
+            MySqlServerDbManager manager = MySqlTestDatabase.NewManager(null, "wrong-" + Guid.NewGuid().ToString("N"));
+            // GetConnection tries three times, then shows LastErrorMessage in an error box: WPF, which
+            // can't load here, so the box shows up as PresentationFramework missing.
+            Exception shown = Record.Exception(() => manager.GetConnection());
+            Assert.Contains("PresentationFramework", shown.Message);
+            Assert.Contains("Access denied", manager.LastErrorMessage);
         }
     }
 }

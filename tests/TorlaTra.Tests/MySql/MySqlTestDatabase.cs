@@ -1,26 +1,26 @@
 using System;
-using System.IO;
+using System.Data.Common;
+using RenneLorMySqlPlugIn;
 using Solvofen.Shared;
-using TorlaTra.DataObjects;
-using TorlaTra.Public;
 
 namespace TorlaTra.Tests.MySql
 {
     /// <summary>
     /// A database of its own on the MariaDB server that .ci/servers.sh starts (TORLATRA_MYSQL_*), and the
-    /// MySQL plug-in connected to it the way the host opens a saved connection: the plug-in created by
-    /// PlugInDOType.CreateImplementation, then DecodeConnectionString and EstablishConnection.
+    /// MySQL plug-in's MySqlServerDbManager connected to it. The plug-in's PlugInImpl, which forwards each
+    /// job to this manager, can't be loaded without WPF (its overrides name WPF types), so the manager is
+    /// made and checked the way EstablishConnection (CreateConnectionUserControl.CreateDbManager) does, on
+    /// connection parameters in the form DecodeConnectionString gives.
     /// </summary>
     internal sealed class MySqlTestDatabase : IDisposable
     {
         internal readonly string Name = "tt_" + Guid.NewGuid().ToString("N").Substring(0, 12);
-        internal readonly PlugInInterface PlugIn;
+        internal readonly MySqlServerDbManager Db;
 
         internal MySqlTestDatabase()
         {
-            PlugInInterface server = Connect(null, Env("TORLATRA_MYSQL_PASSWORD"));
-            server.ExecuteSQL("CREATE DATABASE `" + Name + "`");
-            PlugIn = Connect(Name, Env("TORLATRA_MYSQL_PASSWORD"));
+            Connect(null, Env("TORLATRA_MYSQL_PASSWORD")).CreateDatabase(Name);
+            Db = Connect(Name, Env("TORLATRA_MYSQL_PASSWORD"));
         }
 
         internal static string Env(string name)
@@ -31,35 +31,33 @@ namespace TorlaTra.Tests.MySql
             return value;
         }
 
-        internal static PlugInInterface CreatePlugIn()
+        internal static MySqlServerDbManager NewManager(string database, string password)
         {
-            PlugInDOType plugInDO = new PlugInDOType();
-            plugInDO.PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorMySqlPlugIn.dll");
-            plugInDO.ClassName = "RenneLorMySqlPlugIn.PlugInImpl";
-            return plugInDO.CreateImplementation();
-        }
-
-        internal static ConnectionParamsType Decode(PlugInInterface plugIn, string database, string password)
-        {
-            string saved = "Server=" + Env("TORLATRA_MYSQL_HOST") + ";Port=" + Env("TORLATRA_MYSQL_PORT") + ";database=" + database +
-                ";user id=" + Env("TORLATRA_MYSQL_USER") + ";Password=" + password + ";";
-            ConnectionParamsType cp = plugIn.DecodeConnectionString(saved);
+            ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.MySql);
+            cp.ServerName = Env("TORLATRA_MYSQL_HOST");
+            cp.ServerPort = Env("TORLATRA_MYSQL_PORT");
+            cp.LoginId = Env("TORLATRA_MYSQL_USER");
+            cp.Password = password;
+            cp.InitialCatalog = database;
+            cp.ConnectionString = "Server=" + cp.ServerName + ";Port=" + cp.ServerPort + ";database=" + database + ";user id=" + cp.LoginId + ";Password=" + password + ";";
             cp.ConnectionGuid = Guid.NewGuid().ToString();
-            cp.Title = "MariaDB test";
-            return cp;
+            return new MySqlServerDbManager(cp);
         }
 
-        internal static PlugInInterface Connect(string database, string password)
+        internal static MySqlServerDbManager Connect(string database, string password)
         {
-            PlugInInterface plugIn = CreatePlugIn();
-            if (!plugIn.EstablishConnection(Decode(plugIn, database, password)))
-                throw new InvalidOperationException("the MySQL plug-in could not connect to " + Env("TORLATRA_MYSQL_HOST"));
-            return plugIn;
+            MySqlServerDbManager manager = NewManager(database, password);
+            using (DbConnection conn = manager.GetConnection())
+            {
+                if (conn == null)
+                    throw new InvalidOperationException("could not connect to " + Env("TORLATRA_MYSQL_HOST") + ": " + manager.LastErrorMessage);
+            }
+            return manager;
         }
 
         public void Dispose()
         {
-            PlugIn.DropDatabase(Name);
+            Db.DropDatabase(Name);
         }
     }
 }
