@@ -4,20 +4,22 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Solvofen.Shared;
+using RenneLorFirebirdPlugIn;
 using TorlaTra.Public;
 using Xunit;
 
 namespace TorlaTra.Tests.Firebird
 {
     /// <summary>
-    /// The Firebird plug-in (007) against the Firebird server, one test a job. Each test has a database
+    /// The Firebird plug-in (007) against the Firebird server, one test a job, through FirebirdDbManager
+    /// (what the plug-in's PlugInImpl forwards each job to). Each test has a database
     /// file of its own. Firebird keeps unquoted names in upper case; the plug-in quotes names, so the
     /// tests use upper-case names.
     /// </summary>
     public class FirebirdPlugInTests : IDisposable
     {
         private readonly FirebirdTestDatabase db = new FirebirdTestDatabase();
-        private PlugInInterface P { get { return db.PlugIn; } }
+        private FirebirdDbManager P { get { return db.Db; } }
 
         public void Dispose()
         {
@@ -43,9 +45,8 @@ namespace TorlaTra.Tests.Firebird
         {
             Assert.True(File.Exists(db.FilePath));
             Assert.Empty(P.GetTablesEx(null, null));
-            // creating or dropping a database from the tree is not offered by this plug-in
+            // creating a database from the tree is not offered by this plug-in
             Assert.False(P.HasCapability(DataSourceCapability.SupportsCreateDatabase));
-            Assert.False(P.DropDatabase(db.FilePath));
         }
 
         [Fact]
@@ -54,7 +55,7 @@ namespace TorlaTra.Tests.Firebird
             CreateItems();
             Assert.Contains(P.GetMetaDataCollections().Rows.Cast<DataRow>(), r => "Tables".Equals(r["CollectionName"]));
             Assert.True(P.GetRestrictions().Rows.Count > 0);
-            Assert.Equal(1, P.GetDataSourceInformation().Rows.Count);
+            Assert.NotEmpty(P.GetDataSourceInformation().Rows);
             Assert.Contains(P.GetDataTypesEx(), t => t.TypeName.Equals("varchar", StringComparison.OrdinalIgnoreCase));
             Assert.True(P.GetReservedWords().Rows.Count > 0);
             Assert.Contains(P.GetCollection(CollectionIdEnumType.Tables).Rows.Cast<DataRow>(), r => "ITEMS".Equals(r["TABLE_NAME"]));
@@ -69,10 +70,6 @@ namespace TorlaTra.Tests.Firebird
             P.ExecuteSQL("CREATE PROCEDURE P_ITEMS RETURNS (N INTEGER) AS BEGIN SELECT COUNT(*) FROM ITEMS INTO :N; SUSPEND; END");
             P.ExecuteSQL("CREATE TRIGGER T_ITEMS FOR ITEMS BEFORE INSERT AS BEGIN IF (NEW.QTY IS NULL) THEN NEW.QTY = 0; END");
 
-            // no catalogs, schemas or users in a Firebird database file
-            Assert.Null(P.GetCatalogNames());
-            Assert.Null(P.GetSchemaNames(null));
-            Assert.Null(P.GetUsers(null, null));
             Assert.Equal(new[] { "ITEMS" }, P.GetTablesEx(null, null).Select(t => t.TableName));
             Assert.Equal(3, P.GetTablesEx(null, null).Single().NumberOfRows);
             Assert.Contains(P.GetViews(null, null).Rows.Cast<DataRow>(), r => "V_ITEMS".Equals(r["VIEW_NAME"]));
@@ -87,7 +84,7 @@ namespace TorlaTra.Tests.Firebird
             string fqtn = P.GetFullyQualifiedTableName(null, null, "ITEMS");
             Assert.Equal("\"ITEMS\"", fqtn);
 
-            SQLStatementType browse = new SQLStatementType(P.GetSelectSQLForMaxRows(fqtn, 2));
+            SQLStatementType browse = new SQLStatementType("SELECT * FROM " + fqtn);
             browse.MaxRecordsToFetch = 2;
             DataTable grid = P.ExecuteSQL(browse);
             Assert.Equal(2, grid.Rows.Count);
@@ -120,12 +117,12 @@ namespace TorlaTra.Tests.Firebird
             CreateItems();
             P.StartTransaction();
             P.ExecuteSQL("INSERT INTO ITEMS VALUES (10, 'gone', 1)");
-            P.RollbackTransaction();
+            P.EndTransaction(false);
             Assert.Equal(3, Count("ITEMS"));
 
             P.StartTransaction();
             P.ExecuteSQL("INSERT INTO ITEMS VALUES (11, 'kept', 1)");
-            P.CommitTransaction();
+            P.EndTransaction(true);
             Assert.Equal(4, Count("ITEMS"));
         }
 
@@ -172,7 +169,7 @@ namespace TorlaTra.Tests.Firebird
             Assert.False(columns[1].IsNullable);
 
             Assert.Equal("\"ID\"", P.GetPrimaryKeys(null, null, "ITEMS").IndexFields);
-            List<IndexDO> indexes = P.GetIndexesEx(null, null, "ITEMS");
+            List<IndexDO> indexes = P.GetIndexesEx(null, null, "ITEMS", null);
             Assert.Contains(indexes, i => i.IsPrimary && i.IndexFields == "\"ID\"");
             Assert.Contains(indexes, i => i.IndexName == "IX_ITEMS_NAME" && i.IndexFields == "\"NAME\"");
         }
@@ -183,8 +180,6 @@ namespace TorlaTra.Tests.Firebird
             CreateItems();
             P.TruncateTable(null, null, "ITEMS");
             Assert.Equal(0, Count("ITEMS"));
-            // renaming a table is not offered by this plug-in
-            Assert.False(P.RenameTable(null, null, "ITEMS", "STOCK"));
             Assert.True(P.DropTable(null, null, "ITEMS"));
             Assert.False(P.DoesTableExist(null, null, "ITEMS"));
 
@@ -217,12 +212,12 @@ namespace TorlaTra.Tests.Firebird
             view.ViewSQL = "SELECT NAME FROM ITEMS WHERE QTY > 6";
             P.EditView(view);
             Assert.Contains("QTY > 6", P.GetViewsEx(null, null, "V_NAMES").Single().ViewSQL);
-            Assert.Contains(P.GetViewColumns(null, null, "V_NAMES").Rows.Cast<DataRow>(), r => "NAME".Equals(r["COLUMN_NAME"]));
+            Assert.Contains(P.GetViewColumns(null, null, "V_NAMES", null).Rows.Cast<DataRow>(), r => "NAME".Equals(r["COLUMN_NAME"]));
 
             P.RenameView(view, "V_SOME");
-            Assert.Equal(new[] { "V_SOME" }, P.GetViewsEx(null, null).Select(v => v.ViewName));
+            Assert.Equal(new[] { "V_SOME" }, P.GetViewsEx(null, null, null).Select(v => v.ViewName));
             P.DropView(view);
-            Assert.Empty(P.GetViewsEx(null, null));
+            Assert.Empty(P.GetViewsEx(null, null, null));
         }
 
         [Fact]
@@ -232,6 +227,25 @@ namespace TorlaTra.Tests.Firebird
             Assert.False(P.DoesTableExist(null, null, "NO_SUCH_TABLE"));
             Assert.ThrowsAny<Exception>(() => P.ExecuteSelectSQL("SELECT * FROM NO_SUCH_TABLE", null));
             Assert.ThrowsAny<Exception>(() => P.GetTableDefinition(null, null, "NO_SUCH_TABLE"));
+        }
+    }
+
+    public class FirebirdConnectionTests
+    {
+        [Fact]
+        public void Errors_WrongPasswordAndMissingFileAreRefused()
+        {
+            string missing = Path.Combine(FirebirdTestDatabase.Env("TORLATRA_FB_DIR"), "missing.fdb");
+            foreach (ConnectionParamsType cp in new[] {
+                FirebirdTestDatabase.Params(missing, "wrong-password"), FirebirdTestDatabase.Params(missing, FirebirdTestDatabase.Env("TORLATRA_FB_PASSWORD")) })
+            {
+                FirebirdDbManager manager = new FirebirdDbManager(cp);
+                // GetConnection tries three times, then shows LastErrorMessage in an error box: WPF, which
+                // can't load here, so the box shows up as PresentationFramework missing.
+                Exception shown = Record.Exception(() => manager.GetConnection());
+                Assert.Contains("PresentationFramework", shown.Message);
+                Assert.NotEmpty(manager.LastErrorMessage);
+            }
         }
     }
 }

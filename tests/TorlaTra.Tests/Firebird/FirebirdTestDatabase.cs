@@ -1,31 +1,34 @@
 using System;
+using System.Data.Common;
 using System.IO;
 using FirebirdSql.Data.FirebirdClient;
+using RenneLorFirebirdPlugIn;
 using Solvofen.Shared;
-using TorlaTra.DataObjects;
-using TorlaTra.Public;
 
 namespace TorlaTra.Tests.Firebird
 {
     /// <summary>
     /// A new database file of its own on the Firebird server that .ci/servers.sh starts (TORLATRA_FB_*),
     /// made the way the plug-in's connection dialog makes one (FirebirdDbManager.CreateNewDatabase), and the
-    /// Firebird plug-in connected to it the way the host opens a saved connection: the plug-in created by
-    /// PlugInDOType.CreateImplementation, then DecodeConnectionString and EstablishConnection.
+    /// plug-in's FirebirdDbManager connected to it. The plug-in's PlugInImpl, which forwards each job to this
+    /// manager, can't be loaded without WPF (its overrides name WPF types), so the manager is made and
+    /// checked the way EstablishConnection (CreateConnectionUserControl.CreateDbManager) does.
     /// </summary>
     internal sealed class FirebirdTestDatabase : IDisposable
     {
         internal readonly string FilePath = Path.Combine(Env("TORLATRA_FB_DIR"), "tt_" + Guid.NewGuid().ToString("N").Substring(0, 12) + ".fdb");
-        internal readonly PlugInInterface PlugIn;
-        private readonly ConnectionParamsType cp;
+        internal readonly FirebirdDbManager Db;
 
         internal FirebirdTestDatabase()
         {
-            PlugIn = CreatePlugIn();
-            cp = Decode(PlugIn, FilePath, Env("TORLATRA_FB_PASSWORD"));
-            RenneLorFirebirdPlugIn.FirebirdDbManager.CreateNewDatabase(cp);
-            if (!PlugIn.EstablishConnection(cp))
-                throw new InvalidOperationException("the Firebird plug-in could not connect to " + FilePath);
+            ConnectionParamsType cp = Params(FilePath, Env("TORLATRA_FB_PASSWORD"));
+            FirebirdDbManager.CreateNewDatabase(cp);
+            Db = new FirebirdDbManager(cp);
+            using (DbConnection conn = Db.GetConnection())
+            {
+                if (conn == null)
+                    throw new InvalidOperationException("could not open " + FilePath + ": " + Db.LastErrorMessage);
+            }
         }
 
         internal static string Env(string name)
@@ -36,28 +39,25 @@ namespace TorlaTra.Tests.Firebird
             return value;
         }
 
-        internal static PlugInInterface CreatePlugIn()
+        /// <summary>The parameters the plug-in's connection dialog fills in.</summary>
+        internal static ConnectionParamsType Params(string filePath, string password)
         {
-            PlugInDOType plugInDO = new PlugInDOType();
-            plugInDO.PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorFirebirdPlugIn.dll");
-            plugInDO.ClassName = "RenneLorFirebirdPlugIn.PlugInImpl";
-            return plugInDO.CreateImplementation();
-        }
-
-        internal static ConnectionParamsType Decode(PlugInInterface plugIn, string filePath, string password)
-        {
-            string saved = "data source=" + Env("TORLATRA_FB_HOST") + ";port number=3050;initial catalog=" + filePath +
-                ";user id=" + Env("TORLATRA_FB_USER") + ";password=" + password + ";character set=NONE;pooling=True";
-            ConnectionParamsType connectionParams = plugIn.DecodeConnectionString(saved);
-            connectionParams.ConnectionGuid = Guid.NewGuid().ToString();
-            connectionParams.Title = "Firebird test";
-            return connectionParams;
+            ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.Firebird);
+            cp.ServerName = Env("TORLATRA_FB_HOST");
+            cp.ServerPort = "3050";
+            cp.LoginId = Env("TORLATRA_FB_USER");
+            cp.Password = password;
+            cp.FilePath = filePath;
+            cp.ConnectionString = FirebirdDbManager.GetConnectionString(cp, false);
+            cp.ConnectionStringForDisplay = FirebirdDbManager.GetConnectionString(cp, true);
+            cp.ConnectionGuid = Guid.NewGuid().ToString();
+            return cp;
         }
 
         public void Dispose()
         {
             FbConnection.ClearAllPools();
-            FbConnection.DropDatabase(cp.ConnectionString);
+            FbConnection.DropDatabase(Db.ConnectionParams.ConnectionString);
         }
     }
 }
