@@ -17,12 +17,6 @@ namespace TorlaTra.Tests.SQLite
     [Collection("GlobalData")]
     public abstract class FileDbPlugInTests : IDisposable
     {
-        /// <summary>
-        /// PlugInImpl's signatures and CreateConnectionUserControl (EstablishConnection's connection test) name
-        /// WPF types; on Linux they load only once the test run resolves PresentationFramework and WindowsBase 10
-        /// (the latter is shadowed by Microsoft.NETCore.App's WindowsBase 4.0 facade); until then they are skipped.
-        /// </summary>
-        internal const string NeedsWpfMetadata = "needs WPF metadata assemblies resolvable on Linux (WindowsBase 10)";
 
         private readonly string assemblyName;
         private readonly string dir = Path.Combine(Path.GetTempPath(), "tt-" + Guid.NewGuid().ToString("N"));
@@ -77,7 +71,7 @@ namespace TorlaTra.Tests.SQLite
             return Convert.ToInt64(((DataTable)plugIn.ExecuteSelectSQL("SELECT COUNT(*) FROM " + table, null)).Rows[0][0]);
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void ConnectsWithOrWithoutPasswordAndRefusesWrongPasswordOrPath()
         {
             Open(null, "plain.db");
@@ -98,7 +92,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.False(connected);
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void MetadataCollectionsAreRead()  // J11
         {
             PlugInInterface plugIn = Open();
@@ -110,7 +104,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.Single(plugIn.GetCollection(CollectionIdEnumType.Tables).Rows);
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void CatalogsTablesViewsAndTriggersAreListed()  // J12, J13
         {
             PlugInInterface plugIn = Open();
@@ -134,7 +128,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.False(plugIn.RenameDatabase("main", "other"));
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void SqlRunsAndBadSqlOrMissingTableIsReported()  // J6
         {
             PlugInInterface plugIn = Open();
@@ -154,7 +148,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.True(plugIn.DoesTableExist(null, null, "T"));
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void BrowsedTableIsCappedAndItsRowsAreEditedInsertedAndDeleted()  // J22
         {
             PlugInInterface plugIn = Open("pw");
@@ -190,7 +184,7 @@ namespace TorlaTra.Tests.SQLite
             return string.Join("|", rows);
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void TransactionsCommitAndRollBack()  // J10
         {
             PlugInInterface plugIn = Open("pw");
@@ -206,7 +200,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.Equal(2, Count(plugIn));
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void SqlPrototypesAreGiven()  // J21
         {
             PlugInInterface plugIn = Open();
@@ -221,7 +215,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.Equal(3, plugIn.GetTableColumnsEx(null, null, "T").Count);
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void TableIsCreatedFromDefinitionAndEdited()  // J23
         {
             PlugInInterface plugIn = Open();
@@ -244,7 +238,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.Equal("n/a", ((DataTable)plugIn.ExecuteSelectSQL("SELECT Note FROM P", null)).Rows[0][0]);
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void ColumnsIndexesAndPrimaryKeyAreRead()  // J24
         {
             PlugInInterface plugIn = Open();
@@ -265,7 +259,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.Null(plugIn.GetTableColumnsEx(null, null, "Missing"));
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void TablesAreTruncatedRenamedAndDropped()  // J25
         {
             PlugInInterface plugIn = Open();
@@ -287,7 +281,7 @@ namespace TorlaTra.Tests.SQLite
             Assert.Null(plugIn.GetTablesEx(null, null));
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void TablesAreFoundByColumnName()  // J29
         {
             PlugInInterface plugIn = Open();
@@ -302,7 +296,7 @@ namespace TorlaTra.Tests.SQLite
             return columns.ConvertAll(c => c.TableName + "." + c.ColumnName).ToArray();
         }
 
-        [Fact(Skip = NeedsWpfMetadata)]
+        [Fact]
         public void ViewsAreCreatedEditedRenamedAndDropped()  // J37
         {
             PlugInInterface plugIn = Open();
