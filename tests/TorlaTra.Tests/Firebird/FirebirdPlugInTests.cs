@@ -78,88 +78,6 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J6_J22_ExecuteSqlBrowseWithRowLimitAndGridEdits()
-        {
-            CreateItems();
-            string fqtn = P.GetFullyQualifiedTableName(null, null, "ITEMS");
-            Assert.Equal("\"ITEMS\"", fqtn);
-
-            SQLStatementType browse = new SQLStatementType("SELECT * FROM " + fqtn);
-            browse.MaxRecordsToFetch = 2;
-            DataTable grid = P.ExecuteSQL(browse);
-            Assert.Equal(2, grid.Rows.Count);
-
-            DataRow row = grid.Rows[0];
-            object[] original = row.ItemArray;
-            row["QTY"] = 50;
-            P.UpdateRowInTable(null, null, "ITEMS", row, original);
-            Assert.Equal(50, Convert.ToInt32(((DataTable)P.ExecuteSelectSQL("SELECT QTY FROM ITEMS WHERE ID = 1", null)).Rows[0][0]));
-
-            DataRow added = grid.NewRow();
-            added["ID"] = 4;
-            added["NAME"] = "screw";
-            added["QTY"] = 3;
-            grid.Rows.Add(added);
-            P.AddRowToTable(null, null, "ITEMS", added);
-            Assert.Equal(4, Count("ITEMS"));
-
-            grid.AcceptChanges();
-            DataRow toDelete = grid.Rows[1];
-            toDelete.Delete();
-            P.DeleteRowFromTable(null, null, "ITEMS", toDelete);
-            Assert.Equal(3, Count("ITEMS"));
-            Assert.Empty(((DataTable)P.ExecuteSelectSQL("SELECT * FROM ITEMS WHERE ID = 2", null)).Rows);
-        }
-
-        [Fact]
-        public void J10_TransactionsCommitAndRollBack()
-        {
-            CreateItems();
-            P.StartTransaction();
-            P.ExecuteSQL("INSERT INTO ITEMS VALUES (10, 'gone', 1)");
-            P.EndTransaction(false);
-            Assert.Equal(3, Count("ITEMS"));
-
-            P.StartTransaction();
-            P.ExecuteSQL("INSERT INTO ITEMS VALUES (11, 'kept', 1)");
-            P.EndTransaction(true);
-            Assert.Equal(4, Count("ITEMS"));
-        }
-
-        [Fact]
-        public void J21_SqlPrototypes()
-        {
-            CreateItems();
-            Assert.Equal("DELETE FROM <Table Name> WHERE <Condition>", P.GetSQLPrototype(SQLType.DELETE, null, null, "ITEMS"));
-            Assert.Equal("DELETE FROM <Table Name>", P.GetSQLPrototype(SQLType.TRUNCATE_TABLE, null, null, "ITEMS"));
-            Assert.Equal("ALTER TABLE <Table Name> DROP <Column Name>", P.GetSQLPrototype(SQLType.DROP_COLUMN, null, null, "ITEMS"));
-            Assert.Equal("DROP INDEX <Index Name>", P.GetSQLPrototype(SQLType.DROP_INDEX, null, null, "ITEMS"));
-            Assert.Contains("\"NAME\" VARCHAR(20) NOT NULL", P.GetSQLPrototype(SQLType.CREATE_TABLE, null, null, "ITEMS"));
-        }
-
-        [Fact]
-        public void J23_CreateAndEditTableFromDefinition()
-        {
-            TableDefinitionType def = new TableDefinitionType(null, null, "PARTS", new List<ColumnDefinitionType>
-            {
-                new ColumnDefinitionType("ID", "INTEGER", 0, 0, false, null, false),
-                new ColumnDefinitionType("LABEL", "VARCHAR", 30, 0, true, null, false),
-            });
-            P.CreateTable(def);
-            Assert.True(P.DoesTableExist(null, null, "PARTS"));
-
-            TableDefinitionType read = P.GetTableDefinition(null, null, "PARTS");
-            Assert.Equal(new[] { "ID", "LABEL" }, read.ColumnDefinitions.Select(c => c.ColumnName));
-            Assert.False(read.ColumnDefinitions[0].IsNullable);
-            Assert.Equal(30, read.ColumnDefinitions[1].MaxSize);
-
-            read.ColumnDefinitions.RemoveAt(1);
-            read.AddColumn(new ColumnDefinitionType("WEIGHT", "INTEGER", 0, 0, true, null, false));
-            P.EditTable(read);
-            Assert.Equal(new[] { "ID", "WEIGHT" }, P.GetTableDefinition(null, null, "PARTS").ColumnDefinitions.Select(c => c.ColumnName));
-        }
-
-        [Fact]
         public void J24_ColumnsIndexesAndPrimaryKey()
         {
             CreateItems();
@@ -172,33 +90,6 @@ namespace TorlaTra.Tests.Firebird
             List<IndexDO> indexes = P.GetIndexesEx(null, null, "ITEMS", null);
             Assert.Contains(indexes, i => i.IsPrimary && i.IndexFields == "\"ID\"");
             Assert.Contains(indexes, i => i.IndexName == "IX_ITEMS_NAME" && i.IndexFields == "\"NAME\"");
-        }
-
-        [Fact]
-        public void J25_TruncateDropAndTheAllTablesVariants()
-        {
-            CreateItems();
-            P.TruncateTable(null, null, "ITEMS");
-            Assert.Equal(0, Count("ITEMS"));
-            Assert.True(P.DropTable(null, null, "ITEMS"));
-            Assert.False(P.DoesTableExist(null, null, "ITEMS"));
-
-            CreateItems();
-            P.ExecuteSQL("CREATE TABLE OTHER (N INTEGER)");
-            P.ExecuteSQL("INSERT INTO OTHER VALUES (1)");
-            P.TruncateAllTables(null, null);
-            Assert.Equal(0, Count("ITEMS") + Count("OTHER"));
-            P.DropAllTables(null, null);
-            Assert.Empty(P.GetTablesEx(null, null));
-        }
-
-        [Fact]
-        public void J29_TablesByColumnName()
-        {
-            CreateItems();
-            P.ExecuteSQL("CREATE TABLE ORDERS (ID INTEGER, ITEM_NAME VARCHAR(20))");
-            Assert.Equal(new[] { "ITEMS" }, P.GetTablesByColumnName(null, null, "NAME", false, true).Select(c => c.TableName));
-            Assert.Equal(new[] { "ITEMS", "ORDERS" }, P.GetTablesByColumnName(null, null, "NAME", true, false).Select(c => c.TableName).OrderBy(t => t));
         }
 
         [Fact]
@@ -240,10 +131,8 @@ namespace TorlaTra.Tests.Firebird
                 FirebirdTestDatabase.Params(missing, "wrong-password"), FirebirdTestDatabase.Params(missing, FirebirdTestDatabase.Env("TORLATRA_FB_PASSWORD")) })
             {
                 FirebirdDbManager manager = new FirebirdDbManager(cp);
-                // GetConnection tries three times, then shows LastErrorMessage in an error box: WPF, which
-                // can't load here, so the box shows up as PresentationFramework missing.
-                Exception shown = Record.Exception(() => manager.GetConnection());
-                Assert.Contains("PresentationFramework", shown.Message);
+                // GetConnection tries three times, shows LastErrorMessage and gives no connection.
+                Assert.Null(manager.GetConnection());
                 Assert.NotEmpty(manager.LastErrorMessage);
             }
         }

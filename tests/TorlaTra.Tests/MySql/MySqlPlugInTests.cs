@@ -245,10 +245,8 @@ namespace TorlaTra.Tests.MySql
         public void Errors_WrongPasswordIsRefused()
         {
             MySqlServerDbManager manager = MySqlTestDatabase.NewManager(null, "wrong-" + Guid.NewGuid().ToString("N"));
-            // GetConnection tries three times, then shows LastErrorMessage in an error box: WPF, which
-            // can't load here, so the box shows up as PresentationFramework missing.
-            Exception shown = Record.Exception(() => manager.GetConnection());
-            Assert.Contains("PresentationFramework", shown.Message);
+            // GetConnection tries three times, shows LastErrorMessage and gives no connection.
+            Assert.Null(manager.GetConnection());
             Assert.Contains("Access denied", manager.LastErrorMessage);
         }
     }
