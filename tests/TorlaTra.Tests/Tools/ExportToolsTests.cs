@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using System.Reflection;
 using Solvofen.Shared;
 using TorlaTra.DataObjects;
 using TorlaTra.DbManager;
 using TorlaTra.Public;
 using TorlaTra.Utilities;
+using TorlaTra.Xml;
 using Xunit;
 
 namespace TorlaTra.Tests.Tools
@@ -146,6 +148,43 @@ namespace TorlaTra.Tests.Tools
             batch.Rows.Clear();
             batch.Rows.Add(5, "e", 50);
             Assert.Equal(0, writer.ExecuteSQLMultiple(writer.GetFactory(), writer.GetConnectionString(), null, null, "Missing", batch));
+        }
+
+        /// <summary>
+        /// The copy log as Dms.CreateHtmlLog builds it: a column per DbCopyStatus property, a row per table,
+        /// rendered by XmlModel and written to the log file (its style sheet copy needs the WinForms start path).
+        /// </summary>
+        [Fact]
+        public void CopyLogListsEachTableStatus()
+        {
+            DbCopyStatus[] statuses = { new DbCopyStatus { TableName = "T", NumberRead = 3, NumberWritten = 2, NumberInError = 1, CreateTableSQL = "CREATE TABLE T (Id INTEGER)" },
+                new DbCopyStatus { TableName = "U", Message = "no such table" } };
+            TorlaTra.Table.Table table = new TorlaTra.Table.Table();
+            PropertyInfo[] properties = typeof(DbCopyStatus).GetProperties();
+            foreach (PropertyInfo info in properties)
+                table.AddColumn(info.Name);
+            foreach (DbCopyStatus status in statuses)
+            {
+                TorlaTra.Table.Row row = table.AddRow();
+                for (int j = 0; j < properties.Length; j++)
+                    if (properties[j].GetValue(status, null) != null)
+                        row.Cell(j).Value = properties[j].GetValue(status, null).ToString();
+            }
+            XmlModel model = new XmlModel(table);
+            string file = Path.Combine(dir, "LogOfDbCopy.html");
+            model.SaveDocumentToFile(model.GetTableAsXmlDocumnet(), file, false);
+
+            System.Xml.XmlDocument log = new System.Xml.XmlDocument();
+            log.Load(file);
+            System.Xml.XmlNodeList rows = log.SelectNodes("/html/body/table/tr");
+            Assert.Equal(3, rows.Count);
+            Assert.Equal(7, rows[0].ChildNodes.Count);
+            Assert.Equal("TableNameNumberReadNumberWrittenNumberInErrorTimeTakenCreateTableSQLMessage", rows[0].InnerText);
+            Assert.Equal("T", rows[1].ChildNodes[0].InnerText);
+            Assert.Equal("2", rows[1].ChildNodes[2].InnerText);
+            // a status with no create SQL leaves its cell empty
+            Assert.Equal("", rows[2].ChildNodes[5].InnerText);
+            Assert.Equal("no such table", rows[2].ChildNodes[6].InnerText);
         }
     }
 }
