@@ -1279,11 +1279,11 @@ namespace RenneLorMySqlPlugIn
         {
             DataTable users = null;
 
-            // used for filtering the result set: { user }
+            // The only restriction is a user name; MySQL accounts belong to the server, not to a
+            // schema, so all of them are listed.
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
-                string[] restrictions = new string[] { schema };
-                users = conn.GetSchema("Users", restrictions);
+                users = conn.GetSchema("Users");
             }
 
             return users;

@@ -1308,10 +1308,10 @@ namespace TorlaTra.Dialogs
             }
             if (initForInsertsOnly)
             {
-                // Insert mode appends a condition that is never true, so the statement returns the
-                // table's columns with no rows. This relies on maxSQL ending at a point where a
-                // WHERE clause may follow.
-                maxSQL = maxSQL + " WHERE 1 = 0";
+                // Insert mode uses a condition that is never true, so the statement returns the
+                // table's columns with no rows. It is not appended to maxSQL, which may end in a
+                // row limit (LIMIT, ROWNUM) that no WHERE clause may follow.
+                maxSQL = "SELECT * FROM " + fqtn + " WHERE 1 = 0";
             }
 
             sqlStatement = new SQLStatementType(maxSQL);

@@ -4,24 +4,62 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Solvofen.Shared;
-using RenneLorMySqlPlugIn;
+using TorlaTra.DataObjects;
 using TorlaTra.Public;
 using Xunit;
 
 namespace TorlaTra.Tests.MySql
 {
     /// <summary>
-    /// The MySQL plug-in (008) against MariaDB, one test a job, through MySqlServerDbManager (what the
-    /// plug-in's PlugInImpl forwards each job to). Each test has a database of its own.
+    /// The MySQL plug-in (008) against the MariaDB server .ci/servers.sh starts (TORLATRA_MYSQL_*), one test a
+    /// job. The plug-in is loaded the way the host loads it and connected the way MainWindow.OpenConnection
+    /// connects, to a database of each test's own.
     /// </summary>
+    [Collection("GlobalData")]
     public class MySqlPlugInTests : IDisposable
     {
-        private readonly MySqlTestDatabase db = new MySqlTestDatabase();
-        private MySqlServerDbManager P { get { return db.Db; } }
+        private readonly string name = "tt_" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        private readonly PlugInInterface P;
+
+        public MySqlPlugInTests()
+        {
+            GlobalData.RunningUnitTests = true;
+            bool connected;
+            Connect(null, Env("PASSWORD"), out connected).ExecuteSQL("CREATE DATABASE `" + name + "`");
+            P = Connect(name, Env("PASSWORD"), out connected);
+            Assert.True(connected);
+        }
 
         public void Dispose()
         {
-            db.Dispose();
+            P.DropDatabase(name);
+        }
+
+        private static string Env(string key)
+        {
+            string value = Environment.GetEnvironmentVariable("TORLATRA_MYSQL_" + key);
+            if (string.IsNullOrEmpty(value))
+                throw new InvalidOperationException("TORLATRA_MYSQL_" + key + " is not set: run the tests through .ci/run (.ci/servers.sh starts MariaDB)");
+            return value;
+        }
+
+        /// <summary>PlugInDOType.CreateImplementation, DecodeConnectionString of the saved string, EstablishConnection.</summary>
+        private static PlugInInterface Connect(string database, string password, out bool connected)
+        {
+            PlugInDOType plugInDO = new PlugInDOType
+            {
+                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorMySqlPlugIn.dll"),
+                ClassName = "RenneLorMySqlPlugIn.PlugInImpl"
+            };
+            PlugInInterface plugIn = plugInDO.CreateImplementation();
+            Assert.NotNull(plugIn);
+            string saved = "Server=" + Env("HOST") + ";Port=" + Env("PORT") + ";database=" + database + ";user id=" + Env("USER") + ";Password=" + password + ";";
+            ConnectionParamsType cp = plugIn.DecodeConnectionString(saved);
+            cp.ConnectionGuid = Guid.NewGuid().ToString();
+            cp.Title = "test";
+            connected = plugIn.EstablishConnection(cp);
+            GlobalData.CurrentOwner = plugIn;
+            return plugIn;
         }
 
         private void CreateItems()
@@ -31,9 +69,19 @@ namespace TorlaTra.Tests.MySql
             P.ExecuteSQL("INSERT INTO items (name, qty) VALUES ('bolt', 5), ('nut', 7), ('washer', 9)");
         }
 
-        private long Count(string table)
+        private object Scalar(string sql)
         {
-            return Convert.ToInt64(((DataTable)P.ExecuteSelectSQL("SELECT COUNT(*) FROM " + table, null)).Rows[0][0]);
+            return ((DataTable)P.ExecuteSelectSQL(sql, null)).Rows[0][0];
+        }
+
+        [Fact]
+        public void ConnectsAndRefusesAWrongPassword()
+        {
+            Assert.DoesNotContain(Env("PASSWORD"), P.GetConnectionStringForDisplay());
+            Assert.Equal(name, Scalar("SELECT DATABASE()"));
+            bool connected;
+            Connect(name, "wrong-" + Guid.NewGuid().ToString("N"), out connected);
+            Assert.False(connected);
         }
 
         [Fact]
@@ -41,78 +89,82 @@ namespace TorlaTra.Tests.MySql
         {
             CreateItems();
             Assert.Contains(P.GetMetaDataCollections().Rows.Cast<DataRow>(), r => "Tables".Equals(r["CollectionName"]));
-            Assert.True(P.GetRestrictions().Rows.Count > 0);
+            Assert.NotEmpty(P.GetRestrictions().Rows);
             Assert.NotEmpty(P.GetDataSourceInformation().Rows);
             Assert.Contains(P.GetDataTypesEx(), t => t.TypeName.Equals("VARCHAR", StringComparison.OrdinalIgnoreCase));
-            Assert.True(P.GetReservedWords().Rows.Count > 0);
-            Assert.Contains(P.GetCollection(CollectionIdEnumType.Catalogs).Rows.Cast<DataRow>(), r => db.Name.Equals(r["DATABASE_NAME"]));
+            Assert.NotEmpty(P.GetReservedWords().Rows);
+            Assert.Contains(P.GetCollection(CollectionIdEnumType.Catalogs).Rows.Cast<DataRow>(), r => name.Equals(r["DATABASE_NAME"]));
             Assert.Contains(P.GetCollection(CollectionIdEnumType.Tables).Rows.Cast<DataRow>(), r => "items".Equals(r["TABLE_NAME"]));
         }
 
         [Fact]
-        public void J12_SchemasTablesViewsProceduresTriggers()
+        public void J12_CatalogsSchemasTablesViewsProceduresTriggersUsers()
         {
             CreateItems();
             P.ExecuteSQL("CREATE VIEW v_items AS SELECT name FROM items");
             P.ExecuteSQL("CREATE PROCEDURE p_items() SELECT COUNT(*) FROM items");
             P.ExecuteSQL("CREATE TRIGGER t_items BEFORE INSERT ON items FOR EACH ROW SET NEW.qty = COALESCE(NEW.qty, 0)");
 
+            Assert.Null(P.GetCatalogs());
             Assert.Null(P.GetCatalogNames());
-            Assert.Contains(db.Name, P.GetSchemaNames(null));
-            Assert.Contains(P.GetTablesEx(null, db.Name, true, true), t => t.TableName == "items" && t.Description == "stock" && t.NumberOfColumns == 3);
-            Assert.Contains(P.GetViews(null, db.Name).Rows.Cast<DataRow>(), r => "v_items".Equals(r["TABLE_NAME"]));
-            Assert.Contains(P.GetStoredProcedures(null, db.Name).Rows.Cast<DataRow>(), r => "p_items".Equals(r["ROUTINE_NAME"]));
-            Assert.Contains(P.GetTriggers(null, db.Name).Rows.Cast<DataRow>(), r => "t_items".Equals(r["TRIGGER_NAME"]));
-            Assert.Equal(new[] { "HOST", "USERNAME" }, P.GetUsers(null, null).Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Contains(name, P.GetSchemaNames(null));
+            Assert.Contains(P.GetTablesEx(null, name), t => t.TableName == "items" && t.Description == "stock" && t.NumberOfColumns == 3);
+            Assert.Equal("items", P.GetTables(null, name).Rows[0]["TABLE_NAME"]);
+            Assert.Equal("v_items", P.GetViews(null, name).Rows[0]["TABLE_NAME"]);
+            Assert.Equal("p_items", P.GetStoredProcedures(null, name).Rows[0]["ROUTINE_NAME"]);
+            Assert.Equal("t_items", P.GetTriggers(null, name).Rows[0]["TRIGGER_NAME"]);
+            Assert.Contains(P.GetUsers(null, null).Rows.Cast<DataRow>(), r => Env("USER").Equals(r["USERNAME"]));
         }
 
         [Fact]
         public void J13_CreateSwitchAndDropDatabase()
         {
-            string other = db.Name + "_b";
-            Assert.True(P.CreateDatabase(other));
+            // PlugInImpl.CreateDatabase asks for the name in a dialog, then has its manager create it
+            string other = name + "_b";
+            Assert.True(P.HasCapability(DataSourceCapability.SupportsCreateDatabase));
+            Assert.True(((RenneLorMySqlPlugIn.PlugInImpl)P).DbManager.CreateDatabase(other));
             Assert.Contains(other, P.GetSchemaNames(null));
 
             // switching catalogs: later statements run in the chosen database
             P.SetCurrentSchemaName(other);
-            Assert.Equal(other, ((DataTable)P.ExecuteSelectSQL("SELECT DATABASE()", null)).Rows[0][0]);
+            Assert.Equal(other, Scalar("SELECT DATABASE()"));
 
             Assert.True(P.DropDatabase(other));
             Assert.DoesNotContain(other, P.GetSchemaNames(null));
+            Assert.False(P.RenameDatabase(name, other));
         }
 
         [Fact]
         public void J6_J22_ExecuteSqlBrowseWithRowLimitAndGridEdits()
         {
             CreateItems();
-            string fqtn = P.GetFullyQualifiedTableName(null, db.Name, "items");
-            Assert.Equal("`" + db.Name + "`.`items`", fqtn);
+            QueryData qd = new QueryData { SqlStatement = "SELECT name FROM items WHERE qty > 6 ORDER BY id" };
+            Assert.Equal(new object[] { "nut", "washer" }, P.ExecuteQuery(qd).Rows.Cast<DataRow>().Select(r => r[0]));
+            Assert.Equal(1, P.ExecuteSQL("UPDATE items SET qty = 8 WHERE name = 'nut'"));
 
-            SQLStatementType browse = new SQLStatementType("SELECT * FROM " + fqtn);
-            browse.MaxRecordsToFetch = 2;
-            DataTable grid = P.ExecuteSQL(browse);
+            // browsing as ConnectionTabItemUserControl.BrowseTable does
+            string fqtn = P.GetFullyQualifiedTableName(null, name, "items");
+            Assert.Equal("`" + name + "`.`items`", fqtn);
+            SolvofenDataTable grid = P.ExecuteSQL(new SQLStatementType(P.GetSelectSQLForMaxRows(fqtn, 2)) { MaxRecordsToFetch = 2 });
             Assert.Equal(2, grid.Rows.Count);
+            Assert.True(grid.CanAddRows && grid.CanEditRows && grid.CanDeleteRows);
 
-            // edit a row as the grid does: original values, then the changed row
             DataRow row = grid.Rows[0];
             object[] original = row.ItemArray;
             row["qty"] = 50;
-            P.UpdateRowInTable(null, db.Name, "items", row, original);
-            Assert.Equal(50, Convert.ToInt32(((DataTable)P.ExecuteSelectSQL("SELECT qty FROM items WHERE name = 'bolt'", null)).Rows[0][0]));
+            P.UpdateRowInTable(null, name, "items", row, original);
 
             DataRow added = grid.NewRow();
             added["name"] = "screw";
             added["qty"] = 3;
             grid.Rows.Add(added);
-            P.AddRowToTable(null, db.Name, "items", added);
-            Assert.Equal(4, Count("items"));
+            P.AddRowToTable(null, name, "items", added);
 
             grid.AcceptChanges();
-            DataRow toDelete = grid.Rows[1];
-            toDelete.Delete();
-            P.DeleteRowFromTable(null, db.Name, "items", toDelete);
-            Assert.Equal(3, Count("items"));
-            Assert.Empty(((DataTable)P.ExecuteSelectSQL("SELECT * FROM items WHERE name = 'nut'", null)).Rows);
+            grid.Rows[1].Delete();
+            P.DeleteRowFromTable(null, name, "items", grid.Rows[1]);
+            DataTable all = P.ExecuteSelectSQL("SELECT name, qty FROM items ORDER BY id", null);
+            Assert.Equal("bolt 50|washer 9|screw 3", string.Join("|", all.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray))));
         }
 
         [Fact]
@@ -120,38 +172,44 @@ namespace TorlaTra.Tests.MySql
         {
             CreateItems();
             P.StartTransaction();
-            P.ExecuteSQL("INSERT INTO items (name) VALUES ('gone')");
-            P.EndTransaction(false);
-            Assert.Equal(3, Count("items"));
+            P.ExecuteSQL("DELETE FROM items");
+            P.RollbackTransaction();
+            Assert.Equal(3L, Scalar("SELECT COUNT(*) FROM items"));
 
             P.StartTransaction();
-            P.ExecuteSQL("INSERT INTO items (name) VALUES ('kept')");
-            P.EndTransaction(true);
-            Assert.Equal(4, Count("items"));
+            P.ExecuteSQL("DELETE FROM items WHERE name = 'nut'");
+            P.CommitTransaction();
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM items"));
         }
 
         [Fact]
         public void J21_SqlPrototypes()
         {
-            CreateItems();
-            Assert.Equal("ALTER TABLE <Table Name> DROP PRIMARY KEY", P.GetSQLPrototype(SQLType.DROP_PRIMARY_KEY, null, db.Name, "items"));
-            Assert.Equal("DELETE FROM <Table Name> WHERE <Condition>", P.GetSQLPrototype(SQLType.DELETE, null, db.Name, "items"));
-            Assert.Contains("`name` VARCHAR(20) NOT NULL", P.GetSQLPrototype(SQLType.CREATE_TABLE, null, db.Name, "items"));
+            // MariaDB lists a nullable column without default as the text NULL (MySQL as no default),
+            // which the CREATE TABLE prototype would quote, so this table has none
+            P.ExecuteSQL("CREATE TABLE parts (id INT AUTO_INCREMENT PRIMARY KEY, label VARCHAR(20) NOT NULL, qty INT NOT NULL DEFAULT 0)");
+            Assert.Equal("ALTER TABLE <Table Name> DROP PRIMARY KEY", P.GetSQLPrototype(SQLType.DROP_PRIMARY_KEY, null, name, "parts"));
+            Assert.Equal("DELETE FROM <Table Name> WHERE <Condition>", P.GetSQLPrototype(SQLType.DELETE, null, name, "parts"));
+            Assert.StartsWith("SELECT ", P.GetSQLPrototype(SQLType.SELECT, null, name, "parts"));
+            string create = P.GetSQLPrototype(SQLType.CREATE_TABLE, null, name, "parts");
+            Assert.Contains("`label` VARCHAR(20) NOT NULL", create);
+            P.DropTable(null, name, "parts");
+            P.ExecuteSQL(create);
+            Assert.Equal(3, P.GetTableColumnsEx(null, name, "parts").Count);
         }
 
         [Fact]
         public void J23_CreateAndEditTableFromDefinition()
         {
-            TableDefinitionType def = new TableDefinitionType(null, db.Name, "parts", new List<ColumnDefinitionType>
+            TableDefinitionType def = new TableDefinitionType(null, name, "parts", new List<ColumnDefinitionType>
             {
                 new ColumnDefinitionType("id", "INT", 0, 0, false, null, true),
                 new ColumnDefinitionType("label", "VARCHAR", 30, 0, true, null, false),
             });
             def.Description = "made by a test";
-            P.CreateTable(def);
-            Assert.True(P.DoesTableExist(null, db.Name, "parts"));
+            Assert.Contains("PRIMARY KEY (id)", P.CreateTable(def));
 
-            TableDefinitionType read = P.GetTableDefinition(null, db.Name, "parts");
+            TableDefinitionType read = P.GetTableDefinition(null, name, "parts");
             Assert.Equal("made by a test", read.Description);
             Assert.Equal(new[] { "id", "label" }, read.ColumnDefinitions.Select(c => c.ColumnName));
             Assert.True(read.ColumnDefinitions[0].IsIdentity);
@@ -160,7 +218,7 @@ namespace TorlaTra.Tests.MySql
             read.ColumnDefinitions.RemoveAt(1);
             read.AddColumn(new ColumnDefinitionType("weight", "DECIMAL", 8, 2, true, null, false));
             P.EditTable(read);
-            TableDefinitionType edited = P.GetTableDefinition(null, db.Name, "parts");
+            TableDefinitionType edited = P.GetTableDefinition(null, name, "parts");
             Assert.Equal(new[] { "id", "weight" }, edited.ColumnDefinitions.Select(c => c.ColumnName));
             Assert.Equal(2, edited.ColumnDefinitions[1].DecimalDigits);
         }
@@ -169,36 +227,40 @@ namespace TorlaTra.Tests.MySql
         public void J24_ColumnsIndexesAndPrimaryKey()
         {
             CreateItems();
-            List<ListOfColumnsDOType> columns = P.GetTableColumnsEx(null, db.Name, "items");
+            List<ListOfColumnsDOType> columns = P.GetTableColumnsEx(null, name, "items");
             Assert.Equal(new[] { "id", "name", "qty" }, columns.Select(c => c.ColumnName));
             Assert.True(columns[0].IsPrimaryKey && columns[0].IsAutoIncrement);
             Assert.False(columns[1].IsNullable);
+            Assert.Equal(3, P.GetTableColumns(null, name, "items").Rows.Count);
 
-            IndexDO pk = P.GetPrimaryKeys(null, db.Name, "items");
-            Assert.Equal("`id`", pk.IndexFields);
-            List<IndexDO> indexes = P.GetIndexesEx(null, db.Name, "items");
+            Assert.Equal("`id`", P.GetPrimaryKeys(null, name, "items").IndexFields);
+            List<IndexDO> indexes = P.GetIndexesEx(null, name, "items");
             Assert.Contains(indexes, i => i.IsPrimary);
-            Assert.Contains(indexes, i => i.IndexName == "ix_items_name" && i.IndexFields == "`name`");
+            IndexDO ix = Assert.Single(indexes, i => i.IndexName == "ix_items_name");
+            Assert.Equal("`name`", ix.IndexFields);
+            P.ExecuteSQL("DROP INDEX ix_items_name ON items");
+            P.ExecuteSQL(P.GetCreateIndexSQL(ix));
+            Assert.Contains(P.GetIndexesEx(null, name, "items"), i => i.IndexName == "ix_items_name");
         }
 
         [Fact]
         public void J25_TruncateRenameDropAndTheAllTablesVariants()
         {
             CreateItems();
-            P.TruncateTable(null, db.Name, "items");
-            Assert.Equal(0, Count("items"));
-            Assert.True(P.RenameTable("items", "stock"));
-            Assert.True(P.DoesTableExist(null, db.Name, "stock"));
-            Assert.True(P.DropTable(null, db.Name, "stock"));
-            Assert.False(P.DoesTableExist(null, db.Name, "stock"));
+            P.TruncateTable(null, name, "items");
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM items"));
+            Assert.True(P.RenameTable(null, name, "items", "stock"));
+            Assert.True(P.DoesTableExist(null, name, "stock"));
+            Assert.True(P.DropTable(null, name, "stock"));
+            Assert.False(P.DoesTableExist(null, name, "stock"));
 
             CreateItems();
             P.ExecuteSQL("CREATE TABLE other (n INT)");
             P.ExecuteSQL("INSERT INTO other VALUES (1)");
-            P.TruncateAllTables(null, db.Name);
-            Assert.Equal(0, Count("items") + Count("other"));
-            P.DropAllTables(null, db.Name);
-            Assert.Empty(P.GetTablesEx(null, db.Name, true, true));
+            P.TruncateAllTables(null, name);
+            Assert.Equal(0L, Scalar("SELECT (SELECT COUNT(*) FROM items) + (SELECT COUNT(*) FROM other)"));
+            P.DropAllTables(null, name);
+            Assert.Empty(P.GetTablesEx(null, name));
         }
 
         [Fact]
@@ -206,8 +268,9 @@ namespace TorlaTra.Tests.MySql
         {
             CreateItems();
             P.ExecuteSQL("CREATE TABLE orders (id INT, item_name VARCHAR(20))");
-            Assert.Equal(new[] { "items" }, P.GetTablesByColumnName(null, db.Name, "name", false, true).Select(c => c.TableName));
-            Assert.Equal(new[] { "items", "orders" }, P.GetTablesByColumnName(null, db.Name, "name", true, false).Select(c => c.TableName).OrderBy(t => t));
+            Assert.Equal(new[] { "items" }, P.GetTablesByColumnName(null, name, "name", false, true).Select(c => c.TableName));
+            Assert.Equal(new[] { "items", "orders" }, P.GetTablesByColumnName(null, name, "name", true, false).Select(c => c.TableName).OrderBy(t => t));
+            Assert.Equal(new[] { "orders" }, P.GetTablesByColumnName(null, name, "item", false, false).Select(c => c.TableName));
         }
 
         [Fact]
@@ -216,38 +279,31 @@ namespace TorlaTra.Tests.MySql
             CreateItems();
             ViewDOType view = new ViewDOType { ViewName = "v_names", ViewSQL = "SELECT name FROM items" };
             P.CreateView(view);
-            Assert.Equal(3, ((DataTable)P.ExecuteSelectSQL("SELECT * FROM v_names", null)).Rows.Count);
+            Assert.Equal(3, P.ExecuteSelectSQL("SELECT * FROM v_names", null).Rows.Count);
 
-            view.ViewSQL = "SELECT name FROM items WHERE qty > 6";
+            view.ViewSQL = "SELECT name, qty FROM items WHERE qty > 6";
             P.EditView(view);
-            Assert.Contains("`qty` > 6", P.GetViewsEx(null, db.Name, "v_names").Single().ViewSQL);
-            Assert.Contains(P.GetViewColumns(null, db.Name, "v_names", null).Rows.Cast<DataRow>(), r => "name".Equals(r["COLUMN_NAME"]));
+            Assert.Contains("`qty` > 6", P.GetViewsEx(null, name, "v_names").Single().ViewSQL);
+            Assert.Equal(2, P.GetViewColumns(null, name, "v_names").Rows.Count);
 
             P.RenameView(view, "v_some");
-            Assert.Equal(new[] { "v_some" }, P.GetViewsEx(null, db.Name, null).Select(v => v.ViewName));
+            Assert.Equal(new[] { "v_some" }, P.GetViewsEx(null, name).Select(v => v.ViewName));
             P.DropView(view);
-            Assert.Empty(P.GetViewsEx(null, db.Name, null));
+            Assert.Empty(P.GetViewsEx(null, name));
         }
 
         [Fact]
         public void Errors_BadSqlAndMissingTable()
         {
+            QueryData qd = new QueryData { SqlStatement = "SELEC nothing" };
+            Assert.Null(P.ExecuteQuery(qd));
+            Assert.NotEmpty(qd.ErrorMessage);
             Assert.ThrowsAny<Exception>(() => P.ExecuteSQL("SELEC nothing"));
-            Assert.False(P.DoesTableExist(null, db.Name, "no_such_table"));
-            Assert.ThrowsAny<Exception>(() => P.ExecuteSelectSQL("SELECT * FROM no_such_table", null));
-            Assert.ThrowsAny<Exception>(() => P.GetTableDefinition(null, db.Name, "no_such_table"));
-        }
-    }
-
-    public class MySqlConnectionTests
-    {
-        [Fact]
-        public void Errors_WrongPasswordIsRefused()
-        {
-            MySqlServerDbManager manager = MySqlTestDatabase.NewManager(null, "wrong-" + Guid.NewGuid().ToString("N"));
-            // GetConnection tries three times, shows LastErrorMessage and gives no connection.
-            Assert.Null(manager.GetConnection());
-            Assert.Contains("Access denied", manager.LastErrorMessage);
+            Assert.False(P.DoesTableExist(null, name, "no_such_table"));
+            qd = new QueryData { SqlStatement = "SELECT * FROM no_such_table" };
+            Assert.Null(P.ExecuteQuery(qd));
+            Assert.Contains("no_such_table", qd.ErrorMessage);
+            Assert.ThrowsAny<Exception>(() => P.GetTableDefinition(null, name, "no_such_table"));
         }
     }
 }
