@@ -61,7 +61,7 @@ namespace TorlaTra.Dialogs
         private void UpdatePassword()
         { 
             // Sends the untrimmed password, not the trimmed value that validation compared.
-            GlobalData.LocalSysDbManager.UpdateRepositoryPassword(GlobalData.RepositoryUNCPath, this.txtPassword.Password);
+            GlobalData.LocalSysDbManager.UpdateRepositoryPassword(GlobalData.RepositoryGuid, this.txtPassword.Password);
         }
 
     }//Class
