@@ -221,7 +221,7 @@ namespace TorlaTra.Dialogs
             {
                 // Starting a file path opens it with its associated program. A failure here is
                 // only shown to the user; the report already exists and null is still returned.
-                Process.Start(htmlIndexFileName);
+                Process.Start(new ProcessStartInfo(htmlIndexFileName) { UseShellExecute = true });
             }
             catch (Exception ex)
             {

@@ -104,7 +104,7 @@ namespace TorlaTra.Utilities
 
             ListOfTablesDOType[] baseListOfTables =
                     baseVersionPlugInObj.GetTablesEx(
-                    baseCatalog, baseSchema, false, false, false, null);
+                    baseCatalog, baseSchema, false, false, false, null) ?? new ListOfTablesDOType[0];
 
             Application.DoEvents();
             if (stop)
@@ -125,7 +125,7 @@ namespace TorlaTra.Utilities
 
             ListOfTablesDOType[] laterListOfTables =
                        laterVersionPlugInObj.GetTablesEx(
-                        laterCatalog, laterSchema, false, false, false, null);
+                        laterCatalog, laterSchema, false, false, false, null) ?? new ListOfTablesDOType[0];
 
             Application.DoEvents();
             if (stop)

@@ -297,7 +297,7 @@ namespace TorlaTra.Utilities
 
 			// Generate list of tables
 			ListOfTablesDOType[] tables = null;
-			tables = mOwner.GetTablesEx(catalog, schema, false, false, false, null); 
+			tables = mOwner.GetTablesEx(catalog, schema, false, false, false, null) ?? new ListOfTablesDOType[0]; // plug-ins give null for no tables
 
 			// A newline ends each status line in the dialog.
 			DisplayStatus(string.Format("List of Tables Read. Found {0} tables...", tables.Length) + Environment.NewLine);
