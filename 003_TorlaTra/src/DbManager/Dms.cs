@@ -109,7 +109,7 @@ namespace TorlaTra.DbManager
 
             message = "Reading list of tables from source database...";
             progressForm.DisplayStatus(message);
-            listOfTables = source.GetTablesEx(srcCatalog, srcSchema, false, false, false, null);
+            listOfTables = source.GetTablesEx(srcCatalog, srcSchema, false, false, false, null) ?? new ListOfTablesDOType[0]; // plug-ins give null for no tables
 
             nbrOfTablesToExport = listOfTables.Length;
 
