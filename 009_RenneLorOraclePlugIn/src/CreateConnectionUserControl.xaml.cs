@@ -10,7 +10,7 @@ namespace RenneLorOraclePlugIn
 	/// <summary>
 	/// Interaction logic for CreateConnectionUserControl.xaml
 	/// </summary>
-	public partial class CreateConnectionUserControl : UserControl
+	public partial class CreateConnectionUserControl : RenneLorUserControl
 	{
 		#region Construction and initialization
 

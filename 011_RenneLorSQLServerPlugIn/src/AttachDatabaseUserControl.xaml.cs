@@ -26,9 +26,6 @@ public partial class AttachDatabaseUserControl : RenneLorUserControl
 	public override string GetInitialMessage() => "Use this form to attach an existing SQLServer database to this server";
 
 	// ============================================================================================
-	public override System.Windows.Controls.Button[] GetButtons(System.Windows.Controls.Button[] existingButtons) => existingButtons;
-
-	// ============================================================================================
 	public override ErrorType ValidateData()
 		{
 		// All three fields are required; whitespace-only text counts as empty, and the first
