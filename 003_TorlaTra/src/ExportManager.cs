@@ -458,10 +458,7 @@ namespace TorlaTra
                     break;
                 }
 
-                if (progressDLG.IsCancelled)
-                {
-                    thread.Abort();
-                }
+                // A cancel is seen by Dms itself between tables (Thread.Abort is not supported on .NET).
 
                 Thread.Sleep(250);
             }

@@ -1930,6 +1930,7 @@ namespace RenneLorSQLServerPlugIn
 
                 progressThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(this.GetProgress));
                 progressThread.SetApartmentState(System.Threading.ApartmentState.STA);
+                progressThread.IsBackground = true; // ends with the restore's request; Thread.Abort is not supported on .NET
                 progressThread.Start(sql);
 
                 StatusDLG.Instance.Hide();
@@ -1953,9 +1954,6 @@ namespace RenneLorSQLServerPlugIn
             {
                 string commandText = "ALTER DATABASE " + databaseName + " SET MULTI_USER;";
                 this.ExecuteSQL(commandText);
-
-                if (progressThread != null)
-                    progressThread.Abort();
             }
 
             return false;
