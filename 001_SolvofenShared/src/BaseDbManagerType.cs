@@ -2049,8 +2049,8 @@ namespace Solvofen.Shared
                 return;
 
             // The commit or rollback runs on the transaction cached by GetDbConnection. The fields
-            // are reset in the finally block, so the manager leaves transaction mode even when
-            // Commit or Rollback throws.
+            // are reset and the shared connection closed in the finally block, so the manager
+            // leaves transaction mode even when Commit or Rollback throws.
             try
             {
                 if (commitTransaction)
@@ -2061,6 +2061,8 @@ namespace Solvofen.Shared
             finally
             {
                 _cachedTransaction = null;
+                if (_cachedConnection != null)
+                    _cachedConnection.Close();
                 _cachedConnection = null;
                 _inTransaction = false;
             }

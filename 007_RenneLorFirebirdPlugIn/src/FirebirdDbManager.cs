@@ -56,8 +56,9 @@ namespace RenneLorFirebirdPlugIn
             // Identifiers are wrapped in double quotes. Quoted Firebird names are case-sensitive.
             this.DbConfig.IdentifierPrefix = @"""";
             this.DbConfig.IdentifierSuffix = @"""";
-            // Parameters are written as :P followed by their position, for example :P1.
-            this.DbConfig.SqlParameterMarker = ":P";
+            // Parameters are written as @P followed by their position, for example @P1, the
+            // form FirebirdClient binds by name.
+            this.DbConfig.SqlParameterMarker = "@P";
             this.DbConfig.AppendSQLParameterPosition = true;
         }
 
@@ -298,13 +299,13 @@ namespace RenneLorFirebirdPlugIn
                 // Appends "(n)" or "(p,s)" right after the type name, with no space in between. An
                 // unknown type adds nothing.
                 sqlCreateTable += GenerateColumnDataType(column, mapOfDataTypeToRow);
-                sqlCreateTable += " " + nullabilitySQL;
                 // The default is inserted as raw SQL text, not quoted, so string defaults must
-                // already carry their own quotes.
+                // already carry their own quotes. Firebird wants it before NOT NULL.
                 if (column.DefaultValue != null && column.DefaultValue.Length > 0)
                 {
                     sqlCreateTable += " DEFAULT " + column.DefaultValue;
                 }
+                sqlCreateTable += " " + nullabilitySQL;
 
                 ctr++;
             }
@@ -391,7 +392,7 @@ namespace RenneLorFirebirdPlugIn
             //Drop columns first
             foreach (string columnKey in columnsToDrop)
             {
-                listOfSQLToExecuteToEditThisTable.Add(this.GetDropColumnSql(columnKey));
+                listOfSQLToExecuteToEditThisTable.Add(this.GetDropColumnSql(((ColumnDefinitionType)existingColumnDefinitionHashTable[columnKey]).ColumnName));
             }
 
             //Then add new columns
@@ -558,7 +559,7 @@ namespace RenneLorFirebirdPlugIn
 
         public override bool IsFromClauseRequiredInDeleteStatement()
         {
-            return false;
+            return true;
         }
 
         public override DbCommandBuilder GetCommandBuilder()
@@ -1172,6 +1173,14 @@ namespace RenneLorFirebirdPlugIn
             return true;
         }
 
+        public override bool DropTable(string catalog, string schema, string tableName)
+        {
+            // An idle pooled connection that changed rows of the table keeps it in use, and
+            // Firebird then refuses to drop it, so this database's pooled connections go first.
+            FirebirdSql.Data.FirebirdClient.FbConnection.ClearPool(new FirebirdSql.Data.FirebirdClient.FbConnection(this.GetConnectionString()));
+            return base.DropTable(catalog, schema, tableName);
+        }
+
         public void TruncateAllTables(string catalog, string schema)
         {
             // Column details and row counts are skipped here, because only the names are needed.
@@ -1584,16 +1593,17 @@ namespace RenneLorFirebirdPlugIn
         private string GetAddColumnSql(ColumnDefinitionType columnDef, Dictionary<string, DataRow> mapOfDataTypeToRow)
         {
             //Get the nullability SQL
-            string nullabilitySQL = "NOT NULL";
+            // Firebird columns are nullable by default and take no NULL keyword.
+            string nullabilitySQL = " NOT NULL";
             if (columnDef.IsNullable)
             {
-                nullabilitySQL = "NULL";
+                nullabilitySQL = "";
             }
 
-            // The modifier string has no leading space, so a type without parameters yields
-            // "INTEGER NOT NULL", while a sized type yields "VARCHAR (10)NOT NULL".
+            // The default goes before NOT NULL, so a type without parameters yields "INTEGER
+            // DEFAULT 0 NOT NULL", while a sized type yields "VARCHAR (10) NOT NULL".
             string actualSQLToExecute = "ADD " + this.GetSchemaSeparatorPrefix() + columnDef.ColumnName + this.GetSchemaSeparatorSuffix() + " " + columnDef.DataTypeName + " " 
-                + GenerateColumnDataType(columnDef, mapOfDataTypeToRow) + nullabilitySQL + ((columnDef.DefaultValue != null) ? " DEFAULT " + columnDef.DefaultValue : "");
+                + GenerateColumnDataType(columnDef, mapOfDataTypeToRow) + ((columnDef.DefaultValue != null) ? " DEFAULT " + columnDef.DefaultValue : "") + nullabilitySQL;
 
             return actualSQLToExecute;
         }

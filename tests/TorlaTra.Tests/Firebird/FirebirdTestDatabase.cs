@@ -1,34 +1,31 @@
 using System;
-using System.Data.Common;
 using System.IO;
 using FirebirdSql.Data.FirebirdClient;
 using RenneLorFirebirdPlugIn;
 using Solvofen.Shared;
+using TorlaTra.DataObjects;
+using TorlaTra.Public;
+using Xunit;
 
 namespace TorlaTra.Tests.Firebird
 {
     /// <summary>
     /// A new database file of its own on the Firebird server that .ci/servers.sh starts (TORLATRA_FB_*),
-    /// made the way the plug-in's connection dialog makes one (FirebirdDbManager.CreateNewDatabase), and the
-    /// plug-in's FirebirdDbManager connected to it. The plug-in's PlugInImpl, which forwards each job to this
-    /// manager, can't be loaded without WPF (its overrides name WPF types), so the manager is made and
-    /// checked the way EstablishConnection (CreateConnectionUserControl.CreateDbManager) does.
+    /// made the way the plug-in's connection dialog makes one in create mode (FirebirdDbManager.CreateNewDatabase,
+    /// FbConnection.CreateDatabase), and the plug-in's PlugInImpl loaded the way the host loads it and connected
+    /// the way MainWindow.OpenConnection connects (DecodeConnectionString of the saved string, EstablishConnection).
     /// </summary>
     internal sealed class FirebirdTestDatabase : IDisposable
     {
         internal readonly string FilePath = Path.Combine(Env("TORLATRA_FB_DIR"), "tt_" + Guid.NewGuid().ToString("N").Substring(0, 12) + ".fdb");
-        internal readonly FirebirdDbManager Db;
+        private readonly string savedConnectionString;
 
         internal FirebirdTestDatabase()
         {
+            GlobalData.RunningUnitTests = true;
             ConnectionParamsType cp = Params(FilePath, Env("TORLATRA_FB_PASSWORD"));
             FirebirdDbManager.CreateNewDatabase(cp);
-            Db = new FirebirdDbManager(cp);
-            using (DbConnection conn = Db.GetConnection())
-            {
-                if (conn == null)
-                    throw new InvalidOperationException("could not open " + FilePath + ": " + Db.LastErrorMessage);
-            }
+            savedConnectionString = cp.ConnectionString;
         }
 
         internal static string Env(string name)
@@ -39,7 +36,7 @@ namespace TorlaTra.Tests.Firebird
             return value;
         }
 
-        /// <summary>The parameters the plug-in's connection dialog fills in.</summary>
+        /// <summary>The parameters the plug-in's connection dialog fills in (CreateConnectionParams).</summary>
         internal static ConnectionParamsType Params(string filePath, string password)
         {
             ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.Firebird);
@@ -49,15 +46,39 @@ namespace TorlaTra.Tests.Firebird
             cp.Password = password;
             cp.FilePath = filePath;
             cp.ConnectionString = FirebirdDbManager.GetConnectionString(cp, false);
-            cp.ConnectionStringForDisplay = FirebirdDbManager.GetConnectionString(cp, true);
-            cp.ConnectionGuid = Guid.NewGuid().ToString();
             return cp;
+        }
+
+        /// <summary>PlugInDOType.CreateImplementation, DecodeConnectionString of the saved string, EstablishConnection.</summary>
+        internal static PlugInInterface Connect(string savedConnectionString, out bool connected)
+        {
+            PlugInDOType plugInDO = new PlugInDOType
+            {
+                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorFirebirdPlugIn.dll"),
+                ClassName = "RenneLorFirebirdPlugIn.PlugInImpl"
+            };
+            PlugInInterface plugIn = plugInDO.CreateImplementation();
+            Assert.NotNull(plugIn);
+            ConnectionParamsType cp = plugIn.DecodeConnectionString(savedConnectionString);
+            cp.ConnectionGuid = Guid.NewGuid().ToString();
+            cp.Title = "test";
+            connected = plugIn.EstablishConnection(cp);
+            GlobalData.CurrentOwner = plugIn;
+            return plugIn;
+        }
+
+        internal PlugInInterface Connect()
+        {
+            bool connected;
+            PlugInInterface plugIn = Connect(savedConnectionString, out connected);
+            Assert.True(connected);
+            return plugIn;
         }
 
         public void Dispose()
         {
             FbConnection.ClearAllPools();
-            FbConnection.DropDatabase(Db.ConnectionParams.ConnectionString);
+            FbConnection.DropDatabase(savedConnectionString);
         }
     }
 }
