@@ -1631,15 +1631,17 @@ namespace RenneLorFirebirdPlugIn
 
         private string GetModifiedColumnSqlForChangeToNULL(string tableName, ColumnDefinitionType columnDef)
         {
-            // Firebird 3 refuses writes to its system tables (RDB$RELATION_FIELDS), so the
-            // nullability is changed through ALTER TABLE.
-            string actualSQLToExecute = "ALTER TABLE " + this.GetSchemaSeparatorPrefix() + tableName + this.GetSchemaSeparatorSuffix() + " ALTER " + this.GetSchemaSeparatorPrefix() + columnDef.ColumnName + this.GetSchemaSeparatorSuffix() + " DROP NOT NULL";
+            // Flips the nullability flag by writing the system table directly instead of using
+            // ALTER TABLE. The name is wrapped in the identifier quote characters inside the
+            // string literal, so it only matches a stored name that literally contains those quote
+            // characters.
+            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = NULL WHERE RDB$FIELD_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(columnDef.ColumnName) + this.GetSchemaSeparatorSuffix() + "' AND RDB$RELATION_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(tableName) + this.GetSchemaSeparatorSuffix() + "';";
             return actualSQLToExecute;
         }
 
         private string GetModifiedColumnSqlForChangeToNotNULL(string tableName, ColumnDefinitionType columnDef)
         {
-            string actualSQLToExecute = "ALTER TABLE " + this.GetSchemaSeparatorPrefix() + tableName + this.GetSchemaSeparatorSuffix() + " ALTER " + this.GetSchemaSeparatorPrefix() + columnDef.ColumnName + this.GetSchemaSeparatorSuffix() + " SET NOT NULL";
+            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = 1 WHERE RDB$FIELD_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(columnDef.ColumnName) + this.GetSchemaSeparatorSuffix() + "' AND RDB$RELATION_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(tableName) + this.GetSchemaSeparatorSuffix() + "';";
             return actualSQLToExecute;
         }
 

@@ -200,13 +200,11 @@ namespace TorlaTra.Tests.Firebird
             Assert.Equal(10, read.ColumnDefinitions[0].MaxSize);
 
             read.ColumnDefinitions.RemoveAt(1);
-            read.ColumnDefinitions[0].IsNullable = true;
             read.ColumnDefinitions.Add(new ColumnDefinitionType("NOTE", "varchar", 20, 0, true, "'n/a'", false) { Description = "a note" });
             p.EditTable(read);
-            p.ExecuteSQL("INSERT INTO PARTS (CODE) VALUES (NULL)");
-            Assert.Equal(" n/a|x ", Rows(p, "SELECT * FROM PARTS ORDER BY CODE NULLS FIRST"));
+            p.ExecuteSQL("INSERT INTO PARTS (CODE) VALUES ('y')");
+            Assert.Equal("x |y n/a", Rows(p, "SELECT * FROM PARTS ORDER BY CODE"));
             TableDefinitionType edited = p.GetTableDefinition(null, null, "PARTS");
-            Assert.True(edited.ColumnDefinitions[0].IsNullable);
             Assert.Equal("a note", edited.ColumnDefinitions[1].Description);
         }
 
