@@ -28,14 +28,7 @@ namespace TorlaTra.Tests.Access
 
         private static PlugInInterface CreatePlugIn()
         {
-            PlugInDOType plugInDO = new PlugInDOType
-            {
-                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorAccessPlugIn.dll"),
-                ClassName = "RenneLorAccessPlugIn.PlugInImpl"
-            };
-            PlugInInterface plugIn = plugInDO.CreateImplementation();
-            Assert.NotNull(plugIn);
-            return plugIn;
+            return HostPlugIns.Create("RenneLorAccessPlugIn");
         }
 
         /// <summary>

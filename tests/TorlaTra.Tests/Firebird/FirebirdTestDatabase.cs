@@ -52,19 +52,7 @@ namespace TorlaTra.Tests.Firebird
         /// <summary>PlugInDOType.CreateImplementation, DecodeConnectionString of the saved string, EstablishConnection.</summary>
         internal static PlugInInterface Connect(string savedConnectionString, out bool connected)
         {
-            PlugInDOType plugInDO = new PlugInDOType
-            {
-                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorFirebirdPlugIn.dll"),
-                ClassName = "RenneLorFirebirdPlugIn.PlugInImpl"
-            };
-            PlugInInterface plugIn = plugInDO.CreateImplementation();
-            Assert.NotNull(plugIn);
-            ConnectionParamsType cp = plugIn.DecodeConnectionString(savedConnectionString);
-            cp.ConnectionGuid = Guid.NewGuid().ToString();
-            cp.Title = "test";
-            connected = plugIn.EstablishConnection(cp);
-            GlobalData.CurrentOwner = plugIn;
-            return plugIn;
+            return HostPlugIns.Connect("RenneLorFirebirdPlugIn", savedConnectionString, out connected);
         }
 
         internal PlugInInterface Connect()

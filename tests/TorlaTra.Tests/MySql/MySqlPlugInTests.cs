@@ -46,20 +46,8 @@ namespace TorlaTra.Tests.MySql
         /// <summary>PlugInDOType.CreateImplementation, DecodeConnectionString of the saved string, EstablishConnection.</summary>
         private static PlugInInterface Connect(string database, string password, out bool connected)
         {
-            PlugInDOType plugInDO = new PlugInDOType
-            {
-                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorMySqlPlugIn.dll"),
-                ClassName = "RenneLorMySqlPlugIn.PlugInImpl"
-            };
-            PlugInInterface plugIn = plugInDO.CreateImplementation();
-            Assert.NotNull(plugIn);
             string saved = "Server=" + Env("HOST") + ";Port=" + Env("PORT") + ";database=" + database + ";user id=" + Env("USER") + ";Password=" + password + ";";
-            ConnectionParamsType cp = plugIn.DecodeConnectionString(saved);
-            cp.ConnectionGuid = Guid.NewGuid().ToString();
-            cp.Title = "test";
-            connected = plugIn.EstablishConnection(cp);
-            GlobalData.CurrentOwner = plugIn;
-            return plugIn;
+            return HostPlugIns.Connect("RenneLorMySqlPlugIn", saved, out connected);
         }
 
         private void CreateItems()

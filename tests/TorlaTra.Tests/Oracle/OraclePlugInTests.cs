@@ -31,14 +31,7 @@ namespace TorlaTra.Tests.Oracle
 
         private static PlugInInterface CreatePlugIn()
         {
-            PlugInDOType plugInDO = new PlugInDOType
-            {
-                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorOraclePlugIn.dll"),
-                ClassName = "RenneLorOraclePlugIn.PlugInImpl"
-            };
-            PlugInInterface plugIn = plugInDO.CreateImplementation();
-            Assert.NotNull(plugIn);
-            return plugIn;
+            return HostPlugIns.Create("RenneLorOraclePlugIn");
         }
 
         /// <summary>The plug-in holding the given manager, as EstablishConnection leaves it once the server answers.</summary>

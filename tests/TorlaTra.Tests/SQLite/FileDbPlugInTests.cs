@@ -39,20 +39,8 @@ namespace TorlaTra.Tests.SQLite
         /// <summary>PlugInDOType.CreateImplementation, DecodeConnectionString of the saved string, EstablishConnection.</summary>
         private PlugInInterface Connect(string path, string password, out bool connected)
         {
-            PlugInDOType plugInDO = new PlugInDOType
-            {
-                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, assemblyName + ".dll"),
-                ClassName = assemblyName + ".PlugInImpl"
-            };
-            PlugInInterface plugIn = plugInDO.CreateImplementation();
-            Assert.NotNull(plugIn);
             string saved = "Data Source=" + path + ";" + (password == null ? "" : "Password=" + password + ";");
-            ConnectionParamsType cp = plugIn.DecodeConnectionString(saved);
-            cp.ConnectionGuid = Guid.NewGuid().ToString();
-            cp.Title = "test";
-            connected = plugIn.EstablishConnection(cp);
-            GlobalData.CurrentOwner = plugIn;
-            return plugIn;
+            return HostPlugIns.Connect(assemblyName, saved, out connected);
         }
 
         /// <summary>A connected plug-in on a new file holding table T (Id key, Name) with three rows.</summary>

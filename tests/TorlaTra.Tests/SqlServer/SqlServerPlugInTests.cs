@@ -29,14 +29,7 @@ namespace TorlaTra.Tests.SqlServer
 
         private static PlugInInterface CreatePlugIn()
         {
-            PlugInDOType plugInDO = new PlugInDOType
-            {
-                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorSQLServerPlugIn.dll"),
-                ClassName = "RenneLorSQLServerPlugIn.PlugInImpl"
-            };
-            PlugInInterface plugIn = plugInDO.CreateImplementation();
-            Assert.NotNull(plugIn);
-            return plugIn;
+            return HostPlugIns.Create("RenneLorSQLServerPlugIn");
         }
 
         /// <summary>The plug-in with a manager on the decoded saved string, as EstablishConnection leaves it.</summary>

@@ -39,16 +39,9 @@ namespace TorlaTra.Tests.Tools
 
         private PlugInInterface Connect(string file)
         {
-            PlugInDOType plugInDO = new PlugInDOType
-            {
-                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorSQLitePlugIn.dll"),
-                ClassName = "RenneLorSQLitePlugIn.PlugInImpl"
-            };
-            PlugInInterface plugIn = plugInDO.CreateImplementation();
-            ConnectionParamsType cp = plugIn.DecodeConnectionString("Data Source=" + Path.Combine(dir, file) + ";");
-            cp.ConnectionGuid = Guid.NewGuid().ToString();
-            cp.Title = file;
-            Assert.True(plugIn.EstablishConnection(cp));
+            bool connected;
+            PlugInInterface plugIn = HostPlugIns.Connect("RenneLorSQLitePlugIn", "Data Source=" + Path.Combine(dir, file) + ";", out connected, file);
+            Assert.True(connected);
             return plugIn;
         }
 

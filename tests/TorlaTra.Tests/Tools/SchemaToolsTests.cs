@@ -43,17 +43,9 @@ namespace TorlaTra.Tests.Tools
         /// <summary>The SQLite plug-in connected the way MainWindow.OpenConnection connects, on a new file holding sql's objects.</summary>
         private PlugInInterface Open(string file, params string[] sql)
         {
-            PlugInDOType plugInDO = new PlugInDOType
-            {
-                PlugInNameAndPath = Path.Combine(AppContext.BaseDirectory, "RenneLorSQLitePlugIn.dll"),
-                ClassName = "RenneLorSQLitePlugIn.PlugInImpl"
-            };
-            PlugInInterface plugIn = plugInDO.CreateImplementation();
-            ConnectionParamsType cp = plugIn.DecodeConnectionString("Data Source=" + Path.Combine(dir, file) + ";");
-            cp.ConnectionGuid = Guid.NewGuid().ToString();
-            cp.Title = file;
-            Assert.True(plugIn.EstablishConnection(cp));
-            GlobalData.CurrentOwner = plugIn;
+            bool connected;
+            PlugInInterface plugIn = HostPlugIns.Connect("RenneLorSQLitePlugIn", "Data Source=" + Path.Combine(dir, file) + ";", out connected, file);
+            Assert.True(connected);
             foreach (string s in sql)
                 plugIn.ExecuteSQL(s);
             return plugIn;
