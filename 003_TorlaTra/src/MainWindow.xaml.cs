@@ -1983,7 +1983,7 @@ namespace TorlaTra
             {
                 StatusDLG.Instance.Hide();
                 MessageBox.Show("To Login to Discussion Boards, Use the same UserID and Password that you used during the Registration Process ", "Discussion Boards Credentials", MessageBoxButton.OK, MessageBoxImage.Information);
-                System.Diagnostics.Process.Start("http://boards.vendor.example");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://boards.vendor.example") { UseShellExecute = true });
             }
             catch(Exception Ex) {ShowMessage.ShowError(Ex.Message);}
         }
@@ -1998,7 +1998,7 @@ namespace TorlaTra
         {
             try
             {
-                System.Diagnostics.Process.Start("http://www.vendor.example/boards?cn=shfaqs");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.vendor.example/boards?cn=shfaqs") { UseShellExecute = true });
             }
             catch (Exception Ex) { ShowMessage.ShowError(Ex.Message); }
         }
@@ -2007,7 +2007,7 @@ namespace TorlaTra
         {
             try
             {
-                System.Diagnostics.Process.Start("http://www.vendor.example/help/");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.vendor.example/help/") { UseShellExecute = true });
             }
             catch (Exception Ex) { ShowMessage.ShowError(Ex.Message); }
         }
@@ -2019,15 +2019,15 @@ namespace TorlaTra
         {
             if (GlobalData.Edition == EditionType.CommunityEdition)
             {
-                System.Diagnostics.Process.Start("http://www.vendor.example/downloads/Windows/x86/CE/setup.exe");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.vendor.example/downloads/Windows/x86/CE/setup.exe") { UseShellExecute = true });
             }
             else if (GlobalData.Edition == EditionType.PersonalEdition)
             {
-                System.Diagnostics.Process.Start("http://www.vendor.example/downloads/Windows/x86/PE/setup.exe");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.vendor.example/downloads/Windows/x86/PE/setup.exe") { UseShellExecute = true });
             }
             else if (GlobalData.Edition == EditionType.TeamEdition)
             {
-                System.Diagnostics.Process.Start("http://www.vendor.example/downloads/Windows/x86/TE/setup.exe");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.vendor.example/downloads/Windows/x86/TE/setup.exe") { UseShellExecute = true });
             }
             // Closing runs Window_Closing, so window layout and open connections are saved before
             // the setup download takes over.

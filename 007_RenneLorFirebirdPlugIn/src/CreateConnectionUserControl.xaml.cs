@@ -243,7 +243,7 @@ namespace RenneLorFirebirdPlugIn {
         }
 
         private void Hyperlink_Click(object sender, RoutedEventArgs e) {
-            System.Diagnostics.Process.Start(NonUIConstants.FIREBIRD_DATABASE_CLIENT_DOWNLOAD_URL);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(NonUIConstants.FIREBIRD_DATABASE_CLIENT_DOWNLOAD_URL) { UseShellExecute = true });
         }
     }
 }

@@ -183,7 +183,7 @@ namespace RenneLorOraclePlugIn
 
 		private void Hyperlink_Click(object sender, RoutedEventArgs e)
 		{
-			System.Diagnostics.Process.Start(NonUIConstants.ORACLE_DATA_ACCESS_COMPONENTS_DOWNLOAD_URL);
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(NonUIConstants.ORACLE_DATA_ACCESS_COMPONENTS_DOWNLOAD_URL) { UseShellExecute = true });
 		}
 	}
 }
