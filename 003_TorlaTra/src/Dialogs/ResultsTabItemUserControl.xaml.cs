@@ -108,6 +108,22 @@ namespace TorlaTra.Dialogs
 
 		private void ExportGridAsExcelWorkbook_Click(object sender, RoutedEventArgs e)
 		{
+			var dlg = new System.Windows.Forms.SaveFileDialog();
+			
+			dlg.CheckPathExists = true;
+			dlg.Filter = "Excel Workbook(*.xlsx)|*.xlsx|All files(*.*)|*.*";
+
+			if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+				return;
+
+			try
+			{
+				GridUtil.ExportGridAsExcelWorkbook(GetResultsGrid(), dlg.FileName);
+			}
+			catch (Exception ex)
+			{
+				ShowMessage.ShowError(ex.Message);
+			}
 		}
 
 		private void ExportGridAsRTF_Click(object sender, RoutedEventArgs e)

@@ -33,6 +33,35 @@ namespace TorlaTra.Utilities
         }
 
         /// <summary>
+        /// Exports the passed instance of datagrid object as an Excel workbook: one worksheet with a
+        /// header row of its visible columns, then one row per grid row, read as PdfCreator reads them.
+        /// </summary>
+        internal static void ExportGridAsExcelWorkbook(DataGrid grid, string fileName)
+        {
+            using (var workbook = new ClosedXML.Excel.XLWorkbook())
+            {
+                var worksheet = workbook.Worksheets.Add("Results");
+                int columnNumber = 0;
+                foreach (DataGridColumn col in grid.Columns)
+                {
+                    if (col.Visibility != Visibility.Visible)
+                        continue;
+                    string header = col.Header.ToString();
+                    worksheet.Cell(1, ++columnNumber).Value = header;
+                    int rowNumber = 1;
+                    foreach (object item in grid.Items)
+                    {
+                        object value = item is System.Data.DataRowView rowView
+                            ? rowView.Row[header]
+                            : item.GetType().GetProperty(header)?.GetValue(item, null);
+                        worksheet.Cell(++rowNumber, columnNumber).Value = System.Convert.ToString(value);
+                    }
+                }
+                workbook.SaveAs(fileName);
+            }
+        }
+
+        /// <summary>
         /// Exports the passed instance of datagrid object as an html file
         /// </summary>
         /// <param name="grid"></param>
