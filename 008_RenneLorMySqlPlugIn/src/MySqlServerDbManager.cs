@@ -252,7 +252,7 @@ namespace RenneLorMySqlPlugIn
 
                 if (Utils.Field(row, "COLUMN_DEFAULT") != null)
                 {
-                    columnDef.DefaultValue = Convert.ToString(Utils.Field(row, "COLUMN_DEFAULT"));
+                    columnDef.DefaultValue = ReadColumnDefault(Convert.ToString(Utils.Field(row, "COLUMN_DEFAULT")));
                 }
 
                 object value = Utils.Field(row, "IS_NULLABLE");
@@ -475,6 +475,19 @@ namespace RenneLorMySqlPlugIn
         private static string EscapeSqlLiteral(string value)
         {
             return value == null ? null : MySqlHelper.EscapeString(value);
+        }
+
+        /// <summary>
+        /// MariaDB (10.2.7 and later) reports no default as the text NULL and a string default in
+        /// single quotes, where MySQL gives null and the bare string; both are read as MySQL's.
+        /// </summary>
+        private static string ReadColumnDefault(string value)
+        {
+            if (value == "NULL")
+                return null;
+            if (value.Length > 1 && value.StartsWith("'") && value.EndsWith("'"))
+                return value.Substring(1, value.Length - 2).Replace("''", "'");
+            return value;
         }
 
         public override string GenerateCreateTableSQL(TableDefinitionType tableDef)
@@ -1509,7 +1522,7 @@ namespace RenneLorMySqlPlugIn
 
                 if (Utils.Field(row, "COLUMN_DEFAULT") != null)
                 {
-                    colDef.DefaultValue = Convert.ToString(Utils.Field(row, "COLUMN_DEFAULT"));
+                    colDef.DefaultValue = ReadColumnDefault(Convert.ToString(Utils.Field(row, "COLUMN_DEFAULT")));
                 }
 
                 colDef.Description = Convert.ToString(Utils.Field(row, "COLUMN_COMMENT"));

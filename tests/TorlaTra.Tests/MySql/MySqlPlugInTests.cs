@@ -173,8 +173,6 @@ namespace TorlaTra.Tests.MySql
         [Fact]
         public void J21_SqlPrototypes()
         {
-            // MariaDB lists a nullable column without default as the text NULL (MySQL as no default),
-            // which the CREATE TABLE prototype would quote, so this table has none
             P.ExecuteSQL("CREATE TABLE parts (id INT AUTO_INCREMENT PRIMARY KEY, label VARCHAR(20) NOT NULL, qty INT NOT NULL DEFAULT 0)");
             Assert.Equal("ALTER TABLE <Table Name> DROP PRIMARY KEY", P.GetSQLPrototype(SQLType.DROP_PRIMARY_KEY, null, name, "parts"));
             Assert.Equal("DELETE FROM <Table Name> WHERE <Condition>", P.GetSQLPrototype(SQLType.DELETE, null, name, "parts"));
@@ -209,6 +207,19 @@ namespace TorlaTra.Tests.MySql
             TableDefinitionType edited = P.GetTableDefinition(null, name, "parts");
             Assert.Equal(new[] { "id", "weight" }, edited.ColumnDefinitions.Select(c => c.ColumnName));
             Assert.Equal(2, edited.ColumnDefinitions[1].DecimalDigits);
+        }
+
+        [Fact]
+        public void J23_J26_ReadBackDefinitionCreatesTheTableAgain()
+        {
+            // the read-back definition CreateOrEditTableDLG and the export's Dms.CreateTableInTargetDb create again
+            P.ExecuteSQL("CREATE TABLE book (id INT PRIMARY KEY, pages INT NULL, cover VARCHAR(10) NOT NULL DEFAULT 'x')");
+            TableDefinitionType def = P.GetTableDefinition(null, name, "book");
+            def.TableName = "book_copy";
+            P.CreateTable(def);
+            TableDefinitionType copy = P.GetTableDefinition(null, name, "book_copy");
+            Assert.Null(copy.ColumnDefinitions[1].DefaultValue);
+            Assert.Equal("x", copy.ColumnDefinitions[2].DefaultValue);
         }
 
         [Fact]
