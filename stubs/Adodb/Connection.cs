@@ -1,6 +1,6 @@
 // Stands in for the rest of ADODB (Microsoft ActiveX Data Objects, a COM type library that no registry
-// serves): the Connection class and the base interfaces of _Connection (in _Connection.cs beside it), with
-// only the members AccessDbManager calls.
+// serves): the Connection class and the base interfaces of _Connection (in 004's src/ADODB/_Connection.cs),
+// with only the members AccessDbManager calls.
 using System;
 
 namespace ADODB

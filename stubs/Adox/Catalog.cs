@@ -1,6 +1,6 @@
 // Stands in for the rest of ADOX (Microsoft ADO Ext. for DDL and Security, a COM type library that no
 // registry serves and that no machine without the Access engine can create): Catalog, Table, Column and
-// _Collection, with only the members AccessDbManager calls. ADOX.cs beside it holds the collections.
+// _Collection, with only the members AccessDbManager calls. 004's src/ADOX/ADOX.cs holds the collections.
 using System;
 using System.Runtime.InteropServices;
 
