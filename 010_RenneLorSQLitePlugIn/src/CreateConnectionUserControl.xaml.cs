@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using TorlaTra.Public;
@@ -26,14 +25,14 @@ namespace RenneLorSQLitePlugIn
         #region Event Handlers
 
         /// <summary>
-        /// Seeds the dialog with the typed path. A new database file may be named only when
-        /// "Create a new database file" is checked. Cancel leaves the text unchanged.
+        /// Seeds the dialog with the typed path. CheckFileExists is false so the user can name a
+        /// file that does not exist yet. Cancel leaves the text unchanged.
         /// </summary>
         private void btnBrowse_Click (object sender, RoutedEventArgs e)
         {
             OpenFileDialog dlg = new OpenFileDialog ();
             dlg.FileName = txtPathName.Text;
-            dlg.CheckFileExists = (chkCreateNew.IsChecked != true);
+            dlg.CheckFileExists = false;
             dlg.Filter = "SQLite databases(*.db;*.db3;*.sqlite)|*.db;*.db3;*.sqlite|All files(*.*)|*.*";
 
             System.Windows.Forms.DialogResult dresult = dlg.ShowDialog ();
@@ -47,8 +46,7 @@ namespace RenneLorSQLitePlugIn
 
         /// <summary>
         /// Returns the tested manager, or null with error set. Opening a file that does not exist
-        /// creates it, so the file must exist unless a new one is asked for, and must not exist
-        /// if it is. The password, when given, becomes the new file's key.
+        /// creates it; the password, when given, becomes the new file's key.
         /// </summary>
         internal SQLiteDbManager
             Validate
@@ -64,18 +62,6 @@ namespace RenneLorSQLitePlugIn
             if (String.IsNullOrEmpty (txtPathName.Text.Trim ()))
             {
                 error = new ErrorType (UIConstants.MSG_001, txtPathName);
-                return null;
-            }
-
-            bool fileExists = File.Exists (txtPathName.Text.Trim ());
-            if (chkCreateNew.IsChecked == true && fileExists)
-            {
-                error = new ErrorType (UIConstants.MSG_003, txtPathName);
-                return null;
-            }
-            if (chkCreateNew.IsChecked != true && !fileExists)
-            {
-                error = new ErrorType (UIConstants.MSG_002, txtPathName);
                 return null;
             }
 

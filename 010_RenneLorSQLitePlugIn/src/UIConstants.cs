@@ -11,10 +11,6 @@ namespace RenneLorSQLitePlugIn
 
         internal const String
             MSG_001 = "Database file name must be entered";
-        internal const String
-            MSG_002 = "Database file does not exist";
-        internal const String
-            MSG_003 = "Database file already exists";
         #endregion
     }
 }
