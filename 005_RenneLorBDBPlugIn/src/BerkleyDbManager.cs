@@ -124,7 +124,8 @@ namespace RenneLorBDBPlugIn
                         conn = new SQLiteConnection(this.cp.ConnectionString);
                     conn.Open();
                     // Open does not read the file; a first read is what fails on a wrong or missing key.
-                    new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master", conn).ExecuteScalar();
+                    using (SQLiteCommand cmd = new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master", conn))
+                        try { cmd.ExecuteScalar(); } catch { conn.Close(); throw; }
                     // A success clears any message left by an earlier failed attempt. The dialog
                     // below therefore appears only when every attempt failed.
                     this.LastErrorMessage = string.Empty;

@@ -112,7 +112,8 @@ namespace RenneLorSQLitePlugIn
 
                     conn.Open();
                     // Open does not read the file; a first read is what fails on a wrong or missing key.
-                    new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master", conn).ExecuteScalar();
+                    using (SQLiteCommand cmd = new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master", conn))
+                        try { cmd.ExecuteScalar(); } catch { conn.Close(); throw; }
                     LastErrorMessage = string.Empty;
                 }
                 catch (Exception ex)
