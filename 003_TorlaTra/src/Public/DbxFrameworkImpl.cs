@@ -123,52 +123,15 @@ namespace TorlaTra.Public
             try
             {
                 Utils.DoEvents();
-                DataTable dtCompared = currentOwner.ExecuteSelectSQL(currentOwner.GetSelectSQL(currentTable.Catalog, currentTable.Schema, currentTable.TableName, null), null);
-                DataTable dtBase = baseOwner.ExecuteSelectSQL(baseOwner.GetSelectSQL(baseTable.Catalog, baseTable.Schema, baseTable.TableName, null), null);
-
-                List<string> keyColumns = new List<string>();
-                IndexDO primaryKey = baseOwner.GetPrimaryKeys(baseTable.Catalog, baseTable.Schema, baseTable.TableName);
-                if (primaryKey != null)
-                    foreach (IndexField field in primaryKey.GetIndexFields())
-                        keyColumns.Add(field.ColumnName);
-                if (keyColumns.Count == 0)
-                    foreach (DataColumn column in dtBase.Columns)
-                        keyColumns.Add(column.ColumnName);
-
-                Dictionary<string, DataRow> baseRows = new Dictionary<string, DataRow>();
-                foreach (DataRow row in dtBase.Rows)
-                    baseRows[RowKey(row, keyColumns)] = row;
-
-                DataTable dtNewRows = dtCompared.Clone();
-                DataTable dtModifiedRows = dtCompared.Clone();
-                DataTable dtDeletedRows = dtBase.Clone();
-                progressForm.TotalNumberOfRecsToProcess = dtCompared.Rows.Count;
-                int processed = 0;
-                foreach (DataRow row in dtCompared.Rows)
+                DataTable dtNewRows, dtModifiedRows, dtDeletedRows;
+                CompareDataInTables(currentOwner, currentTable, baseOwner, baseTable, (total, processed, added, modified) =>
                 {
-                    DataRow baseRow;
-                    string key = RowKey(row, keyColumns);
-                    if (!baseRows.TryGetValue(key, out baseRow))
-                    {
-                        dtNewRows.ImportRow(row);
-                    }
-                    else
-                    {
-                        baseRows.Remove(key);
-                        if (RowsDiffer(row, baseRow))
-                        {
-                            // The compared row first, then the base row (see HTMLGenerator.EmitModifiedRows)
-                            dtModifiedRows.ImportRow(row);
-                            dtModifiedRows.ImportRow(baseRow);
-                        }
-                    }
-                    progressForm.TotalNumberOfRecsProcessed = ++processed;
-                    progressForm.NumberAdded = dtNewRows.Rows.Count;
-                    progressForm.NumberModified = dtModifiedRows.Rows.Count / 2;
+                    progressForm.TotalNumberOfRecsToProcess = total;
+                    progressForm.TotalNumberOfRecsProcessed = processed;
+                    progressForm.NumberAdded = added;
+                    progressForm.NumberModified = modified;
                     Utils.DoEvents();
-                }
-                foreach (DataRow row in baseRows.Values)
-                    dtDeletedRows.ImportRow(row);
+                }, out dtNewRows, out dtModifiedRows, out dtDeletedRows);
                 progressForm.NumberDeleted = dtDeletedRows.Rows.Count;
                 progressForm.Status = "Generating HTML files...";
                 Utils.DoEvents();
@@ -185,6 +148,57 @@ namespace TorlaTra.Public
             {
                 progressForm.Close();
             }
+        }
+
+        /// <summary>
+        /// The rows of currentTable matched with those of baseTable: added, modified (each compared row followed by
+        /// its base row) and deleted. rowProcessed gets the total, the rows processed, added and modified after each row.
+        /// </summary>
+        private void CompareDataInTables(PlugInInterface currentOwner, TableDefinitionType currentTable, PlugInInterface baseOwner, TableDefinitionType baseTable,
+            Action<int, int, int, int> rowProcessed, out DataTable dtNewRows, out DataTable dtModifiedRows, out DataTable dtDeletedRows)
+        {
+            DataTable dtCompared = currentOwner.ExecuteSelectSQL(currentOwner.GetSelectSQL(currentTable.Catalog, currentTable.Schema, currentTable.TableName, null), null);
+            DataTable dtBase = baseOwner.ExecuteSelectSQL(baseOwner.GetSelectSQL(baseTable.Catalog, baseTable.Schema, baseTable.TableName, null), null);
+
+            List<string> keyColumns = new List<string>();
+            IndexDO primaryKey = baseOwner.GetPrimaryKeys(baseTable.Catalog, baseTable.Schema, baseTable.TableName);
+            if (primaryKey != null)
+                foreach (IndexField field in primaryKey.GetIndexFields())
+                    keyColumns.Add(field.ColumnName);
+            if (keyColumns.Count == 0)
+                foreach (DataColumn column in dtBase.Columns)
+                    keyColumns.Add(column.ColumnName);
+
+            Dictionary<string, DataRow> baseRows = new Dictionary<string, DataRow>();
+            foreach (DataRow row in dtBase.Rows)
+                baseRows[RowKey(row, keyColumns)] = row;
+
+            dtNewRows = dtCompared.Clone();
+            dtModifiedRows = dtCompared.Clone();
+            dtDeletedRows = dtBase.Clone();
+            int processed = 0;
+            foreach (DataRow row in dtCompared.Rows)
+            {
+                DataRow baseRow;
+                string key = RowKey(row, keyColumns);
+                if (!baseRows.TryGetValue(key, out baseRow))
+                {
+                    dtNewRows.ImportRow(row);
+                }
+                else
+                {
+                    baseRows.Remove(key);
+                    if (RowsDiffer(row, baseRow))
+                    {
+                        // The compared row first, then the base row (see HTMLGenerator.EmitModifiedRows)
+                        dtModifiedRows.ImportRow(row);
+                        dtModifiedRows.ImportRow(baseRow);
+                    }
+                }
+                rowProcessed(dtCompared.Rows.Count, ++processed, dtNewRows.Rows.Count, dtModifiedRows.Rows.Count / 2);
+            }
+            foreach (DataRow row in baseRows.Values)
+                dtDeletedRows.ImportRow(row);
         }
 
         private static string RowKey(DataRow row, List<string> keyColumns)

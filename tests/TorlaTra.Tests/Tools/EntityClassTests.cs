@@ -1,49 +1,41 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Solvofen.Shared;
+using TorlaTra.DataObjects;
 using TorlaTra.Public;
 using Xunit;
 
 namespace TorlaTra.Tests.Tools
 {
     /// <summary>
-    /// J28 behind the edition gate, at CSharpEntityClassGenerator. The SQLite plug-in's PlugInImpl can't be
-    /// connected on Linux (EstablishConnection goes through its WPF CreateConnectionUserControl), so the owner
-    /// here is a small in-memory one with two tables, shaped like what the SQLite plug-in reports.
+    /// J28 behind the edition gate, at CSharpEntityClassGenerator, on two tables of an SQLite file opened through
+    /// the SQLite plug-in's PlugInImpl.
     /// </summary>
+    [Collection("GlobalData")]
     public class EntityClassTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "tt-" + Guid.NewGuid().ToString("N"));
 
-        private class TwoTableOwner : BasePlugInImpl
+        public EntityClassTests()
         {
-            public override List<DataTypeDOType> GetDataTypesEx()
-            {
-                return new List<DataTypeDOType> { new DataTypeDOType { TypeName = "INTEGER", DataType = "System.Int64" },
-                    new DataTypeDOType { TypeName = "TEXT", DataType = "System.String" } };
-            }
-            public override ListOfTablesDOType[] GetTablesEx(string catalog, string schema, bool fillColumnDetails = true, bool fillRowCounts = true,
-                bool getTableComments = true, string tableName = null)
-            {
-                return new[] { new ListOfTablesDOType { TableName = "Customer" }, new ListOfTablesDOType { TableName = "Orders" } };
-            }
-            public override TableDefinitionType GetTableDefinition(string srcCatalog, string srcSchema, string srcTableName)
-            {
-                TableDefinitionType def = new TableDefinitionType { TableName = srcTableName };
-                def.ColumnDefinitions.Add(new ColumnDefinitionType { ColumnName = "Id", DataTypeName = "integer" });
-                def.ColumnDefinitions.Add(new ColumnDefinitionType { ColumnName = "Name", DataTypeName = "Text" });
-                return def;
-            }
+            Directory.CreateDirectory(dir);
+            GlobalData.RunningUnitTests = true;
         }
 
-        public EntityClassTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { Directory.Delete(dir, true); }
+        public void Dispose()
+        {
+            System.Data.SQLite.SQLiteConnection.ClearAllPools();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
 
         [Fact]
         public void ClassesAreGeneratedForOneTableAndForTheSchema()
         {
-            TwoTableOwner owner = new TwoTableOwner();
+            bool connected;
+            PlugInInterface owner = HostPlugIns.Connect("RenneLorSQLitePlugIn", "Data Source=" + Path.Combine(dir, "model.db") + ";", out connected);
+            Assert.True(connected);
+            owner.ExecuteSQL("CREATE TABLE Customer (Id INTEGER PRIMARY KEY, Name TEXT)");
+            owner.ExecuteSQL("CREATE TABLE Orders (Id INTEGER PRIMARY KEY, Name TEXT)");
             CSharpEntityClassGenerator generator = new CSharpEntityClassGenerator(owner);
 
             string text = generator.GenerateEntityClass(owner.GetTableDefinition(null, null, "Customer"), null, null);

@@ -158,22 +158,32 @@ namespace TorlaTra.Tests.Tools
             Assert.Contains(">varchar<", changed);
         }
 
+        /// <summary>DbxFrameworkImpl.CompareDataInTables, the matching inside CompareDataInTablesUI: the rows added, modified and deleted.</summary>
+        private static DataTable[] CompareData(PlugInInterface db, TableDefinitionType table, PlugInInterface baseDb, TableDefinitionType baseTable)
+        {
+            object[] args = { db, table, baseDb, baseTable, (Action<int, int, int, int>)((total, processed, added, modified) => { }), null, null, null };
+            Call(DbxFrameworkImpl.Instace, "CompareDataInTables", args);
+            return new[] { (DataTable)args[5], (DataTable)args[6], (DataTable)args[7] };
+        }
+
         [Fact]
         public void DataDifferencesArePublished()  // J27
         {
             PlugInInterface baseDb = Open("base.db", "CREATE TABLE T (Id INTEGER PRIMARY KEY, Name VARCHAR(20))",
-                "INSERT INTO T (Id, Name) VALUES (1, 'a'), (2, 'b'), (3, 'c')");
+                "INSERT INTO T (Id, Name) VALUES (1, 'a'), (2, 'b'), (3, 'c')",
+                "CREATE TABLE N (Name VARCHAR(20), Qty INTEGER)", "INSERT INTO N (Name, Qty) VALUES ('a', 1), ('b', 2)");
             PlugInInterface db = Open("compared.db", "CREATE TABLE T (Id INTEGER PRIMARY KEY, Name VARCHAR(20))",
-                "INSERT INTO T (Id, Name) VALUES (1, 'a'), (2, 'B'), (4, 'd')");
+                "INSERT INTO T (Id, Name) VALUES (1, 'a'), (2, 'B'), (4, 'd')",
+                "CREATE TABLE N (Name VARCHAR(20), Qty INTEGER)", "INSERT INTO N (Name, Qty) VALUES ('a', 1), ('b', 3)");
             TableDefinitionType baseTable = baseDb.GetTableDefinition(null, null, "T");
             TableDefinitionType table = db.GetTableDefinition(null, null, "T");
-            Assert.Equal("Id", baseDb.GetPrimaryKeys(null, null, "T").GetIndexFields()[0].ColumnName);  // what rows are matched on
 
-            // the rows CompareDataInTablesUI sorts out: added, modified (compared row, then base row), deleted
-            DataTable added = db.ExecuteSelectSQL("SELECT * FROM T WHERE Id = 4", null);
-            DataTable modified = db.ExecuteSelectSQL("SELECT * FROM T WHERE Id = 2", null);
-            modified.Merge(baseDb.ExecuteSelectSQL("SELECT * FROM T WHERE Id = 2", null));
-            DataTable deleted = baseDb.ExecuteSelectSQL("SELECT * FROM T WHERE Id = 3", null);
+            // the rows CompareDataInTablesUI sorts out, matched on the key Id: added, modified (compared row, then base row), deleted
+            DataTable[] rows = CompareData(db, table, baseDb, baseTable);
+            DataTable added = rows[0], modified = rows[1], deleted = rows[2];
+            Assert.Equal(new object[] { 4L, "d" }, ((DataRow)Assert.Single(added.Rows)).ItemArray);
+            Assert.Equal(new[] { "B", "b" }, modified.Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+            Assert.Equal(new object[] { 3L, "c" }, ((DataRow)Assert.Single(deleted.Rows)).ItemArray);
             WithoutStyleSheet(() => new HTMLGenerator(db, dir, null).EmitTableDifferences(baseDb, baseTable, db, table, added, modified, deleted));
 
             string index = Page("index.html");
@@ -190,6 +200,12 @@ namespace TorlaTra.Tests.Tools
             WithoutStyleSheet(() => new HTMLGenerator(db, dir, null).EmitTableDifferences(db, table, db, table, none, none, none));
             Assert.Contains("Rows Added [0]", Page("index.html"));
             Assert.DoesNotContain(">d<", Page("T_RowsAdded.html"));
+
+            // a table without a primary key: rows matched on all their columns, so a changed row is one deleted and one added
+            rows = CompareData(db, db.GetTableDefinition(null, null, "N"), baseDb, baseDb.GetTableDefinition(null, null, "N"));
+            Assert.Equal(new object[] { "b", 3L }, ((DataRow)Assert.Single(rows[0].Rows)).ItemArray);
+            Assert.Empty(rows[1].Rows);
+            Assert.Equal(new object[] { "b", 2L }, ((DataRow)Assert.Single(rows[2].Rows)).ItemArray);
         }
     }
 }
