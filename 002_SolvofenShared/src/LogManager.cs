@@ -317,12 +317,13 @@ namespace Solvofen.Shared
                     content += _logBuffer[i].Data + "\"";
                     _logWriter.WriteLine(content);
                 }
-                // The index is reset only after every buffered line has been written.
+                // The index is reset after every buffered line has been written, or when a write fails.
                 _logIdx = 0;
                 _logWriter.Flush();
             }
             catch (Exception)
             {
+                _logIdx = 0;
             }
         }
 

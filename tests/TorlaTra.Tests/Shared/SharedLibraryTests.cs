@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using Solvofen.Shared;
 using Xunit;
 
@@ -29,6 +31,29 @@ namespace TorlaTra.Tests.Shared
                 Assert.EndsWith(",Info,\"connected, 2 tables\"", lines[1]);
                 Assert.EndsWith(",Exception,\"boom\"", lines[2]);
                 Assert.Contains(",Exception,", lines[3]);
+            }
+            finally
+            {
+                File.Delete(logFile);
+            }
+        }
+
+        [Fact]
+        public async Task LogManagerKeepsLoggingAfterAWriteFails()
+        {
+            // The log file is a pipe whose reader leaves after the header, so later writes fail.
+            string logFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+            Process.Start("mkfifo", logFile).WaitForExit();
+            try
+            {
+                Task<string> reader = Task.Run(() => { using (StreamReader r = new StreamReader(logFile)) return r.ReadLine(); });
+                LogManagerType logManager = new LogManagerType(new LogConfigType { LogFileName = logFile, BufferSize = 1 });
+                Assert.Equal("Date/Time,Category,Message", await reader);
+                logManager.Enable(LogCategory.Info);
+
+                // a line longer than the writer's buffers reaches the pipe while the buffer is written out
+                Assert.True(logManager.LogInfo(new string('x', 10000)));
+                Assert.True(logManager.LogInfo("after the failed write"));
             }
             finally
             {
