@@ -74,7 +74,7 @@ namespace TorlaTra.DataObjects
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.ColumnSetGuid.GetHashCode();
         }
 
         #endregion
