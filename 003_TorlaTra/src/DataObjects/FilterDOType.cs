@@ -48,7 +48,7 @@ namespace TorlaTra.DataObjects
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return FilterGuid == null ? 0 : FilterGuid.GetHashCode();
         }
     }
 }
