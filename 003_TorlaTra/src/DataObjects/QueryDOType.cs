@@ -88,7 +88,7 @@ namespace TorlaTra.DataObjects
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (QueryGuid == null) ? base.GetHashCode() : QueryGuid.GetHashCode();
 		}
 
 		#endregion
