@@ -25,7 +25,7 @@ namespace TorlaTra.DataObjects
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Name != null ? Name.GetHashCode() : 0;
 		}
 	}
 }
