@@ -521,7 +521,7 @@ namespace TorlaTra.DbManager
                     {
                         //MySql 
                         //  Duplicate key name
-                        indexDO.IndexName += random;
+                        break;
                     }
                     else if (ex.Message.ToLower().Contains(PRIMARY.ToLower()) == true)
                     {
