@@ -34,7 +34,7 @@ namespace TorlaTra.Dialogs
         /// Installed application version as major.minor (e.g. 2.5). Only assigned when the service
         /// returns data for the application's own GUID, and it is read by both plugin loops below.
         /// </summary>
-        private double frameworkInstalledVersionInt;
+        private System.Version frameworkInstalledVersion = new System.Version(0, 0);
 
         public CheckForUpdatesUserControl()
         {
@@ -110,7 +110,7 @@ namespace TorlaTra.Dialogs
 
                 // Must run before the plugin loops, which compare each plugin's minimum framework
                 // version against this value.
-                frameworkInstalledVersionInt = System.Convert.ToDouble(installedVersion.Major.ToString() + "." + installedVersion.Minor.ToString());
+                frameworkInstalledVersion = new System.Version(installedVersion.Major, installedVersion.Minor);
 
                 // Major decides first; minor counts only when majors match. Build and revision are
                 // ignored: 2.5 against 3.0 or 2.6 is an update, 2.5 against 2.4 is not.
@@ -156,9 +156,9 @@ namespace TorlaTra.Dialogs
                     }
                     else
                     {
-                        double plugInMinFrameworkVersion = System.Convert.ToDouble(vd1.FrameworkMinVersionMajor.ToString() + "." + vd1.FrameworkMinVersionMinor.ToString());
+                        System.Version plugInMinFrameworkVersion = new System.Version(vd1.FrameworkMinVersionMajor, vd1.FrameworkMinVersionMinor);
 
-                        if (frameworkInstalledVersionInt < plugInMinFrameworkVersion)
+                        if (frameworkInstalledVersion < plugInMinFrameworkVersion)
                         {
                             versionInfoDO.Message = "You can not install this plugin because it requires a better version of the Framework that you currently have. You will need to upgrade the Framework first.";
                         }
@@ -204,9 +204,9 @@ namespace TorlaTra.Dialogs
                     }
                     else
                     {
-                        double plugInMinFrameworkVersion = System.Convert.ToDouble(vd3.FrameworkMinVersionMajor.ToString() + "." + vd3.FrameworkMinVersionMinor.ToString());
+                        System.Version plugInMinFrameworkVersion = new System.Version(vd3.FrameworkMinVersionMajor, vd3.FrameworkMinVersionMinor);
 
-                        if (frameworkInstalledVersionInt < plugInMinFrameworkVersion)
+                        if (frameworkInstalledVersion < plugInMinFrameworkVersion)
                         {
                             versionInfoDO.Message = "You can not install this plugin because it requires a better version of the Framework that you currently have. You will need to upgrade the Framework first.";
                         }
