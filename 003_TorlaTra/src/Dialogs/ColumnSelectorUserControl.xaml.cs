@@ -132,7 +132,7 @@ namespace TorlaTra.Dialogs
 		
 		private void MoveUpInSelectedListButton_Click(object sender, RoutedEventArgs e)
 		{
-			foreach (ListOfColumnsDOType columnDO in lbColumnsSelected.SelectedItems)
+			foreach (ListOfColumnsDOType columnDO in ((List<ListOfColumnsDOType>) lbColumnsSelected.ItemsSource).FindAll(c => lbColumnsSelected.SelectedItems.Contains(c)))
 			{
 				int index = ((List<ListOfColumnsDOType>) lbColumnsSelected.ItemsSource).IndexOf(columnDO);
 				// The first item is left where it is, since it cannot move higher.
@@ -148,7 +148,9 @@ namespace TorlaTra.Dialogs
 
 		private void MoveDownInSelectedListButton_Click(object sender, RoutedEventArgs e)
 		{
-			foreach (ListOfColumnsDOType columnDO in lbColumnsSelected.SelectedItems)
+			List<ListOfColumnsDOType> selectedInOrder = ((List<ListOfColumnsDOType>) lbColumnsSelected.ItemsSource).FindAll(c => lbColumnsSelected.SelectedItems.Contains(c));
+			selectedInOrder.Reverse();
+			foreach (ListOfColumnsDOType columnDO in selectedInOrder)
 			{
 				int index = ((List<ListOfColumnsDOType>) lbColumnsSelected.ItemsSource).IndexOf(columnDO);
 				// The last item is left where it is, since it cannot move lower.
