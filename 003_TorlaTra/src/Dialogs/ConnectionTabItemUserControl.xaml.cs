@@ -59,6 +59,7 @@ namespace TorlaTra.Dialogs
         /// handler leaves that tab's grid alone.
         /// </summary>
         private bool _doNotSetResultGridItemSource = false;
+        private bool _transactionOpen = false;
 
         #region Accessors
         internal bool DoNotSetResultGridItemSource
@@ -305,11 +306,11 @@ namespace TorlaTra.Dialogs
             }
 
             // Loaded runs again each time the control re-enters the visual tree, such as on
-            // returning to its tab. The transaction buttons therefore return to the idle state
-            // without asking the owner.
-            startTransactionButton.IsEnabled = true;
-            commitTransactionButton.IsEnabled = false;
-            rollbackTransactionButton.IsEnabled = false;
+            // returning to its tab. The transaction buttons therefore follow the tracked
+            // transaction state without asking the owner.
+            startTransactionButton.IsEnabled = !_transactionOpen;
+            commitTransactionButton.IsEnabled = _transactionOpen;
+            rollbackTransactionButton.IsEnabled = _transactionOpen;
 
             e.Handled = true;
         }
@@ -2299,11 +2300,7 @@ namespace TorlaTra.Dialogs
             {
                 return;
             }
-            ColumnSetColumnNameDOType[] selectedColumns = null;
-            if (_currentColumnSet.SelectedColumns == null)
-            {
-                selectedColumns = GlobalData.DbManager.GetColumnSetColumnNamesByColumnSetGuid(_currentColumnSet.ColumnSetGuid);
-            }
+            ColumnSetColumnNameDOType[] selectedColumns = GlobalData.DbManager.GetColumnSetColumnNamesByColumnSetGuid(_currentColumnSet.ColumnSetGuid);
             var fqtn = _owner.GetFullyQualifiedTableName(_currentColumnSet.Catalog, _currentColumnSet.Schema, _currentColumnSet.TableName);
             string sql = "Select ";
             bool first = true;
@@ -3893,6 +3890,7 @@ namespace TorlaTra.Dialogs
             startTransactionButton.IsEnabled = false;
             commitTransactionButton.IsEnabled = true;
             rollbackTransactionButton.IsEnabled = true;
+            _transactionOpen = true;
             _owner.StartTransaction();
         }
 
@@ -3901,6 +3899,7 @@ namespace TorlaTra.Dialogs
             startTransactionButton.IsEnabled = true;
             commitTransactionButton.IsEnabled = false;
             rollbackTransactionButton.IsEnabled = false;
+            _transactionOpen = false;
             _owner.CommitTransaction();
         }
 
@@ -3909,6 +3908,7 @@ namespace TorlaTra.Dialogs
             startTransactionButton.IsEnabled = true;
             commitTransactionButton.IsEnabled = false;
             rollbackTransactionButton.IsEnabled = false;
+            _transactionOpen = false;
             _owner.RollbackTransaction();
         }
     }
