@@ -78,6 +78,8 @@ namespace Solvofen.Shared
         {
             IdentitySeed = 1;
             IdentityIncrement = 1;
+            // Readers set the column's position; a row the table dialog's grid adds keeps -1.
+            OrdinalPosition = -1;
         }
 
         public ColumnDefinitionType(String columnName, String dataTypeName, Int64 maxSize, Int64 decimalDigits, Boolean isNullable, String defaultValue, Boolean isIdentity)

@@ -44,12 +44,6 @@ namespace TorlaTra.Dialogs
         /// </summary>
         private IDictionary<String, ColumnDefinitionType> mapOfColumnDefByColumnNameForInitialColumns = new Dictionary<String, ColumnDefinitionType>();
 
-        /// <summary>
-        /// The loaded columns fill the first rows of the grid, so rows with an index below this
-        /// count are existing columns.
-        /// </summary>
-        private Int32 initialNbrOfColumnsInTable;
-
         #endregion
 
         #region constructor
@@ -274,7 +268,7 @@ namespace TorlaTra.Dialogs
             }
 
             if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.EditColumn)) {
-                if (e.Row.GetIndex() < initialNbrOfColumnsInTable) {
+                if (e.Row.Item is ColumnDefinitionType && ((ColumnDefinitionType)e.Row.Item).OrdinalPosition >= 0) {
                     e.EditingElement.IsEnabled = false;
                     e.EditingEventArgs.Handled = true;
                     return;
@@ -310,7 +304,7 @@ namespace TorlaTra.Dialogs
             }
 
             if (!GlobalData.CurrentOwner.HasCapability(DataSourceCapability.EditColumn)) {
-                if (e.Row.GetIndex() < initialNbrOfColumnsInTable) {
+                if (e.Row.Item is ColumnDefinitionType && ((ColumnDefinitionType)e.Row.Item).OrdinalPosition >= 0) {
                     e.Cancel = true;
                     return;
                 }
@@ -345,11 +339,9 @@ namespace TorlaTra.Dialogs
             if (tableDef.ColumnDefinitions != null) {
                 foreach (ColumnDefinitionType columnDef in tableDef.ColumnDefinitions) {
                     // Add throws if two loaded columns have names that differ only in case, or if
-                    // a name is null. For a new table the list is empty, so the map stays empty
-                    // and the count stays 0.
+                    // a name is null. For a new table the list is empty, so the map stays empty.
                     mapOfColumnDefByColumnNameForInitialColumns.Add(columnDef.ColumnName.ToLower(), columnDef);
                 }
-                this.initialNbrOfColumnsInTable = tableDef.ColumnDefinitions.Count;
             }
 
             tbTableName.SetBinding(TextBox.TextProperty, "TableName");
