@@ -13,6 +13,7 @@ namespace TorlaTra.Dialogs
     {
         CreateQueryDLG parentForm;
         bool inCreateMode;
+        QueryDOType storedQuery;
 
         public QueryDOType queryDO { get; set; }
 
@@ -31,8 +32,23 @@ namespace TorlaTra.Dialogs
             // SaveQuery decides between new and existing by itself.
             if(string.IsNullOrEmpty(this.queryDO.QueryGuid))  inCreateMode = true;
             else inCreateMode = false;
+            storedQuery = CopyQuery(this.queryDO);
 
             DataContext = this.queryDO;
+        }
+
+        private static QueryDOType CopyQuery(QueryDOType source)
+        {
+            return new QueryDOType
+                       {
+                           QueryGuid = source.QueryGuid,
+                           Title = source.Title,
+                           Description = source.Description,
+                           SQLCmd = source.SQLCmd,
+                           ConnectionGuid = source.ConnectionGuid,
+                           CatalogName = source.CatalogName,
+                           SchemaName = source.SchemaName
+                       };
         }
 
         public override string GetTitle()
@@ -195,6 +211,7 @@ namespace TorlaTra.Dialogs
         {
             // A guid that is only whitespace counts as new. The generated guid is written back to
             // qd.
+            QueryDOType previous = null;
             if(qd.QueryGuid == null || qd.QueryGuid.Trim().Length == 0)
             {
                 qd.QueryGuid = Guid.NewGuid().ToString();
@@ -202,6 +219,7 @@ namespace TorlaTra.Dialogs
             else
             {
                 // Editing is done as a delete followed by an add under the same guid.
+                previous = storedQuery;
                 GlobalData.DbManager.DeleteQuery(qd.QueryGuid);
             }
 
@@ -218,7 +236,16 @@ namespace TorlaTra.Dialogs
                                  CatalogName = qd.Catalog,
                                  SchemaName = qd.Schema
                              };
-            return GlobalData.DbManager.AddQuery(query);
+            bool added = false;
+            try
+            {
+                added = GlobalData.DbManager.AddQuery(query);
+            }
+            finally
+            {
+                if(!added && previous != null) GlobalData.DbManager.AddQuery(previous);
+            }
+            return added;
         }
 
         private void help_Click(object sender, System.Windows.RoutedEventArgs e)
