@@ -156,6 +156,7 @@ namespace TorlaTra.Dialogs
 
             // Catalog comes before schema because the schema list is read for the chosen catalog.
             // Either value is null when the source lacks that capability.
+            cancelPressed = false;
             baseCatalog = GetCatalog(baseOwner, "Select Base Catalog");
             if (cancelPressed) return null;
             baseSchema = GetSchema(baseOwner, baseCatalog, "Select Base Schema");
