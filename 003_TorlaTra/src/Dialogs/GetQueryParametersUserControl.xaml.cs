@@ -81,7 +81,7 @@ namespace TorlaTra.Dialogs
             lbl.Content = queryParameter.Title + ": ";
             lbl.HorizontalContentAlignment = HorizontalAlignment.Left;
             lbl.VerticalContentAlignment = VerticalAlignment.Center;
-            lbl.SetValue(Grid.RowProperty, sno);
+            lbl.SetValue(Grid.RowProperty, contentGrid.RowDefinitions.IndexOf(rd));
             lbl.SetValue(Grid.ColumnProperty, 0);
             contentGrid.Children.Add(lbl);
 
@@ -112,7 +112,7 @@ namespace TorlaTra.Dialogs
                 return;
             }
 
-            CreateTextBox(inputFieldName, sno);
+            CreateTextBox(inputFieldName, contentGrid.RowDefinitions.IndexOf(rd));
         }
 
         private void CreateTextBox(string inputFieldName, int sno)
