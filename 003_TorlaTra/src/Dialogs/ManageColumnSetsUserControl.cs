@@ -189,6 +189,7 @@ namespace TorlaTra.Dialogs
             columnsInTable = GlobalData.CurrentOwner.GetTableColumnsEx(_catalogName, _schemaName, _tableName, null, false);
             availableColumns.Clear();
             availableColumns.AddRange(columnsInTable);
+            selectedColumns = new List<ListOfColumnsDOType>();
 
             // A new selector is built for each table. It shares the availableColumns and
             // selectedColumns lists with this control.
