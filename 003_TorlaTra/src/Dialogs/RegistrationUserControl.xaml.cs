@@ -219,6 +219,12 @@ namespace TorlaTra.Dialogs
         /// <returns></returns>
         private ErrorType SetupNewAccount()
         {
+            // A failed account lookup, here or in GetAccountInfo, leaves no object.
+            if (null == _customerDO)
+            {
+                return new ErrorType("Account information could not be obtained at this time. Please try again later.");
+            }
+
             // Fields not on the form keep the values _customerDO already has, either loaded in
             // GetAccountInfo or defaulted in InitializeUI.
             _customerDO.FirstName = this.txtFirstName.Text;
@@ -292,6 +298,10 @@ namespace TorlaTra.Dialogs
             // Get the Account information after creating the account,
             // since the customer Id gets generated on the Web server
             _customerDO = WebServicesManager.GetCustomerDetails(resp.CustomerId);
+            if (null == _customerDO)
+            {
+                return new ErrorType("Account information could not be obtained at this time. Please try again later.");
+            }
 
             // verify email when email is not yet verified
             if (GlobalData.CustomerId == 0)
