@@ -314,10 +314,12 @@ namespace TorlaTra.Dialogs
 			catch (Exception ex)
 			{
 				Utils.LogIt(LogCategory.Error, ex.Message);
-				// RowError marks the row, so the next table context setup removes it. CancelEdit
-				// discards the pending edit.
+				// RowError marks the row, so the next table context setup removes it. RejectChanges
+				// runs once the grid has finished its commit and restores the last accepted values.
 				e.Row.RowError = ex.Message;
-				e.Row.CancelEdit();
+				DataRow failedRow = e.Row;
+				this.Dispatcher.BeginInvoke(new Action(() => failedRow.RejectChanges()));
+				ShowMessage.ShowError(ex.Message);
 			}
 		}
 
