@@ -109,6 +109,10 @@ namespace TorlaTra.Dialogs
                 {
                     ShowMessage.ShowError(string.Format("Unable to establish connection to: {0}",
                                                         conDO.Title));
+                    cmbCatalogs.IsEnabled = false;
+                    cmbSchemas.IsEnabled = false;
+                    cmbTables.IsEnabled = false;
+                    cmbTables.ItemsSource = null;
                     return;
                 }
             }
