@@ -14,7 +14,7 @@ namespace TorlaTra.Dialogs
 	public partial class StatusDLG : Window
 	{
 		/// <summary>
-		/// Created on first use of Instance and reused after that; nothing shown clears it.
+		/// Created on first use of Instance and reused until that window is closed.
 		/// </summary>
 		private static StatusDLG _instance;
 		private bool _showCloseButton;
@@ -79,9 +79,9 @@ namespace TorlaTra.Dialogs
 		{
 			base.OnClosed(e);
 
-			if (Application.Current.Dispatcher.Thread == Thread.CurrentThread)
+			if (_instance == this)
 			{
-				_instance.Close();
+				_instance = null;
 			}
 		}
 		
