@@ -39,7 +39,7 @@ namespace TorlaTra
       public void UploadFile( string fileToUpload )
       {
          // Only the file name is used on the server, so "C:\dir\a.txt" is stored as "a.txt".
-         var request = ( FtpWebRequest )FtpWebRequest.Create( _ftpServerAddress + "/" + Path.GetFileName( fileToUpload ) );
+         var request = ( FtpWebRequest )FtpWebRequest.Create( "ftp://" + _ftpServerAddress + "/" + Path.GetFileName( fileToUpload ) );
          request.Method = WebRequestMethods.Ftp.UploadFile;
          request.Credentials = new NetworkCredential( _userName, _password );
          request.UsePassive = true;
