@@ -50,7 +50,7 @@ namespace TorlaTra.Public
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ConnectionGuid == null ? 0 : ConnectionGuid.GetHashCode();
         }
 
         public int Compare(ConnectionDOType x, ConnectionDOType y)
