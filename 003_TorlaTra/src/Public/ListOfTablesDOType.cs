@@ -99,7 +99,14 @@ namespace TorlaTra.Public
 		
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int hash = 17;
+				hash = hash * 31 + (this.CatalogName ?? string.Empty).GetHashCode();
+				hash = hash * 31 + (this.SchemaName ?? string.Empty).GetHashCode();
+				hash = hash * 31 + (this.TableName ?? string.Empty).GetHashCode();
+				return hash;
+			}
 		}
 	}
 }
