@@ -134,8 +134,8 @@ namespace TorlaTra.Public
                         }
                         paramTobeReplaced = string.Empty;
                         // With positions appended, the marker for p = 1 is the marker followed by
-                        // "2". Otherwise the first remaining occurrence of the bare marker is
-                        // replaced.
+                        // "2". Otherwise the bare markers of the values bound so far are skipped
+                        // and the next one is replaced.
                         if (appendParameterPosition)
                         {
                             paramTobeReplaced = sqlParameterMarker + (p + 1);
@@ -145,6 +145,10 @@ namespace TorlaTra.Public
                             paramTobeReplaced = sqlParameterMarker;
                         }
                         int index = completeSqlStatment.IndexOf(paramTobeReplaced);
+                        for (int s = 0; !appendParameterPosition && index >= 0 && s < assignedValues.Count; s++)
+                        {
+                            index = completeSqlStatment.IndexOf(paramTobeReplaced, index + paramTobeReplaced.Length);
+                        }
                         completeSqlStatment = completeSqlStatment.Substring(0, index) + valuesAsStr + completeSqlStatment.Substring(index + paramTobeReplaced.Length);
                     }
                 }
@@ -274,6 +278,11 @@ namespace TorlaTra.Public
             {
                 // This handles failures outside the per-row handling; the dbCopyStatus counts are
                 // not set in that case.
+                // Without the log file, as when it cannot be created, the error goes to the caller.
+                if (streamWriter == null)
+                {
+                    throw;
+                }
                 streamWriter.Write("Exception: " + exc.Message + Environment.NewLine + exc.StackTrace);
                 WriteRecordValues(reader, streamWriter);
             }
