@@ -1032,7 +1032,7 @@ namespace TorlaTra
 			if (_plugInImpl.HasCapability(DataSourceCapability.SupportsSchemas))
 			{
 				DbxTreeNode schemasTagNode = AddSchemasTagNode(catalogNode);
-				AddSchemas(schemasTagNode);
+				AddSchemas(schemasTagNode, catalogNode.NodeText);
 				return;
 			}
 
