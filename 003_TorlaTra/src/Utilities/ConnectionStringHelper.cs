@@ -89,6 +89,9 @@ namespace TorlaTra.Utilities
 
             connectionString += ";";
 
+            if (dbName != null && dbName.Trim().Length > 0)
+                connectionString += "Initial Catalog=" + dbName + ";";
+
             // Windows authentication writes only Integrated Security. Otherwise User Id and
             // Password are both written, even when empty.
             if (isWindows)

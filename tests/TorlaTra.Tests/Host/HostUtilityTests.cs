@@ -52,6 +52,8 @@ namespace TorlaTra.Tests.Host
                 ConnectionStringHelper.GetConnectionStringForAccess("path=C:\\b.xls;"));
             Assert.Equal("Data Source=db1\\SQLEXPRESS;Integrated Security=True;",
                 ConnectionStringHelper.GetConnectionStringForSQLServer("Server=db1;Instance=SQLEXPRESS;IsWindowsAuthentication=true"));
+            Assert.Equal("Data Source=db1;Initial Catalog=Shop;User Id=sa;Password=x;",
+                ConnectionStringHelper.GetConnectionStringForSQLServer("Server=db1;InitialCatalog=Shop;UserId=sa;Pwd=x"));
             Assert.Equal("Data Source=a.db;", ConnectionStringHelper.GetConnectionStringForSQLite("Data Source=a.db"));
             Assert.Equal("Data Source=a.db;Password=s;", ConnectionStringHelper.GetConnectionStringForSQLite("Data Source=a.db;Password=s"));
         }
