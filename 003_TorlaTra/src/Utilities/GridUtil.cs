@@ -72,7 +72,7 @@ namespace TorlaTra.Utilities
             grid.ClipboardCopyMode = DataGridClipboardCopyMode.IncludeHeader;
             ApplicationCommands.Copy.Execute(null, grid);
 
-            string resultsHTML = (string)Clipboard.GetData(DataFormats.Html);
+            string resultsHTML = StripHtmlClipboardHeader((string)Clipboard.GetData(DataFormats.Html));
             StreamWriter resultsWriter = File.CreateText(fileName);
             resultsWriter.Write(resultsHTML);
             resultsWriter.Close();
@@ -101,6 +101,22 @@ namespace TorlaTra.Utilities
         internal static void ExportGridAsPDF(DataGrid grid, string fileName)
         {
             PdfCreator.CreatePdf(grid, fileName);
+        }
+
+        /// <summary>
+        /// Returns the clipboard HTML data from its StartHTML offset onward, without the description header.
+        /// </summary>
+        private static string StripHtmlClipboardHeader(string data)
+        {
+            if (data == null) return null;
+            int marker = data.IndexOf("StartHTML:");
+            if (marker < 0) return data;
+            int valueStart = marker + "StartHTML:".Length;
+            int lineEnd = data.IndexOfAny(new[] { '\r', '\n' }, valueStart);
+            int start;
+            if (lineEnd > valueStart && int.TryParse(data.Substring(valueStart, lineEnd - valueStart), out start) && start >= 0 && start <= data.Length)
+                return data.Substring(start);
+            return data;
         }
     }
 }
