@@ -125,16 +125,27 @@ namespace TorlaTra.Utilities
 
 				// Generation runs on a worker thread while this UI thread pumps messages so the
 				// progress dialog stays responsive. The worker reads only mIsCancelled to learn
-				// about a cancel.
-				ThreadStart generateSchemaAsHtml = new ThreadStart(GetSchemaAsHTMLInBkGnd);
+				// about a cancel. A failure ends generation there, pages already written stay on
+				// disk, and its message is shown once the dialog has closed.
+				Exception workerError = null;
+				ThreadStart generateSchemaAsHtml = new ThreadStart(() =>
+				{
+					try
+					{
+						GetSchemaAsHTMLInBkGnd();
+					}
+					catch (Exception ex)
+					{
+						workerError = ex;
+					}
+				});
 				Thread t = new Thread(generateSchemaAsHtml);
 				t.Start();
 				while (true)
 				{
 					System.Windows.Forms.Application.DoEvents();
-					// The loop leaves as soon as the worker's state is anything other than
-					// Running.
-					if (t.ThreadState != ThreadState.Running)
+					// The loop leaves as soon as the worker has finished.
+					if (!t.IsAlive)
 					{
 						break;
 					}
@@ -146,6 +157,11 @@ namespace TorlaTra.Utilities
 				}
 
 				mStatusForm.Close();
+
+				if (workerError != null)
+				{
+					ShowMessage.ShowError(workerError.Message);
+				}
 
 				// After a cancel no browser window is opened, even though the index page and some
 				// other pages may already be on disk.
@@ -604,7 +620,7 @@ namespace TorlaTra.Utilities
 			string connStr = GetFullyQualifiedCatalogName(catalog, schema);
 			string fullyQualifiedTableName = GetFullyQualifiedTableName(catalog, schema, tableName);
 
-			string listOfColumnsFileName = mSaveToDirectory + GetFileNameForTableColumns(tableName);
+			string listOfColumnsFileName = mSaveToDirectory + GetFileNameForTableColumns(catalog, schema, tableName);
 
 			DisplayStatus(string.Format("Generating HTML for List of Columns in Table: '{0}'", fullyQualifiedTableName) + Environment.NewLine);
 
@@ -617,7 +633,7 @@ namespace TorlaTra.Utilities
 
 			EmitLink("Tables", GetFileNameForListOfTables());
 			InsertSpaces(1);
-			EmitLink("Indexes", GetFileNameForTableIndexes(tableName));
+			EmitLink("Indexes", GetFileNameForTableIndexes(catalog, schema, tableName));
 
 			mRenderingMode = RenderingMode.RenderingListOfColumns;
 
@@ -640,7 +656,7 @@ namespace TorlaTra.Utilities
 			string connStr = GetFullyQualifiedCatalogName(catalog, schema);
 			string fullyQualifiedTableName = GetFullyQualifiedTableName(catalog, schema, tableName);
 
-			string listOfIndexesFileName = mSaveToDirectory + GetFileNameForTableIndexes(tableName);
+			string listOfIndexesFileName = mSaveToDirectory + GetFileNameForTableIndexes(catalog, schema, tableName);
 			
 			DisplayStatus("Generating HTML for List of Indexes for Table: " + fullyQualifiedTableName + Environment.NewLine);
 
@@ -653,7 +669,7 @@ namespace TorlaTra.Utilities
 
 			EmitLink("Tables", GetFileNameForListOfTables());
 			InsertSpaces(1);
-			EmitLink("Columns", GetFileNameForTableColumns(tableName));
+			EmitLink("Columns", GetFileNameForTableColumns(catalog, schema, tableName));
 
 			List<IndexDO> indexDOs = null;
 
@@ -818,15 +834,15 @@ namespace TorlaTra.Utilities
 		/// unaltered. If the file cannot be created, the exception is caught per table in
 		/// GetTablesAsHTML.
 		/// </summary>
-		private string GetFileNameForTableColumns(string tableName)
+		private string GetFileNameForTableColumns(string catalog, string schema, string tableName)
 		{
-			string fullyQualifiedTableName = GetFullyQualifiedTableName(mCatalog, mSchema, tableName);
+			string fullyQualifiedTableName = GetFullyQualifiedTableName(catalog, schema, tableName);
 			return mPrefix + FN_FOR_TABLE_COLUMNS + "InTable_" + fullyQualifiedTableName + HTML_EXTENSION;
 		}
 
-		private string GetFileNameForTableIndexes(string tableName)
+		private string GetFileNameForTableIndexes(string catalog, string schema, string tableName)
 		{
-			string fullyQualifiedTableName = GetFullyQualifiedTableName(mCatalog, mSchema, tableName);
+			string fullyQualifiedTableName = GetFullyQualifiedTableName(catalog, schema, tableName);
 			return mPrefix + FN_FOR_TABLE_INDEXES + "InTable_" + fullyQualifiedTableName + HTML_EXTENSION;
 		}
 
@@ -867,8 +883,7 @@ namespace TorlaTra.Utilities
 		/// <summary>
 		/// Replaces a TABLE_NAME cell with a link to that table's column page. The link text and
 		/// file name are escaped because the result is assigned as InnerXml. The file name is built
-		/// from mCatalog and mSchema; the row's CATALOG and SCHEMA values are read but play no part
-		/// in the link.
+		/// from the row's CATALOG and SCHEMA values.
 		/// </summary>
 		private string SetTableColumnValues(DataColumn column, DataRow row)
 		{
@@ -880,7 +895,7 @@ namespace TorlaTra.Utilities
 				string schemaName = Convert.ToString(row["SCHEMA"]);
 				string tableName = Convert.ToString(row["TABLE_NAME"]);
 
-				string fileName = GetFileNameForTableColumns(tableName);
+				string fileName = GetFileNameForTableColumns(catalogName, schemaName, tableName);
 
 				string htmlForTableName = "<a href='" + System.Security.SecurityElement.Escape(fileName) + "'>" + System.Security.SecurityElement.Escape(tableName) + "</a>";
 

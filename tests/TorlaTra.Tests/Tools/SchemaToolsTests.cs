@@ -106,6 +106,8 @@ namespace TorlaTra.Tests.Tools
             Assert.Contains("varchar (20)", page);
             Assert.Contains(">IX_Customer_Name<", page);
             Assert.Contains("PK_Customer<", page);
+            // a table's link names its own catalog, so a same-named table in another one gets a page of its own
+            Assert.Contains("href=\"ListOfColumnsInTable_main.Customer.html\"", page);
 
             // an empty schema: the plug-in gives no list (GetTablesAsHTML takes it as an empty one), and the list of
             // tables holds its header row only
