@@ -37,16 +37,11 @@ namespace TorlaTra.Utilities
 
                 // Set how many columns will be printed.
                 int totalVisibleColumns = 0;
-                // Header texts are kept so that properties of non-DataRowView items can be matched
-                // to visible columns by name.
-                System.Collections.Generic.HashSet<string> visibleColumns = 
-                    new System.Collections.Generic.HashSet<string>();
                 foreach (System.Windows.Controls.DataGridColumn col in dataGrid.Columns)
                 {
                     if (col.Visibility == System.Windows.Visibility.Visible)
                     {
                         totalVisibleColumns++;
-                        visibleColumns.Add(col.Header.ToString());
                     }
                 } // foreach (DataGridColumn col in dataGrid.Columns)
 
@@ -77,6 +72,10 @@ namespace TorlaTra.Utilities
                 System.Reflection.PropertyInfo[] propertyInfoArray = null;
                 foreach (object tableRow in dataGrid.Items)
                 {
+                    if (tableRow == System.Windows.Data.CollectionView.NewItemPlaceholder)
+                    {
+                        continue;
+                    }
                     rowCount++;
                     
                     // Set the back color so rows will be like alternating gray, white.
@@ -107,19 +106,21 @@ namespace TorlaTra.Utilities
                     
 					object dataObject = tableRow;
                     // Properties are read once from the first non-DataRowView item and reused, so
-                    // later items are taken to be of that type. Cells follow the order
-                    // GetProperties returns, not the grid's column order.
+                    // later items are taken to be of that type. Cells follow the grid's column order;
+                    // a visible column with no matching property gets an empty cell.
                     if (propertyInfoArray == null)
                     {
                         propertyInfoArray = dataObject.GetType().GetProperties();
                     } // if (propertyInfoArray == null)
 
-                    foreach (System.Reflection.PropertyInfo propertyInfo in propertyInfoArray)
+                    foreach (System.Windows.Controls.DataGridColumn col in dataGrid.Columns)
                     {
-                        if (visibleColumns.Contains(propertyInfo.Name))
+                        if (col.Visibility == System.Windows.Visibility.Visible)
                         {
+                            System.Reflection.PropertyInfo propertyInfo =
+                                propertyInfoArray.FirstOrDefault(p => p.Name == col.Header.ToString());
                             object propObj;
-                            propObj = propertyInfo.GetValue(dataObject, null);
+                            propObj = propertyInfo == null ? null : propertyInfo.GetValue(dataObject, null);
                             try
                             {
                                 // A null value throws in ToString; the empty cell keeps the row's
@@ -130,8 +131,8 @@ namespace TorlaTra.Utilities
                             {
                                 table.AddCell(string.Empty);
                             } // catch
-                        } // if (visibleColumns.Contains(propertyInfo.Name))
-                    } // foreach (PropertyInfo propertyInfo in propertyInfoArray)
+                        } // if (col.Visibility == System.Windows.Visibility.Visible)
+                    } // foreach (DataGridColumn col in dataGrid.Columns)
                 } // foreach (DataRowView tableRow in tableView)
 
                 document.Add(table);
