@@ -488,7 +488,7 @@ namespace RenneLorFirebirdPlugIn
                 columnDefs.Add(colDef);
 
                 colDef.ColumnName = colDoc.ColumnName;
-                colDef.MaxSize = colDoc.CharacterMaxLength;
+                colDef.MaxSize = colDoc.NumericPrecision > 0 ? colDoc.NumericPrecision : colDoc.CharacterMaxLength;
                 colDef.DecimalDigits = Convert.ToInt32(colDoc.NumericScale);
                 colDef.DataTypeName = colDoc.DataType;
                 colDef.IsNullable = colDoc.IsNullable;
@@ -1450,7 +1450,7 @@ namespace RenneLorFirebirdPlugIn
 
                 cds.DataTypeName = (string)Utils.Field(dr, "COLUMN_DATA_TYPE");
                 // Convert.ToInt64 turns a DBNull into an exception but turns null into 0.
-                cds.MaxSize = Convert.ToInt64(Utils.Field(dr, "COLUMN_SIZE"));
+                cds.MaxSize = Convert.ToInt64(Utils.Field(dr, "NUMERIC_PRECISION")) > 0 ? Convert.ToInt64(Utils.Field(dr, "NUMERIC_PRECISION")) : Convert.ToInt64(Utils.Field(dr, "COLUMN_SIZE"));
                 cds.DecimalDigits = Convert.ToInt32(Utils.Field(dr, "NUMERIC_SCALE"));
                 cds.Description = null;
                 if (Utils.Field(dr, "DESCRIPTION") != null)

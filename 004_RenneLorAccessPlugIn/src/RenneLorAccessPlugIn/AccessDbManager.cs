@@ -494,7 +494,7 @@ namespace RenneLorAccessPlugIn
                 colDefs.Add(colDef);
 
                 colDef.ColumnName = columnDO.ColumnName;
-                colDef.MaxSize = columnDO.CharacterMaxLength;
+                colDef.MaxSize = IsPrecisionType(columnDO.TypeName) ? columnDO.NumericPrecision : columnDO.CharacterMaxLength;
                 colDef.DecimalDigits = Convert.ToInt32(columnDO.NumericScale);
                 colDef.DataTypeName = columnDO.TypeName;
                 colDef.IsNullable = columnDO.IsNullable;
@@ -507,6 +507,19 @@ namespace RenneLorAccessPlugIn
             TableDefinitionType retVal = new TableDefinitionType(catalog, schema, tableName, colDefs);
             retVal.Description = Convert.ToString(tables.Rows[0]["DESCRIPTION"]);
             return retVal;
+        }
+
+        private bool IsPrecisionType(string typeName)
+        {
+            foreach (DataRow dr in GetDataTypes().Rows)
+            {
+                if (typeName != null && typeName.Equals(Convert.ToString(dr["TypeName"]), StringComparison.CurrentCultureIgnoreCase))
+                {
+                    return Convert.ToString(Utils.Field(dr, "CreateParameters")).Contains("precision");
+                }
+            }
+
+            return false;
         }
 
         public TableDefinitionType GetTableDefinitionOLD(string catalog, string schema, string tableName)
@@ -1079,11 +1092,11 @@ namespace RenneLorAccessPlugIn
 
             ordPos = minOrdPos;
 
-            // Rows are imported for ordinals minOrdPos up to minOrdPos + count - 1, so the
-            // remaining ordinals must be consecutive. Three columns at 1, 2 and 3 import in that
-            // order. An ordinal outside that run has no key in dict, and the lookup throws
-            // KeyNotFoundException.
-            for (int j = minOrdPos; j < minOrdPos + columns.Rows.Count; j++)
+            // Rows are imported in ascending ordinal order, so gaps left by the name filter are
+            // skipped. Three columns at 1, 2 and 3 import in that order.
+            List<int> ordinals = new List<int>(dict.Keys);
+            ordinals.Sort();
+            foreach (int j in ordinals)
             {
                 DataRow dr = dict[j];
                 retVal.ImportRow(dr);

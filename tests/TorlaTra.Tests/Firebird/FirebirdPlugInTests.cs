@@ -198,6 +198,7 @@ namespace TorlaTra.Tests.Firebird
             Assert.Equal(new[] { "CODE", "PRICE" }, read.ColumnDefinitions.Select(c => c.ColumnName));
             Assert.False(read.ColumnDefinitions[0].IsNullable);
             Assert.Equal(10, read.ColumnDefinitions[0].MaxSize);
+            Assert.Equal(10, read.ColumnDefinitions[1].MaxSize);
 
             read.ColumnDefinitions.RemoveAt(1);
             read.ColumnDefinitions.Add(new ColumnDefinitionType("NOTE", "varchar", 20, 0, true, "'n/a'", false) { Description = "a note" });
