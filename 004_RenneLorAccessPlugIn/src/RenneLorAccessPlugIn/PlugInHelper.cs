@@ -115,6 +115,8 @@ namespace RenneLorAccessPlugIn {
                     // output exists, the original stays untouched and no backup is made.
                     File.Move(filePath, filePath + ".bak");
                     File.Move(compactedFilePath, filePath);
+                } else {
+                    throw new InvalidOperationException("The repair tool did not produce a repaired database.");
                 }
             }
         }
