@@ -500,7 +500,7 @@ namespace RenneLorBDBPlugIn
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
                 string[] restrictions = { catalog, schema, viewName };
-                schemaTable = conn.GetSchema("Views");
+                schemaTable = conn.GetSchema("Views", restrictions);
             }
 
             return schemaTable;
@@ -533,7 +533,7 @@ namespace RenneLorBDBPlugIn
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
                 string[] restrictions = { catalog, schema, viewName, null };
-                schemaTable = conn.GetSchema("ViewColumns");
+                schemaTable = conn.GetSchema("ViewColumns", restrictions);
             }
 
             return schemaTable;
@@ -884,9 +884,7 @@ namespace RenneLorBDBPlugIn
                             {
                                 sql += ",";
                             }
-                            // Column names in the primary key list are written without the
-                            // identifier prefix and suffix, unlike the constraint name above.
-                            sql += idxField.ColumnName;
+                            sql += this.GetColumnNamePrefix() + idxField.ColumnName + this.GetColumnNameSuffix();
                             isFirst = false;
                         }
                         sql += ")";

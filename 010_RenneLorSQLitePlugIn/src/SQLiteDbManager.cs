@@ -482,13 +482,14 @@ namespace RenneLorSQLitePlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
-                schemaTable = conn.GetSchema("Views");
+                schemaTable = conn.GetSchema("Views", new string[] { catalog, schema, viewName });
             }
             return schemaTable;
         }
 
         /// <summary>
-        /// Lists every view in the file. Each row gets the catalog and schema that were passed in.
+        /// Lists every view in the file, or only the named one. Each row gets the catalog and schema
+        /// that were passed in.
         /// </summary>
         internal List<ViewDOType> GetViewsEx(string catalog, string schema, string viewName)
         {
@@ -520,7 +521,7 @@ namespace RenneLorSQLitePlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
-                schemaTable = conn.GetSchema("ViewColumns");
+                schemaTable = conn.GetSchema("ViewColumns", new string[] { catalog, schema, viewName, viewColumnName });
             }
             return schemaTable;
         }

@@ -295,7 +295,10 @@ namespace TorlaTra.Tests.SQLite
 
             view.ViewSQL = "SELECT Name, Qty FROM T";
             plugIn.EditView(view);
+            plugIn.ExecuteSQL("CREATE VIEW W AS SELECT Id FROM T");
             Assert.Equal(2, plugIn.GetViewColumns(null, null, "V1").Rows.Count);
+            Assert.Equal("V1", Assert.Single(plugIn.GetViewsEx(null, null, "V1")).ViewName);
+            plugIn.ExecuteSQL("DROP VIEW W");
             plugIn.RenameView(view, "V2");
             Assert.Equal("V2", Assert.Single(plugIn.GetViewsEx(null, null)).ViewName);
             Assert.Equal(3, ((DataTable)plugIn.ExecuteSelectSQL("SELECT * FROM V2", null)).Rows.Count);
