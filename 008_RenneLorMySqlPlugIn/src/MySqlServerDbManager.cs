@@ -80,7 +80,7 @@ namespace RenneLorMySqlPlugIn
 
             // When every attempt fails, GetConnection returns null. The using block accepts null,
             // but GetSchema then throws NullReferenceException. This holds for every method here
-            // that opens a connection.
+            // that opens a connection, except GetTables, which returns null instead.
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
                 dataTypes = conn.GetSchema("DataTypes");
@@ -111,6 +111,8 @@ namespace RenneLorMySqlPlugIn
             // used for filtering the result set: { catalog, owner, table, type }
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 // Only the schema and table restrictions are filled. The catalog argument is not
                 // used, because catalogs are switched off.
                 string[] restrictions = new string[] { null, schema, pTableName, null };
@@ -195,13 +197,14 @@ namespace RenneLorMySqlPlugIn
                 dictionary.Add(Convert.ToInt32(value), row);
             }
 
-            // assuming Ordinal Positions of the columns range from 1 to number of columns
+            // Ordinal positions are taken in ascending order, so gaps between them are allowed
             
-            for (int i = 0; i < columns.Rows.Count; i++)
+            List<int> ordinals = new List<int>(dictionary.Keys);
+            ordinals.Sort();
+            foreach (int ordinal in ordinals)
             {
-                // Any gap in the ordinal positions makes this lookup throw KeyNotFoundException.
-                // One example is a column left out by columnNamePattern.
-                DataRow sortedRow = dictionary[i + 1];
+                // Gaps occur, for example, when columnNamePattern leaves a column out.
+                DataRow sortedRow = dictionary[ordinal];
                 sortedColumns.ImportRow(sortedRow);
             }
 
@@ -303,7 +306,7 @@ namespace RenneLorMySqlPlugIn
                     typeName = typeName.Remove(leftIndex, rightIndex-leftIndex+1);
                 }
 
-                columnDef.DataTypeName = typeName.ToUpper();
+                columnDef.DataTypeName = typeName.Split(' ')[0].ToUpper();
 
                 // On a miss, TryGetValue sets dataTypesRow to null, so reusing the variable across
                 // rows never carries over an earlier match.
@@ -1448,7 +1451,7 @@ namespace RenneLorMySqlPlugIn
         }
 
         /// <summary>
-        /// Builds the definition in ordinal order and, like GetTableColumns, needs positions 1 to n
+        /// Builds the definition in ordinal order and needs positions 1 to n
         /// with no gaps. A DATA_TYPE missing from the type list throws KeyNotFoundException at the
         /// lookup below. A table that does not exist throws at Rows[0].
         /// </summary>

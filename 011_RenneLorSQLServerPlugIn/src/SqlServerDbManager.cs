@@ -807,9 +807,11 @@ namespace RenneLorSQLServerPlugIn
                     object ordinalPos = Utils.Field(row, "ORDINAL_POSITION");
                     dict.Add(Convert.ToInt32(ordinalPos), row);
                 }
-                for (int i = 0; i < dt.Rows.Count; i++)
+                List<int> ordinals = new List<int>(dict.Keys);
+                ordinals.Sort();
+                foreach (int ordinal in ordinals)
                 {
-                    DataRow row = dict[i + 1];
+                    DataRow row = dict[ordinal];
                     dtSorted.ImportRow(row);
                 }
                 return dtSorted;

@@ -207,6 +207,11 @@ namespace TorlaTra.Tests.MySql
             TableDefinitionType edited = P.GetTableDefinition(null, name, "parts");
             Assert.Equal(new[] { "id", "weight" }, edited.ColumnDefinitions.Select(c => c.ColumnName));
             Assert.Equal(2, edited.ColumnDefinitions[1].DecimalDigits);
+
+            // a column the form leaves alone keeps its unsigned type
+            P.ExecuteSQL("ALTER TABLE parts ADD stock INT UNSIGNED NULL");
+            P.EditTable(P.GetTableDefinition(null, name, "parts"));
+            Assert.EndsWith("unsigned", Convert.ToString(Scalar("SELECT COLUMN_TYPE FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = 'parts' AND COLUMN_NAME = 'stock'")));
         }
 
         [Fact]
@@ -231,6 +236,7 @@ namespace TorlaTra.Tests.MySql
             Assert.True(columns[0].IsPrimaryKey && columns[0].IsAutoIncrement);
             Assert.False(columns[1].IsNullable);
             Assert.Equal(3, P.GetTableColumns(null, name, "items").Rows.Count);
+            Assert.Equal(new[] { "qty" }, P.GetTableColumnsEx(null, name, "items", "qty").Select(c => c.ColumnName));
 
             Assert.Equal("`id`", P.GetPrimaryKeys(null, name, "items").IndexFields);
             List<IndexDO> indexes = P.GetIndexesEx(null, name, "items");
