@@ -135,7 +135,7 @@ namespace RenneLorMySqlPlugIn
             ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.MySql);
             // Splitting on ";" with RemoveEmptyEntries drops the empty piece after a trailing
             // separator, so "Server=h;Port=1;" yields two pairs. A value that itself contains ";"
-            // is split apart.
+            // is split apart; the password is read again below from the whole string.
             string[] arrayOfPairs = connectionString.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (string pair in arrayOfPairs)
@@ -172,6 +172,14 @@ namespace RenneLorMySqlPlugIn
                 {
                     cp.InitialCatalog = pair.Substring(PlugInImpl.DATABASE.Length + 1);
                 }
+            }
+
+            DbConnectionStringBuilder csb = new DbConnectionStringBuilder();
+            try { csb.ConnectionString = connectionString; } catch (ArgumentException) { }
+            object pwd;
+            if (csb.TryGetValue(PlugInImpl.PASSWORD, out pwd) || csb.TryGetValue(PlugInImpl.PWD, out pwd))
+            {
+                cp.Password = Convert.ToString(pwd);
             }
 
             // Both strings are rebuilt from the parsed fields rather than kept from the input.
@@ -746,9 +754,10 @@ namespace RenneLorMySqlPlugIn
                 return sb.ToString();
             }
 
-            // The password is always the last key in the full string, and it is written without
-            // quoting.
-            sb.Append(PlugInImpl.PASSWORD + "=" + cp.Password + ";");
+            // The password is always the last key in the full string, and it is quoted only when
+            // its value needs it.
+            DbConnectionStringBuilder.AppendKeyValuePair(sb, PlugInImpl.PASSWORD, cp.Password);
+            sb.Append(";");
             return sb.ToString();
         }
     }

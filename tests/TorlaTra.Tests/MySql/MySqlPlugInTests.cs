@@ -70,6 +70,11 @@ namespace TorlaTra.Tests.MySql
             bool connected;
             Connect(name, "wrong-" + Guid.NewGuid().ToString("N"), out connected);
             Assert.False(connected);
+
+            // a password with ';' is written quoted and read back whole
+            string saved = "Server=h;Port=1;database=d;user id=u;Password=\"pa;ss\";";
+            Assert.Equal("pa;ss", P.DecodeConnectionString(saved).Password);
+            Assert.Equal(saved, P.DecodeConnectionString(saved).ConnectionString);
         }
 
         [Fact]
