@@ -483,7 +483,7 @@ namespace RenneLorOraclePlugIn
             string sql = "ALTER TABLE " + GetFullyQualifiedTableName(catalog, schema, tableName) +
                          " ADD " + this.GetSchemaSeparatorPrefix() + columnDef.ColumnName + this.GetSchemaSeparatorSuffix() + " " + columnDef.DataTypeName + " " +
                          ((columnDef.MaxSize <= 0) ? "" : "(" + columnDef.MaxSize + (columnDef.DecimalDigits <= 0 ? "" : ("," + columnDef.DecimalDigits)) + ") ") +
-                         (columnDef.DefaultValue != null ? (" DEFAULT " + columnDef.DefaultValue) : "") + nullClause;
+                         (columnDef.DefaultValue != null ? (" DEFAULT " + columnDef.DefaultValue) : "") + " " + nullClause;
             return sql;
         }
 
@@ -1168,7 +1168,7 @@ namespace RenneLorOraclePlugIn
         /// </summary>
         public override bool DropDatabase(string databaseName)
         {
-            string sql = "DROP USER " + databaseName + " CASCADE";
+            string sql = "DROP USER " + '"' + EscapeQuotedIdentifier(databaseName) + '"' + " CASCADE";
             this.ExecuteSQL(sql);
             return true;
         }

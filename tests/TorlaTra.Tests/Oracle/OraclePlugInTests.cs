@@ -184,5 +184,28 @@ namespace TorlaTra.Tests.Oracle
             Assert.True(plugIn.AppendSQLParameterPosition());
             Assert.Equal("SELECT * FROM \"HR\".\"EMP\" WHERE ID = :p1", plugIn.GetSelectSQL(null, "HR", "EMP", new[] { "ID" }));
         }
+
+        [Fact]
+        public void DropDatabaseDropsTheUserByItsExactName()
+        {
+            // the name as the user list gives it; CreateDatabase quotes it the same way
+            SqlCaptureManager manager = new SqlCaptureManager(CreatePlugIn().DecodeConnectionString(SAVED));
+            Assert.True(WithManager(manager).DropDatabase("scott"));
+            Assert.Equal("DROP USER \"scott\" CASCADE", manager.Sql);
+        }
+
+        /// <summary>A manager that keeps the last statement instead of sending it to a server.</summary>
+        private class SqlCaptureManager : OracleDbManager
+        {
+            public string Sql;
+
+            public SqlCaptureManager(ConnectionParamsType cp) : base(cp) { }
+
+            public override int ExecuteSQL(string sql)
+            {
+                Sql = sql;
+                return 0;
+            }
+        }
     }
 }
