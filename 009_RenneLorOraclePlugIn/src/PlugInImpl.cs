@@ -207,7 +207,7 @@ namespace RenneLorOraclePlugIn
 			cp = new ConnectionParamsType(DataSourceEnumType.Oracle);
 			cp.ServerPort = "1521";
 			// Empty pieces are dropped, so a trailing ';' is harmless. A password containing ';'
-			// is split apart.
+			// is split apart; it is read again below from the whole string.
 			string[] strArrayPieces = connectionString.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 			int idxStart = 0, idxEnd = 0;
 			foreach (string substr in strArrayPieces)
@@ -219,17 +219,29 @@ namespace RenneLorOraclePlugIn
 				{
 					// Data Source=(DESCRIPTION=(ADDRESS=(PROTOCOL=TCP)(HOST=<server>)(PORT=1521))(CONNECT_DATA=(SERVICE_NAME=ORCL)))
 					idxStart = substr.IndexOf(HOST_EQUALS);
-					idxStart += HOST_EQUALS.Length;
-					idxEnd = substr.IndexOf(")", idxStart);
-					cp.ServerName = substr.Substring(idxStart, idxEnd - idxStart);
+					if (idxStart >= 0)
+					{
+						idxStart += HOST_EQUALS.Length;
+						idxEnd = substr.IndexOf(")", idxStart);
+						if (idxEnd >= 0)
+							cp.ServerName = substr.Substring(idxStart, idxEnd - idxStart);
+					}
 					idxStart = substr.IndexOf(SERVICE_NAME_EQUALS);
-					idxStart += SERVICE_NAME_EQUALS.Length;
-					idxEnd = substr.IndexOf(")", idxStart);
-					cp.InstanceName = substr.Substring(idxStart, idxEnd - idxStart);
+					if (idxStart >= 0)
+					{
+						idxStart += SERVICE_NAME_EQUALS.Length;
+						idxEnd = substr.IndexOf(")", idxStart);
+						if (idxEnd >= 0)
+							cp.InstanceName = substr.Substring(idxStart, idxEnd - idxStart);
+					}
 					idxStart = substr.IndexOf(PORT_EQUALS);
-					idxStart += PORT_EQUALS.Length;
-					idxEnd = substr.IndexOf(")", idxStart);
-					cp.ServerPort = substr.Substring(idxStart, idxEnd - idxStart);
+					if (idxStart >= 0)
+					{
+						idxStart += PORT_EQUALS.Length;
+						idxEnd = substr.IndexOf(")", idxStart);
+						if (idxEnd >= 0)
+							cp.ServerPort = substr.Substring(idxStart, idxEnd - idxStart);
+					}
 				}
 				else if (substr.StartsWith(SERVER, StringComparison.CurrentCultureIgnoreCase))
 				{
@@ -260,6 +272,14 @@ namespace RenneLorOraclePlugIn
 				{
 					cp.DbaPrivilege = substr.Substring(DBA_PRIVILEGE.Length + 1);
 				}
+			}
+
+			DbConnectionStringBuilder csb = new DbConnectionStringBuilder();
+			try { csb.ConnectionString = connectionString; } catch (ArgumentException) { }
+			object pwd;
+			if (csb.TryGetValue(PASSWORD, out pwd) || csb.TryGetValue(PWD, out pwd))
+			{
+				cp.Password = Convert.ToString(pwd);
 			}
 
 			// Both strings are rebuilt in the canonical descriptor form, so Server/Instance input
@@ -917,9 +937,9 @@ namespace RenneLorOraclePlugIn
 		#region Static methods
 
 		/// <summary>
-		/// Builds the TCP descriptor string. Values are inserted unescaped, so a ';' or ')' in any
-		/// field corrupts the result. forDisplay leaves out the password; the non-display string
-		/// holds it in plain text.
+		/// Builds the TCP descriptor string. Values other than the password are inserted unescaped,
+		/// so a ';' or ')' in them corrupts the result. forDisplay leaves out the password; the
+		/// non-display string holds it in plain text.
 		/// </summary>
 		internal static string GetConnectionString(ConnectionParamsType cp, bool forDisplay = true)
 		{
@@ -935,7 +955,9 @@ namespace RenneLorOraclePlugIn
 			{
 				sb.Append("Data Source=(DESCRIPTION=(ADDRESS=(PROTOCOL=TCP)(HOST=" + cp.ServerName +
 					")(PORT=" + cp.ServerPort + "))(CONNECT_DATA=(SERVICE_NAME=" + cp.InstanceName + ")));" +
-					"User Id=" + cp.LoginId + ";Password=" + cp.Password + ";");
+					"User Id=" + cp.LoginId + ";");
+				DbConnectionStringBuilder.AppendKeyValuePair(sb, PASSWORD, cp.Password);
+				sb.Append(";");
 			}
 			// "Normal" (any case), null or empty adds no "DBA Privilege" entry. "SYSDBA" or
 			// "SYSOPER" is appended as given.

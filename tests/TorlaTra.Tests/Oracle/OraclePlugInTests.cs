@@ -63,6 +63,12 @@ namespace TorlaTra.Tests.Oracle
             cp = plugIn.DecodeConnectionString("Server=db1;Instance=XE;UserId=u;Pwd=p");
             Assert.Equal("Data Source=(DESCRIPTION=(ADDRESS=(PROTOCOL=TCP)(HOST=db1)(PORT=1521))(CONNECT_DATA=(SERVICE_NAME=XE)));"
                 + "User Id=u;Password=p;", cp.ConnectionString);
+
+            // a net-service alias holds no host, port or service name: the login is still read
+            Assert.Equal("scott", plugIn.DecodeConnectionString("Data Source=ORCL;User Id=scott;Password=tiger;").LoginId);
+
+            // a password with ';' is read back whole and written as the Oracle provider reads it
+            Assert.Equal("pa;ss", new global::Oracle.ManagedDataAccess.Client.OracleConnectionStringBuilder(plugIn.DecodeConnectionString(SAVED.Replace("tiger", "\"pa;ss\"")).ConnectionString).Password);
         }
 
         [Fact]
