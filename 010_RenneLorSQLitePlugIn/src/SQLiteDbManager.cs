@@ -887,7 +887,7 @@ namespace RenneLorSQLitePlugIn
                                 sql += ",";
                             }
 
-                            sql += idxField.ColumnName;
+                            sql += GetColumnNamePrefix() + idxField.ColumnName + GetColumnNameSuffix();
                             firstColumn = false;
                         }
                         sql += ")";

@@ -215,7 +215,7 @@ namespace TorlaTra.Tests.SQLite
             IndexDO pk = new IndexDO("[", "]") { IndexName = "PK_P", IsPrimary = true };
             pk.AddIndexField(new IndexField { ColumnName = "Code", OrdinalPosition = 1 });
             def.Indexes = new List<IndexDO> { pk };
-            Assert.Contains("CONSTRAINT [PK_P] PRIMARY KEY (Code)", plugIn.CreateTable(def));
+            Assert.Contains("CONSTRAINT [PK_P] PRIMARY KEY ([Code])", plugIn.CreateTable(def));
             plugIn.ExecuteSQL("INSERT INTO P (Code) VALUES ('x')");
             Assert.Equal(0m, Convert.ToDecimal(((DataTable)plugIn.ExecuteSelectSQL("SELECT Price FROM P", null)).Rows[0][0]));
 
