@@ -87,9 +87,11 @@ namespace RenneLorSQLServerPlugIn
                 owner.DbManager.BackupDatabase(databaseName, fileName);
                 StatusDLG.Instance.Hide();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // handled
+                StatusDLG.Instance.Hide();
+                ShowMessage.ShowError("Backup failed: " + ex.Message);
             }
         }
         internal void RestoreDatabase(string databaseName)
@@ -116,9 +118,10 @@ namespace RenneLorSQLServerPlugIn
                 }
                 owner.DbManager.RestoreDatabase(databaseName, fileName);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // handled
+                ShowMessage.ShowError("Restore failed: " + ex.Message);
             }
         }
         /// <summary>
