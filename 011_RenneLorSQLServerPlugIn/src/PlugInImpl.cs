@@ -209,9 +209,8 @@ namespace RenneLorSQLServerPlugIn
 				if (oneString.StartsWith(PlugInImpl.PERSIST_SECURITY_INFO, StringComparison.CurrentCultureIgnoreCase))
 #pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
-					// The Persist Security Info value is also stored in IsNTAuthentication, and a
-					// later Integrated Security segment overwrites it.
-					cp.IsNTAuthentication = bool.Parse(oneString.Substring(PlugInImpl.PERSIST_SECURITY_INFO.Length + 1));
+					// The Persist Security Info value does not select the authentication mode,
+					// so it is skipped here.
 					continue;
 				}
 
@@ -219,7 +218,7 @@ namespace RenneLorSQLServerPlugIn
 				if (oneString.StartsWith(PlugInImpl.INTEGRATED_SECURITY, StringComparison.CurrentCultureIgnoreCase))
 #pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
-					cp.IsNTAuthentication = bool.Parse(oneString.Substring(PlugInImpl.INTEGRATED_SECURITY.Length + 1));
+					cp.IsNTAuthentication = ParseIntegratedSecurity(oneString.Substring(PlugInImpl.INTEGRATED_SECURITY.Length + 1));
 					continue;
 				}
 
@@ -265,6 +264,14 @@ namespace RenneLorSQLServerPlugIn
 
 
 			} // foreach()
+
+			DbConnectionStringBuilder csb = new DbConnectionStringBuilder();
+			try { csb.ConnectionString = connectionString; } catch (ArgumentException) { }
+			object pwd;
+			if (csb.TryGetValue(PlugInImpl.PASSWORD, out pwd) || csb.TryGetValue(PlugInImpl.PWD, out pwd))
+			{
+				cp.Password = Convert.ToString(pwd);
+			}
 
 			// The stored string includes the password; the display version leaves it out.
 			cp.ConnectionString = GetConnectionString(cp, forDisplay: false);
@@ -901,6 +908,17 @@ namespace RenneLorSQLServerPlugIn
 		} // GetSchemaName()
 
 		// ========================================================================================
+		private static bool ParseIntegratedSecurity(string value)
+		{
+			string v = value.Trim();
+			if (string.Equals(v, "SSPI", StringComparison.OrdinalIgnoreCase) || string.Equals(v, "yes", StringComparison.OrdinalIgnoreCase))
+				return true;
+			if (string.Equals(v, "no", StringComparison.OrdinalIgnoreCase))
+				return false;
+			return bool.Parse(v);
+		} // ParseIntegratedSecurity()
+
+		// ========================================================================================
 		/// <summary>
 		/// Returns the connection String
 		/// </summary>
@@ -953,7 +971,8 @@ namespace RenneLorSQLServerPlugIn
 				// display strings never contain it.
 				if (!cp.IsNTAuthentication)
 				{
-					sb.Append("Password=" + cp.Password + ";");
+					DbConnectionStringBuilder.AppendKeyValuePair(sb, PASSWORD, cp.Password);
+					sb.Append(";");
 				}
 
 				return sb.ToString();

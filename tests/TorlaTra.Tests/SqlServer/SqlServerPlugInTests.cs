@@ -64,6 +64,13 @@ namespace TorlaTra.Tests.SqlServer
             Assert.Equal("u", cp.LoginId);
             Assert.Equal("p", cp.Password);
             Assert.Equal(@"Data Source=db2\INST;Integrated Security=True", cp.ConnectionString);
+
+            // Integrated Security=SSPI is Windows authentication; Persist Security Info leaves a SQL login as it is
+            Assert.True(plugIn.DecodeConnectionString("Data Source=db1;Integrated Security=SSPI").IsNTAuthentication);
+            Assert.Equal(SAVED, plugIn.DecodeConnectionString("Persist Security Info=True;" + SAVED).ConnectionString);
+
+            // a password with ';' is read back whole and written as SqlClient reads it
+            Assert.Equal("pa;ss", new System.Data.SqlClient.SqlConnectionStringBuilder(plugIn.DecodeConnectionString(@"Data Source=db1;User ID=sa;Password=""pa;ss"";").ConnectionString).Password);
         }
 
         [Fact]
