@@ -137,14 +137,21 @@ namespace RenneLorFirebirdPlugIn {
                     connectionParams.LoginId = nameValuePair.Substring(USERID.Length + 1);
                 }
                 else if (nameValuePair.StartsWith(PASSWORD, StringComparison.CurrentCultureIgnoreCase)) {
-                    // Splitting on ";" means a password that contains ";" is cut at that point.
-                    // The remainder is then treated as a separate pair.
+                    // Splitting on ";" cuts a password that contains ";"; it is read again below
+                    // from the whole string.
                     connectionParams.Password = nameValuePair.Substring(PASSWORD.Length + 1);
                 }
                 else if (nameValuePair.StartsWith(CHARACTER_SET, StringComparison.CurrentCultureIgnoreCase)) {
                 }
                 else if (nameValuePair.StartsWith(POOLING, StringComparison.CurrentCultureIgnoreCase)) {
                 }
+            }
+
+            DbConnectionStringBuilder csb = new DbConnectionStringBuilder();
+            try { csb.ConnectionString = connectionString; } catch (ArgumentException) { }
+            object pwd;
+            if (csb.TryGetValue(PASSWORD, out pwd)) {
+                connectionParams.Password = Convert.ToString(pwd);
             }
 
             // The stored connection string is rebuilt from the parsed fields rather than copied

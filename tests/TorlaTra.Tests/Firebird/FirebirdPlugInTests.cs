@@ -57,6 +57,8 @@ namespace TorlaTra.Tests.Firebird
             string missing = Path.Combine(FirebirdTestDatabase.Env("TORLATRA_FB_DIR"), "missing.fdb");
             FirebirdTestDatabase.Connect(FirebirdTestDatabase.Params(missing, FirebirdTestDatabase.Env("TORLATRA_FB_PASSWORD")).ConnectionString, out connected);
             Assert.False(connected);
+            // a password with ';', saved as the connection dialog saves it, is read back whole
+            Assert.Equal("pa;ss", HostPlugIns.Create("RenneLorFirebirdPlugIn").DecodeConnectionString(FirebirdTestDatabase.Params(db.FilePath, "pa;ss").ConnectionString).Password);
         }
 
         [Fact]
