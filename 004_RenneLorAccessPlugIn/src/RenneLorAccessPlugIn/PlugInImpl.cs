@@ -241,8 +241,8 @@ namespace RenneLorAccessPlugIn
         {
             ConnectionParamsType cp = new ConnectionParamsType(DataSourceEnumType.MicrosoftAccess);
 
-            // Empty segments from trailing or doubled semicolons are dropped. Values that contain
-            // ";" are not supported, because no quoting is honoured.
+            // Empty segments from trailing or doubled semicolons are dropped. A value that contains
+            // ";" is split apart; the password is read again below from the whole string.
             string[] components = connectionString.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries );
 
             foreach (string component in components)
@@ -267,6 +267,14 @@ namespace RenneLorAccessPlugIn
                     if (pwdIdx >= 0)
                         cp.Password = component.Substring(pwdIdx + PASSWORD.Length + 1);
                 }
+            }
+
+            DbConnectionStringBuilder csb = new DbConnectionStringBuilder();
+            try { csb.ConnectionString = connectionString; } catch (ArgumentException) { }
+            object pwd;
+            if (csb.TryGetValue("Jet OLEDB:Database Password", out pwd) || csb.TryGetValue(PWD, out pwd))
+            {
+                cp.Password = Convert.ToString(pwd);
             }
 
             // The stored string includes the password; the display string built next omits it.
@@ -1184,7 +1192,10 @@ namespace RenneLorAccessPlugIn
             // An empty or null password adds no password key, which leaves an unprotected file
             // openable.
             if (cp.Password != null && cp.Password.Length > 0)
-                connectionString.Append("Jet OLEDB:Database Password=" + cp.Password + ";");
+            {
+                DbConnectionStringBuilder.AppendKeyValuePair(connectionString, "Jet OLEDB:Database Password", cp.Password);
+                connectionString.Append(";");
+            }
 
             return connectionString.ToString();
         } 

@@ -59,6 +59,10 @@ namespace TorlaTra.Tests.Access
             cp = plugIn.DecodeConnectionString(@"Path=D:\old.mdb;Pwd=abc");
             Assert.Equal(@"D:\old.mdb", cp.FilePath);
             Assert.Equal("abc", cp.Password);
+
+            // a password with ';' is read back whole and written quoted again
+            string quoted = SAVED.Replace("s3cret", "\"pa;ss\"");
+            Assert.Equal(quoted, plugIn.DecodeConnectionString(quoted).ConnectionString);
         }
 
         [Fact]
