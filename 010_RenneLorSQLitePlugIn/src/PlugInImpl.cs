@@ -156,6 +156,14 @@ namespace RenneLorSQLitePlugIn
                 }
             }
 
+            DbConnectionStringBuilder csb = new DbConnectionStringBuilder ();
+            try { csb.ConnectionString = connectionString; } catch (ArgumentException) { }
+            object pwd;
+            if (csb.TryGetValue (PASSWORD, out pwd) || csb.TryGetValue (PWD, out pwd))
+            {
+                cp.Password = Convert.ToString (pwd);
+            }
+
             // Both strings are rebuilt by GetConnectionString, so the stored form always uses Data
             // Source and Password, whatever keys were parsed. No ConnectionGuid is assigned here,
             // unlike in CreateConnectionParams.
@@ -697,7 +705,7 @@ namespace RenneLorSQLitePlugIn
         /// forDisplay defaults to true, so a call without the flag leaves the password out. With
         /// FilePath "C:\x.db" and Password "p", display gives "Data Source=C:\x.db;" and the full
         /// form gives "Data Source=C:\x.db;Password=p;". A null or empty password adds no Password
-        /// entry. Values are written as they are, without quoting.
+        /// entry. The path is written as it is; the password is quoted when its value needs it.
         /// </summary>
         internal static string GetConnectionString (ConnectionParamsType cp, bool forDisplay = true)
         {
@@ -709,7 +717,10 @@ namespace RenneLorSQLitePlugIn
                 return sb.ToString ();
 
             if (!String.IsNullOrEmpty (cp.Password))
-                sb.Append (PASSWORD + "=" + cp.Password + ";");
+            {
+                DbConnectionStringBuilder.AppendKeyValuePair (sb, PASSWORD, cp.Password);
+                sb.Append (";");
+            }
 
             return sb.ToString ();
         }

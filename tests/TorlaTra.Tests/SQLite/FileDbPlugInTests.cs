@@ -78,6 +78,10 @@ namespace TorlaTra.Tests.SQLite
             Assert.False(connected);
             Connect(Path.Combine(dir, "no-such-dir", "x.db"), null, out connected);
             Assert.False(connected);
+
+            // a password with ';' is read back whole and written as System.Data.SQLite reads it
+            Assert.Equal("pa;ss", HostPlugIns.Create(assemblyName).DecodeConnectionString("Data Source=x.db;Password=\"pa;ss\";").Password);
+            Open("\"pa;ss\"", "semi.db");
         }
 
         [Fact]
