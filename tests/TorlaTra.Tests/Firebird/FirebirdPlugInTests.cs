@@ -57,6 +57,8 @@ namespace TorlaTra.Tests.Firebird
             string missing = Path.Combine(FirebirdTestDatabase.Env("TORLATRA_FB_DIR"), "missing.fdb");
             FirebirdTestDatabase.Connect(FirebirdTestDatabase.Params(missing, FirebirdTestDatabase.Env("TORLATRA_FB_PASSWORD")).ConnectionString, out connected);
             Assert.False(connected);
+            // a password with ';', saved as the connection dialog saves it, is read back whole
+            Assert.Equal("pa;ss", HostPlugIns.Create("RenneLorFirebirdPlugIn").DecodeConnectionString(FirebirdTestDatabase.Params(db.FilePath, "pa;ss").ConnectionString).Password);
         }
 
         [Fact]
@@ -198,6 +200,7 @@ namespace TorlaTra.Tests.Firebird
             Assert.Equal(new[] { "CODE", "PRICE" }, read.ColumnDefinitions.Select(c => c.ColumnName));
             Assert.False(read.ColumnDefinitions[0].IsNullable);
             Assert.Equal(10, read.ColumnDefinitions[0].MaxSize);
+            Assert.Equal(10, read.ColumnDefinitions[1].MaxSize);
 
             read.ColumnDefinitions.RemoveAt(1);
             read.ColumnDefinitions.Add(new ColumnDefinitionType("NOTE", "varchar", 20, 0, true, "'n/a'", false) { Description = "a note" });

@@ -63,6 +63,12 @@ namespace TorlaTra.Tests.Oracle
             cp = plugIn.DecodeConnectionString("Server=db1;Instance=XE;UserId=u;Pwd=p");
             Assert.Equal("Data Source=(DESCRIPTION=(ADDRESS=(PROTOCOL=TCP)(HOST=db1)(PORT=1521))(CONNECT_DATA=(SERVICE_NAME=XE)));"
                 + "User Id=u;Password=p;", cp.ConnectionString);
+
+            // a net-service alias holds no host, port or service name: the login is still read
+            Assert.Equal("scott", plugIn.DecodeConnectionString("Data Source=ORCL;User Id=scott;Password=tiger;").LoginId);
+
+            // a password with ';' is read back whole and written as the Oracle provider reads it
+            Assert.Equal("pa;ss", new global::Oracle.ManagedDataAccess.Client.OracleConnectionStringBuilder(plugIn.DecodeConnectionString(SAVED.Replace("tiger", "\"pa;ss\"")).ConnectionString).Password);
         }
 
         [Fact]
@@ -183,6 +189,29 @@ namespace TorlaTra.Tests.Oracle
             Assert.Equal(":p", plugIn.GetSQLParameterMarker());
             Assert.True(plugIn.AppendSQLParameterPosition());
             Assert.Equal("SELECT * FROM \"HR\".\"EMP\" WHERE ID = :p1", plugIn.GetSelectSQL(null, "HR", "EMP", new[] { "ID" }));
+        }
+
+        [Fact]
+        public void DropDatabaseDropsTheUserByItsExactName()
+        {
+            // the name as the user list gives it; CreateDatabase quotes it the same way
+            SqlCaptureManager manager = new SqlCaptureManager(CreatePlugIn().DecodeConnectionString(SAVED));
+            Assert.True(WithManager(manager).DropDatabase("scott"));
+            Assert.Equal("DROP USER \"scott\" CASCADE", manager.Sql);
+        }
+
+        /// <summary>A manager that keeps the last statement instead of sending it to a server.</summary>
+        private class SqlCaptureManager : OracleDbManager
+        {
+            public string Sql;
+
+            public SqlCaptureManager(ConnectionParamsType cp) : base(cp) { }
+
+            public override int ExecuteSQL(string sql)
+            {
+                Sql = sql;
+                return 0;
+            }
         }
     }
 }

@@ -78,6 +78,10 @@ namespace TorlaTra.Tests.SQLite
             Assert.False(connected);
             Connect(Path.Combine(dir, "no-such-dir", "x.db"), null, out connected);
             Assert.False(connected);
+
+            // a password with ';' is read back whole and written as System.Data.SQLite reads it
+            Assert.Equal("pa;ss", HostPlugIns.Create(assemblyName).DecodeConnectionString("Data Source=x.db;Password=\"pa;ss\";").Password);
+            Open("\"pa;ss\"", "semi.db");
         }
 
         [Fact]
@@ -215,7 +219,7 @@ namespace TorlaTra.Tests.SQLite
             IndexDO pk = new IndexDO("[", "]") { IndexName = "PK_P", IsPrimary = true };
             pk.AddIndexField(new IndexField { ColumnName = "Code", OrdinalPosition = 1 });
             def.Indexes = new List<IndexDO> { pk };
-            Assert.Contains("CONSTRAINT [PK_P] PRIMARY KEY (Code)", plugIn.CreateTable(def));
+            Assert.Contains("CONSTRAINT [PK_P] PRIMARY KEY ([Code])", plugIn.CreateTable(def));
             plugIn.ExecuteSQL("INSERT INTO P (Code) VALUES ('x')");
             Assert.Equal(0m, Convert.ToDecimal(((DataTable)plugIn.ExecuteSelectSQL("SELECT Price FROM P", null)).Rows[0][0]));
 
@@ -295,7 +299,10 @@ namespace TorlaTra.Tests.SQLite
 
             view.ViewSQL = "SELECT Name, Qty FROM T";
             plugIn.EditView(view);
+            plugIn.ExecuteSQL("CREATE VIEW W AS SELECT Id FROM T");
             Assert.Equal(2, plugIn.GetViewColumns(null, null, "V1").Rows.Count);
+            Assert.Equal("V1", Assert.Single(plugIn.GetViewsEx(null, null, "V1")).ViewName);
+            plugIn.ExecuteSQL("DROP VIEW W");
             plugIn.RenameView(view, "V2");
             Assert.Equal("V2", Assert.Single(plugIn.GetViewsEx(null, null)).ViewName);
             Assert.Equal(3, ((DataTable)plugIn.ExecuteSelectSQL("SELECT * FROM V2", null)).Rows.Count);
