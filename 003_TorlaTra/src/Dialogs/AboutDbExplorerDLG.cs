@@ -13,7 +13,7 @@ namespace TorlaTra.Dialogs
         internal AboutDbExplorerDLG()
             : base(new AboutDbExplorerUserControl())
         {
-            this.HelpLinkID = 5010;
+            this.HelpLinkID = NonUIConstants.HELP_ID_DLG_ABOUT_DBEXPLORER;
         }
 
         

@@ -9,7 +9,7 @@ namespace TorlaTra.Dialogs
     {
         public ChangeEmailAddressDLG(CustomerDOType customerDO):base(new ChangeEmailAddressUserControl(customerDO))
         {
-            this.HelpLinkID = 5030;
+            this.HelpLinkID = NonUIConstants.HELP_ID_DLG_CHANGE_EMAIL_ADDRESS;
         }
     }
 }

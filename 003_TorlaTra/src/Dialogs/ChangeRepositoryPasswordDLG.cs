@@ -9,7 +9,7 @@ namespace TorlaTra.Dialogs
 		
 		public ChangeRepositoryPasswordDLG() : base(new ChangeRepositoryPasswordUserControl())
 		{
-			HelpLinkID = 5040;
+			HelpLinkID = NonUIConstants.HELP_ID_DLG_CHANGE_REPOSITORY_PASSWORD;
 		}
 		
 		#endregion

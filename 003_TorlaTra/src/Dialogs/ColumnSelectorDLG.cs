@@ -8,7 +8,7 @@ namespace TorlaTra.Dialogs
     {
 		public ColumnSelectorDLG(List<ListOfColumnsDOType> availableColumns, List<ListOfColumnsDOType> selectedColumns) : base(new ColumnSelectorUserControl(availableColumns, selectedColumns))
 		{
-			HelpLinkID = 5050;
+			HelpLinkID = NonUIConstants.HELP_ID_DLG_COLUMN_SELECTOR;
 		}
 		
 		public List<ListOfColumnsDOType> SelectedColumns

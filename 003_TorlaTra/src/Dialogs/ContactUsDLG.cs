@@ -12,7 +12,7 @@ namespace TorlaTra.Dialogs
             : base(new ContactUsUserControl())
         {
             this.MinWidth = 750;
-            HelpLinkID = 5080;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_CONTACT_US;
         }
     }
 }

@@ -190,7 +190,7 @@ namespace TorlaTra.Dialogs
         internal ConfigureSMTPSettingsDLG() 
             : base (new ConfigureSMTPSettingsUserControl())
         {
-            this.HelpLinkID = 5060;
+            this.HelpLinkID = NonUIConstants.HELP_ID_DLG_CONFIGURE_SMTP_SETTINGS;
         }
 
         internal void Initialize(EmailConfig emailConfig)

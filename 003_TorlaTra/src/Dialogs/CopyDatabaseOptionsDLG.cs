@@ -16,7 +16,7 @@ namespace TorlaTra.Dialogs
         /// </summary>
         internal CopyDatabaseOptionsDLG(bool showOnlyMapper) : base(new CopyDatabaseOptionsUserControl(showOnlyMapper))
         {
-            this.HelpLinkID = 5085;
+            this.HelpLinkID = NonUIConstants.HELP_ID_DLG_COPY_DATABASE_OPTIONS;
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ namespace TorlaTra.Dialogs
 	{
 		public CreateDatabaseDLG(bool getSchemaName = false) : base(new CreateDatabaseUserControl(getSchemaName))
 		{
-			HelpLinkID = 5100;
+			HelpLinkID = NonUIConstants.HELP_ID_DLG_CREATE_DATABASE;
 		}
 
 		public string DatabaseName

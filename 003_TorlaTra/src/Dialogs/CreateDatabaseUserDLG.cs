@@ -3,7 +3,7 @@ namespace TorlaTra.Dialogs
     public class CreateDatabaseUserDLG : BaseDialog
     {
         public CreateDatabaseUserDLG() : base(new CreateDatabaseUserUserControl()) {
-            this.HelpLinkID = 5110;
+            this.HelpLinkID = NonUIConstants.HELP_ID_DLG_CREATE_DATABASE_USER;
         }
         
         // properties

@@ -11,7 +11,7 @@ namespace TorlaTra.Dialogs
         internal CreateFilterDLG(FilterDOType filterDO)
             : base(new CreateFilterUserControl(filterDO))
         {
-            HelpLinkID = 5120;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_CREATE_FILTER;
         }
     }
 }

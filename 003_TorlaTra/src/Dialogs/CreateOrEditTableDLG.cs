@@ -10,6 +10,6 @@ namespace TorlaTra.Dialogs
     {
         public CreateOrEditTableDLG(TableDefinitionType tableDef)
             : base(new CreateOrEditTableUserControl(tableDef)) 
-        { HelpLinkID = 5140; }
+        { HelpLinkID = NonUIConstants.HELP_ID_DLG_CREATE_OR_EDIT_TABLE; }
     }
 }

@@ -7,7 +7,7 @@ namespace TorlaTra.Dialogs
             : base(new CreateOrEditViewUserControl(viewDO, viewModeEnum))
         {
             // Help link for this dialog.
-            this.HelpLinkID = 5145;
+            this.HelpLinkID = NonUIConstants.HELP_ID_DLG_CREATE_OR_EDIT_VIEW;
         }
     }
 }

@@ -7,7 +7,7 @@ namespace TorlaTra.Dialogs
     {
         internal CreateRelationDLG(DataObjects.TableRelationDOType tableRelationDO) : base(new CreateRelationUserControl(tableRelationDO))
         {
-            HelpLinkID = 5160;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_CREATE_RELATION;
         }
     }
 }

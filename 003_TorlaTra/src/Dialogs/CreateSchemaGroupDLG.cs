@@ -10,6 +10,6 @@ namespace TorlaTra.Dialogs
     {
         public CreateSchemaGroupDLG(SchemaGroupDOType schemaGroupDO)
             : base(new CreateSchemaGroupUserControl(schemaGroupDO))
-        { HelpLinkID = 5020; }
+        { HelpLinkID = NonUIConstants.HELP_ID_DLG_CREATE_SCHEMA_GROUP; }
     }
 }

@@ -14,7 +14,7 @@ namespace TorlaTra.Dialogs
             : base(new FindSchemaDifferencesUserControl()) 
         {
             this.MinWidth = 500;
-            HelpLinkID = 5180;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_FIND_SCHEMA_DIFFERENCES;
         }
     }
 }

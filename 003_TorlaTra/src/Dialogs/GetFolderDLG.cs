@@ -4,7 +4,7 @@ namespace TorlaTra.Dialogs
 	{
 		public GetFolderDLG() : base(new GetFolderUserControl("Select directory in which to store the generated .html files"))
 		{
-			HelpLinkID = 5190;
+			HelpLinkID = NonUIConstants.HELP_ID_DLG_GET_FOLDER;
 		}
 
 		/// <summary>

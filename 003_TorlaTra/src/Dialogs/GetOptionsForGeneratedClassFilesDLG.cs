@@ -10,7 +10,7 @@ namespace TorlaTra.Dialogs
         internal GetOptionsForGeneratedClassFilesDLG()
             : base(new GetOptionsForGeneratedClassFilesUserControl())
         {
-            HelpLinkID = 5200;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_GET_OPTIONS_FOR_GENERATED_CLASS_FILES;
         }
         internal string FileName
         {

@@ -9,7 +9,7 @@ namespace TorlaTra.Dialogs
 		public LoginToRepositoryDLG(string userID = null, string password = null, bool autoLogin = false)
             : base(new LoginToRepositoryUserControl(userID, password, autoLogin))
         {
-            HelpLinkID = 5175;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_LOGIN_TO_SHARED_REPOSITORY;
         }
         public string UserID
         {

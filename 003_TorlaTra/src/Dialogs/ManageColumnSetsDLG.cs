@@ -13,7 +13,7 @@ namespace TorlaTra.Dialogs
             : base(new ManageColumnSetsUserControl(catalog, schema, tableName, columnSetName))
 		{
             // Help link for this dialog.
-            HelpLinkID = 5130;
+            HelpLinkID = TorlaTra.NonUIConstants.HELP_ID_DLG_MANAGE_COLUMNSETS;
 		}
 	}
 }

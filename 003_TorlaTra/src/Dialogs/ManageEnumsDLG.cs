@@ -7,7 +7,7 @@ namespace TorlaTra.Dialogs
             : base(new ManageEnumsUserControl(connectionGuid, catalogName, schemaName, defaultTableName))
 		{
             // Help link for this dialog.
-            HelpLinkID = 5255;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_MANAGE_ENUMS;
 		}
 	}
 }

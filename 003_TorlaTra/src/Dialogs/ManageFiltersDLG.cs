@@ -8,7 +8,7 @@ namespace TorlaTra.Dialogs
         public ManageFiltersDLG(string connectionGuid, string catalogName, string schemaName, string tableName = null)
             : base(new ManageFiltersUserControl(connectionGuid, catalogName, schemaName, tableName))
         {
-            HelpLinkID = 5240;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_MANAGE_FILTERS;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace TorlaTra.Dialogs
         public ManageQueriesDLG(string connectionGuid, string catalogName, string schemaName)
             : base(new ManageQueriesUserControl(connectionGuid, catalogName, schemaName))
         {
-            HelpLinkID = 5260;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_MANAGE_QUERIES;
         }
     }
 }

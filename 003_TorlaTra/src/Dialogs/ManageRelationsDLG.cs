@@ -14,7 +14,7 @@ namespace TorlaTra.Dialogs
             : base(new ManageRelationsUserControl(srcConnectionGuid, srcCatalogName,
                                                   srcSchemaName, srcTableName))
         {
-            HelpLinkID = 5270;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_MANAGE_RELATIONS;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace TorlaTra.Dialogs
 	{
 		internal OpenConnectionsDLG(List<ConnectionDOType> availableConnections) : base(new OpenConnectionsUserControl(availableConnections))
 		{
-			HelpLinkID = 5310;
+			HelpLinkID = NonUIConstants.HELP_ID_DLG_OPEN_CONNECTIONS;
 		}
 
 		internal List<ConnectionDOType> ConnectionsToOpen

@@ -9,7 +9,7 @@ namespace TorlaTra.Dialogs
         public QuickColumnSelectorDLG() : base(new TorlaTra.Dialogs.QuickColumnSelectorUserControl())
         {
             MaxHeight = 400;
-            HelpLinkID = 5330;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_QUICK_COLUMN_SELECTOR;
         }
 
         public void SetListBoxItems<T>(System.Collections.Generic.IEnumerable<T> items)

@@ -5,7 +5,7 @@ namespace TorlaTra.Dialogs
 		public SelectConnectionDLG(string dialogTitle)
 			: base(new SelectConnectionUserControl(dialogTitle))
 		{
-			this.HelpLinkID = 5390;
+			this.HelpLinkID = NonUIConstants.HELP_ID_DLG_SELECT_CONNECTION;
 		}
 		
 		internal TorlaTra.Public.ConnectionDOType ConnectionDO

@@ -8,7 +8,7 @@ namespace TorlaTra.Dialogs
     {
         public SelectSchemaDLG(bool showsCatalogs, string catalogTerm = null) : base(new TorlaTra.Dialogs.SelectSchemaUserControl(showsCatalogs, catalogTerm))
         {
-            HelpLinkID = 5400;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_SELECT_SCHEMA;
         }
 
         public string ConnectionTitle

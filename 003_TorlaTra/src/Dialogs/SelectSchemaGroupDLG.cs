@@ -9,7 +9,7 @@ namespace TorlaTra.Dialogs
         public SelectSchemaGroupDLG(SchemaGroupMembersDOType schemaGroupTablesDO) : 
             base(new SelectSchemaGroupUserControl(schemaGroupTablesDO))
         {
-            this.HelpLinkID = 5410;
+            this.HelpLinkID = NonUIConstants.HELP_ID_DLG_SELECT_SCHEMA_GROUP;
         }
     }
 }

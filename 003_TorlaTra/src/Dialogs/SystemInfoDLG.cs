@@ -11,7 +11,7 @@ namespace TorlaTra.Dialogs
             // Sets a minimum width for the system info content.
             this.MinWidth = 750;
             // Help link for this dialog.
-            HelpLinkID = 5430;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_SYSTEM_INFO;
         }
     }
 }

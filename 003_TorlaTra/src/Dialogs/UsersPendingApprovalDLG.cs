@@ -6,7 +6,7 @@ namespace TorlaTra.Dialogs
             : base(new UsersPendingApprovalUserControl())
         {
             // The user control is built and passed to BaseDialog before HelpLinkID is set.
-            HelpLinkID = 5440;
+            HelpLinkID = NonUIConstants.HELP_ID_DLG_USERS_PENDING_APPROVAL;
         }
     }
 }

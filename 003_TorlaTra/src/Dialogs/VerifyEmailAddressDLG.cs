@@ -15,7 +15,7 @@ namespace TorlaTra.Dialogs
 		public VerifyEmailAddressDLG(RenneLorWebServices.CustomerDOType customerDO)
 			: base(new VerifyEmailAddressUserControl(customerDO))
 		{
-			HelpLinkID = 5450;
+			HelpLinkID = NonUIConstants.HELP_ID_DLG_VERIFY_EMAIL_ADDRESS;
 		}
 	}
 }
