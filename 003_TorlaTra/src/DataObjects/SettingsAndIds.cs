@@ -25,7 +25,7 @@ namespace TorlaTra.DataObjects
         ExecutionTimeOut = 17,
         MaxRecordsToShowWhileBrowsingTable = 18,
         /// <summary>
-        /// ResultsTabItemUserControl.SortGridColumnsByName reads this one as the number 19.
+        /// ResultsTabItemUserControl.SortGridColumnsByName reads this setting.
         /// </summary>
         AutoSortResultGridColumns = 19,
         SystemFontSize = 20,

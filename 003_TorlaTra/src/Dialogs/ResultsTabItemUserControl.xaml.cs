@@ -563,7 +563,7 @@ namespace TorlaTra.Dialogs
 			{
 				// If the setting is missing the sort is skipped. A value that bool.Parse cannot
 				// read throws here.
-				UserSettingsDOType[] userSettings = GlobalData.LocalSysDbManager.GetUserSettings(19, null, null);
+				UserSettingsDOType[] userSettings = GlobalData.LocalSysDbManager.GetUserSettings((int)SettingID.AutoSortResultGridColumns, null, null);
 
 				if ( (userSettings != null) && (userSettings.Length > 0) )
 				{
