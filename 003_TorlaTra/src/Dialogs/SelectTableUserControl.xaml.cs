@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using TorlaTra.Public;
 using TorlaTra.DataObjects;
 using Solvofen.Shared;
-using Publicx = TorlaTra.Public;
 
 namespace TorlaTra.Dialogs
 {
