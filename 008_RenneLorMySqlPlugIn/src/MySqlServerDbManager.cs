@@ -245,7 +245,7 @@ namespace RenneLorMySqlPlugIn
 
             foreach (DataRow row in existingColumns.Rows)
             {
-                if (Convert.ToString(Utils.Field(row, "COLUMN_NAME")) == (string)null)
+                if (Convert.ToString(Utils.Field(row, "COLUMN_NAME")) == null)
                     break;
 
                 ColumnDefinitionType columnDef = new ColumnDefinitionType();
@@ -678,7 +678,7 @@ namespace RenneLorMySqlPlugIn
 
         private string GetDropColumnSql(string schema, string tableName, string columnName)
         {
-            string retVal = "ALTER TABLE " + GetFullyQualifiedTableName((string)null, schema, tableName) + " DROP COLUMN " +
+            string retVal = "ALTER TABLE " + GetFullyQualifiedTableName(null, schema, tableName) + " DROP COLUMN " +
                                 GetSchemaSeparatorPrefix() + columnName + GetSchemaSeparatorSuffix();
             return retVal;
         }

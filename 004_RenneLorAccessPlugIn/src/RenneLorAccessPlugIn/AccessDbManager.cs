@@ -594,7 +594,7 @@ namespace RenneLorAccessPlugIn
 
         private string GetDataTypeName(object dataTypeObj, object characterMaximumLength, out string netDataType)
         {
-            string dataTypeName = (string)null;
+            string dataTypeName = null;
             netDataType = null;
 
             // The data-type table is cached on first use and shared with GetDataTypes.
