@@ -1068,7 +1068,7 @@ namespace RenneLorMySqlPlugIn
                     object defaultValue = columnRow["COLUMN_DEFAULT"];
                     // A column whose default is NULL looks the same as a column with no default:
                     // HasDefault stays false.
-                    if(defaultValue != (object)DBNull.Value) 
+                    if(defaultValue != DBNull.Value) 
                     {
                         list.HasDefault = true;
                         list.DefaultValue = Convert.ToString(columnRow["COLUMN_DEFAULT"]);
@@ -1086,15 +1086,15 @@ namespace RenneLorMySqlPlugIn
                     }
 
                     list.DataType = Convert.ToString(columnRow["DATA_TYPE"]).ToUpper();
-                    if (columnRow["CHARACTER_MAXIMUM_LENGTH"] != (object)DBNull.Value)
+                    if (columnRow["CHARACTER_MAXIMUM_LENGTH"] != DBNull.Value)
                     {
                         list.CharacterMaxLength = Convert.ToInt64(columnRow["CHARACTER_MAXIMUM_LENGTH"]);
                     }
-                    if (columnRow["NUMERIC_PRECISION"] != (object)DBNull.Value)
+                    if (columnRow["NUMERIC_PRECISION"] != DBNull.Value)
                     {
                         list.NumericPrecision = Convert.ToInt64(columnRow["NUMERIC_PRECISION"]);
                     }
-                    if (columnRow["NUMERIC_SCALE"] != (object)DBNull.Value)
+                    if (columnRow["NUMERIC_SCALE"] != DBNull.Value)
                     {
                         list.NumericScale = Convert.ToInt64(columnRow["NUMERIC_SCALE"]);
                     }
@@ -1103,7 +1103,7 @@ namespace RenneLorMySqlPlugIn
                     list.IsUnique = false;
                     // MySQL reports PRI, UNI or MUL here. MUL marks a non-unique index and sets
                     // neither flag.
-                    if (columnRow["COLUMN_KEY"] != (object)DBNull.Value)
+                    if (columnRow["COLUMN_KEY"] != DBNull.Value)
                     {
                         string isKey = Convert.ToString(columnRow["COLUMN_KEY"]);
                         if (isKey.ToLower().Equals("pri"))
