@@ -1187,7 +1187,7 @@ namespace RenneLorSQLitePlugIn
                         {
                             if (charMaxLenObj != null)
                             {
-                                colDef.MaxSize = (long)(Convert.ToInt64(charMaxLenObj));
+                                colDef.MaxSize = Convert.ToInt64(charMaxLenObj);
                             }
                         }
                         else if (typeCreateParamsStr.Contains("precision"))
@@ -1195,8 +1195,8 @@ namespace RenneLorSQLitePlugIn
                             // Precision and scale are taken only when a scale value is present.
                             if (numScaleObj != null)
                             {
-                                colDef.MaxSize = (long)(Convert.ToInt64(numPrecisionObj));
-                                colDef.DecimalDigits = (int)(Convert.ToInt32(numScaleObj));
+                                colDef.MaxSize = Convert.ToInt64(numPrecisionObj);
+                                colDef.DecimalDigits = Convert.ToInt32(numScaleObj);
                             }
                         }
                     }
