@@ -149,11 +149,9 @@ namespace RenneLorSQLServerPlugIn
 			foreach (string oneString in strArray)
 			{
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				// Tests use StartsWith, so their order matters: "User ID" is tried before
 				// "UserId", and each test ends with continue so a segment is handled only once.
 				if (oneString.StartsWith(PlugInImpl.SERVER, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					// A backslash splits host from instance, so "Server=(local)\SQLEXPRESS" gives
 					// server "(local)" and instance "SQLEXPRESS".
@@ -171,17 +169,13 @@ namespace RenneLorSQLServerPlugIn
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.INSTANCE, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					cp.InstanceName = oneString.Substring(PlugInImpl.INSTANCE.Length + 1);
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.DATA_SOURCE, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					if (oneString.IndexOf("\\") != -1)
 					{
@@ -195,9 +189,7 @@ namespace RenneLorSQLServerPlugIn
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.ISWINDOWSAUTHENTICATION, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					// bool.Parse accepts only "True" or "False" in any case; any other value such
 					// as "SSPI" or "yes" throws FormatException.
@@ -205,58 +197,44 @@ namespace RenneLorSQLServerPlugIn
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.PERSIST_SECURITY_INFO, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					// The Persist Security Info value does not select the authentication mode,
 					// so it is skipped here.
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.INTEGRATED_SECURITY, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					cp.IsNTAuthentication = ParseIntegratedSecurity(oneString.Substring(PlugInImpl.INTEGRATED_SECURITY.Length + 1));
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.USERID, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					cp.LoginId = oneString.Substring(PlugInImpl.USERID.Length + 1);
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.USER_ID, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					cp.LoginId = oneString.Substring(PlugInImpl.USER_ID.Length + 1);
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.PASSWORD, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					cp.Password = oneString.Substring(PlugInImpl.PASSWORD.Length + 1);
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.PWD, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					cp.Password = oneString.Substring(PlugInImpl.PWD.Length + 1);
 					continue;
 				}
 
-#pragma warning disable CA1310 // Specify StringComparison for correctness
 				if (oneString.StartsWith(PlugInImpl.INITIAL_CATALOG, StringComparison.CurrentCultureIgnoreCase))
-#pragma warning restore CA1310 // Specify StringComparison for correctness
 				{
 					cp.InitialCatalog = oneString.Substring(PlugInImpl.INITIAL_CATALOG.Length + 1);
 					continue;
