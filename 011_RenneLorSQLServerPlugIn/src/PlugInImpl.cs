@@ -159,9 +159,9 @@ namespace RenneLorSQLServerPlugIn
 					{
 						// Length + 1 skips the key and the '=' that follows it; spaces around '='
 						// are not trimmed.
-						var tempVariable = oneString.Substring(PlugInImpl.SERVER.Length + 1);
-						cp.ServerName = tempVariable.Substring(0, tempVariable.IndexOf("\\"));
-						cp.InstanceName = tempVariable.Substring(tempVariable.IndexOf("\\") + 1);
+						var serverAndInstance = oneString.Substring(PlugInImpl.SERVER.Length + 1);
+						cp.ServerName = serverAndInstance.Substring(0, serverAndInstance.IndexOf("\\"));
+						cp.InstanceName = serverAndInstance.Substring(serverAndInstance.IndexOf("\\") + 1);
 						continue;
 					}
 
@@ -179,9 +179,9 @@ namespace RenneLorSQLServerPlugIn
 				{
 					if (oneString.IndexOf("\\") != -1)
 					{
-						var tempVariable = oneString.Substring(PlugInImpl.DATA_SOURCE.Length + 1);
-						cp.ServerName = tempVariable.Substring(0, tempVariable.IndexOf("\\"));
-						cp.InstanceName = tempVariable.Substring(tempVariable.IndexOf("\\") + 1);
+						var serverAndInstance = oneString.Substring(PlugInImpl.DATA_SOURCE.Length + 1);
+						cp.ServerName = serverAndInstance.Substring(0, serverAndInstance.IndexOf("\\"));
+						cp.InstanceName = serverAndInstance.Substring(serverAndInstance.IndexOf("\\") + 1);
 						continue;
 					}
 
