@@ -197,7 +197,7 @@ namespace TorlaTra.Dialogs
             }
 
             //column name column
-            if (cell.Column.DisplayIndex == 0) {
+            if (cell.Column.DisplayIndex == COLIDX_COLUMN_NAME) {
                 DataGridRow row = FindVisualParent<DataGridRow>(cell);
 
                 // The grid's new-item placeholder row holds no ColumnDefinitionType.
@@ -209,7 +209,7 @@ namespace TorlaTra.Dialogs
             }
 
             //data type column
-            if (cell.Column.DisplayIndex != 1) return;
+            if (cell.Column.DisplayIndex != COLIDX_DATA_TYPE) return;
 
 
             if (cell != null && !cell.IsEditing && !cell.IsReadOnly) {
@@ -276,7 +276,7 @@ namespace TorlaTra.Dialogs
             }
 
             //column name column
-            if (e.Column.DisplayIndex == 0) {
+            if (e.Column.DisplayIndex == COLIDX_COLUMN_NAME) {
                 //new record
                 ColumnDefinitionType colDef = (ColumnDefinitionType)e.Row.Item;
                 if (colDef.OrdinalPosition >= 0) {
@@ -311,7 +311,7 @@ namespace TorlaTra.Dialogs
             }
 
             //column name column
-            if (e.Column.DisplayIndex == 0) {
+            if (e.Column.DisplayIndex == COLIDX_COLUMN_NAME) {
                 //new record
                 ColumnDefinitionType colDef = (ColumnDefinitionType)e.Row.Item;
                 if (colDef.OrdinalPosition >= 0) {
