@@ -77,7 +77,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J11_MetaDataCollections()
+        public void MetaDataCollections()
         {
             PlugInInterface p = Open();
             Assert.Contains(p.GetMetaDataCollections().Rows.Cast<DataRow>(), r => "Tables".Equals(r["CollectionName"]));
@@ -90,7 +90,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J12_TablesViewsProceduresTriggers()
+        public void TablesViewsProceduresTriggers()
         {
             PlugInInterface p = Open();
             p.ExecuteSQL("CREATE VIEW V_ITEMS AS SELECT NAME FROM ITEMS");
@@ -110,7 +110,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J13_J14_NewDatabaseFileIsCreatedAndOpened()
+        public void NewDatabaseFileIsCreatedAndOpened()
         {
             // made by the plug-in's create path in FirebirdTestDatabase; database operations from the tree are not offered
             Assert.True(File.Exists(db.FilePath));
@@ -122,7 +122,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J6_J22_SqlRunsAndBrowsedRowsAreEditedInsertedAndDeleted()
+        public void SqlRunsAndBrowsedRowsAreEditedInsertedAndDeleted()
         {
             PlugInInterface p = Open();
             DataTable result = p.ExecuteQuery(new QueryData { SqlStatement = "SELECT NAME FROM ITEMS WHERE QTY > 5 ORDER BY ID" });
@@ -153,7 +153,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J10_TransactionsCommitAndRollBack()
+        public void TransactionsCommitAndRollBack()
         {
             PlugInInterface p = Open();
             p.StartTransaction();
@@ -169,7 +169,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J21_SqlPrototypes()
+        public void SqlPrototypes()
         {
             PlugInInterface p = Open();
             Assert.Equal("DELETE FROM <Table Name> WHERE <Condition>", p.GetSQLPrototype(SQLType.DELETE, null, null, "ITEMS"));
@@ -184,7 +184,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J23_TableIsCreatedFromDefinitionAndEdited()
+        public void TableIsCreatedFromDefinitionAndEdited()
         {
             PlugInInterface p = Open();
             TableDefinitionType def = new TableDefinitionType(null, null, "PARTS", new List<ColumnDefinitionType>
@@ -212,7 +212,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J24_ColumnsIndexesAndPrimaryKey()
+        public void ColumnsIndexesAndPrimaryKey()
         {
             PlugInInterface p = Open();
             List<ListOfColumnsDOType> columns = p.GetTableColumnsEx(null, null, "ITEMS");
@@ -232,7 +232,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J25_TablesAreTruncatedAndDropped()
+        public void TablesAreTruncatedAndDropped()
         {
             PlugInInterface p = Open();
             p.ExecuteSQL("CREATE TABLE OTHER (N INTEGER)");
@@ -253,7 +253,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J29_TablesAreFoundByColumnName()
+        public void TablesAreFoundByColumnName()
         {
             PlugInInterface p = Open();
             p.ExecuteSQL("CREATE TABLE ORDERS (ORDER_ID INTEGER, ITEM_NAME VARCHAR(20))");
@@ -269,7 +269,7 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
-        public void J37_ViewsAreCreatedEditedRenamedAndDropped()
+        public void ViewsAreCreatedEditedRenamedAndDropped()
         {
             PlugInInterface p = Open();
             ViewDOType view = new ViewDOType { ViewName = "V_NAMES", ViewSQL = "SELECT NAME FROM ITEMS" };

@@ -78,7 +78,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J11_MetaDataCollections()
+        public void MetaDataCollections()
         {
             CreateItems();
             Assert.Contains(P.GetMetaDataCollections().Rows.Cast<DataRow>(), r => "Tables".Equals(r["CollectionName"]));
@@ -91,7 +91,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J12_CatalogsSchemasTablesViewsProceduresTriggersUsers()
+        public void CatalogsSchemasTablesViewsProceduresTriggersUsers()
         {
             CreateItems();
             P.ExecuteSQL("CREATE VIEW v_items AS SELECT name FROM items");
@@ -110,7 +110,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J13_CreateSwitchAndDropDatabase()
+        public void CreateSwitchAndDropDatabase()
         {
             // PlugInImpl.CreateDatabase asks for the name in a dialog, then has its manager create it
             string other = name + "_b";
@@ -128,7 +128,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J6_J22_ExecuteSqlBrowseWithRowLimitAndGridEdits()
+        public void ExecuteSqlBrowseWithRowLimitAndGridEdits()
         {
             CreateItems();
             QueryData qd = new QueryData { SqlStatement = "SELECT name FROM items WHERE qty > 6 ORDER BY id" };
@@ -161,7 +161,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J10_TransactionsCommitAndRollBack()
+        public void TransactionsCommitAndRollBack()
         {
             CreateItems();
             P.StartTransaction();
@@ -176,7 +176,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J21_SqlPrototypes()
+        public void SqlPrototypes()
         {
             P.ExecuteSQL("CREATE TABLE parts (id INT AUTO_INCREMENT PRIMARY KEY, label VARCHAR(20) NOT NULL, qty INT NOT NULL DEFAULT 0)");
             Assert.Equal("ALTER TABLE <Table Name> DROP PRIMARY KEY", P.GetSQLPrototype(SQLType.DROP_PRIMARY_KEY, null, name, "parts"));
@@ -190,7 +190,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J23_CreateAndEditTableFromDefinition()
+        public void CreateAndEditTableFromDefinition()
         {
             TableDefinitionType def = new TableDefinitionType(null, name, "parts", new List<ColumnDefinitionType>
             {
@@ -220,7 +220,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J23_J26_ReadBackDefinitionCreatesTheTableAgain()
+        public void ReadBackDefinitionCreatesTheTableAgain()
         {
             // the read-back definition CreateOrEditTableDLG and the export's Dms.CreateTableInTargetDb create again
             P.ExecuteSQL("CREATE TABLE book (id INT PRIMARY KEY, pages INT NULL, cover VARCHAR(10) NOT NULL DEFAULT 'x')");
@@ -233,7 +233,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J24_ColumnsIndexesAndPrimaryKey()
+        public void ColumnsIndexesAndPrimaryKey()
         {
             CreateItems();
             List<ListOfColumnsDOType> columns = P.GetTableColumnsEx(null, name, "items");
@@ -254,7 +254,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J25_TruncateRenameDropAndTheAllTablesVariants()
+        public void TruncateRenameDropAndTheAllTablesVariants()
         {
             CreateItems();
             P.TruncateTable(null, name, "items");
@@ -274,7 +274,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J29_TablesByColumnName()
+        public void TablesByColumnName()
         {
             CreateItems();
             P.ExecuteSQL("CREATE TABLE orders (id INT, item_name VARCHAR(20))");
@@ -284,7 +284,7 @@ namespace TorlaTra.Tests.MySql
         }
 
         [Fact]
-        public void J37_Views()
+        public void Views()
         {
             CreateItems();
             ViewDOType view = new ViewDOType { ViewName = "v_names", ViewSQL = "SELECT name FROM items" };
