@@ -85,7 +85,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void MetadataCollectionsAreRead()  // J11
+        public void MetadataCollectionsAreRead()
         {
             PlugInInterface plugIn = Open();
             Assert.NotEmpty(plugIn.GetMetaDataCollections().Rows);
@@ -97,7 +97,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void CatalogsTablesViewsAndTriggersAreListed()  // J12, J13
+        public void CatalogsTablesViewsAndTriggersAreListed()
         {
             PlugInInterface plugIn = Open();
             plugIn.ExecuteSQL("CREATE VIEW V AS SELECT Name FROM T");
@@ -114,14 +114,14 @@ namespace TorlaTra.Tests.SQLite
             Assert.Equal("TR", plugIn.GetTriggers(null, null).Rows[0]["TRIGGER_NAME"]);
             Assert.Null(plugIn.GetStoredProcedures(null, null));
             Assert.Null(plugIn.GetUsers(null, null));
-            // J13: the engine has one database a file; the plug-in offers no create/drop/rename
+            // The engine has one database a file; the plug-in offers no create/drop/rename
             Assert.False(plugIn.HasCapability(DataSourceCapability.SupportsCreateDatabase));
             Assert.False(plugIn.DropDatabase("main"));
             Assert.False(plugIn.RenameDatabase("main", "other"));
         }
 
         [Fact]
-        public void SqlRunsAndBadSqlOrMissingTableIsReported()  // J6
+        public void SqlRunsAndBadSqlOrMissingTableIsReported()
         {
             PlugInInterface plugIn = Open();
             QueryData qd = new QueryData { SqlStatement = "SELECT Name FROM T WHERE Qty > 10 ORDER BY Id" };
@@ -141,7 +141,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void BrowsedTableIsCappedAndItsRowsAreEditedInsertedAndDeleted()  // J22
+        public void BrowsedTableIsCappedAndItsRowsAreEditedInsertedAndDeleted()
         {
             PlugInInterface plugIn = Open("pw");
             string fqtn = plugIn.GetFullyQualifiedTableName(null, null, "T");
@@ -177,7 +177,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void TransactionsCommitAndRollBack()  // J10
+        public void TransactionsCommitAndRollBack()
         {
             PlugInInterface plugIn = Open("pw");
             plugIn.StartTransaction();
@@ -193,7 +193,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void SqlPrototypesAreGiven()  // J21
+        public void SqlPrototypesAreGiven()
         {
             PlugInInterface plugIn = Open();
             Assert.StartsWith("SELECT ", plugIn.GetSQLPrototype(SQLType.SELECT, null, null, "T"));
@@ -208,7 +208,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void TableIsCreatedFromDefinitionAndEdited()  // J23
+        public void TableIsCreatedFromDefinitionAndEdited()
         {
             PlugInInterface plugIn = Open();
             TableDefinitionType def = new TableDefinitionType(null, null, "P", new List<ColumnDefinitionType>
@@ -231,7 +231,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void ColumnsIndexesAndPrimaryKeyAreRead()  // J24
+        public void ColumnsIndexesAndPrimaryKeyAreRead()
         {
             PlugInInterface plugIn = Open();
             plugIn.ExecuteSQL("CREATE UNIQUE INDEX IX_Name ON T (Name, Qty)");
@@ -252,7 +252,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void TablesAreTruncatedRenamedAndDropped()  // J25
+        public void TablesAreTruncatedRenamedAndDropped()
         {
             PlugInInterface plugIn = Open();
             plugIn.ExecuteSQL("CREATE TABLE U (X INT)");
@@ -274,7 +274,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void TablesAreFoundByColumnName()  // J29
+        public void TablesAreFoundByColumnName()
         {
             PlugInInterface plugIn = Open();
             plugIn.ExecuteSQL("CREATE TABLE Orders (OrderId INT, ProductName TEXT)");
@@ -289,7 +289,7 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
-        public void ViewsAreCreatedEditedRenamedAndDropped()  // J37
+        public void ViewsAreCreatedEditedRenamedAndDropped()
         {
             PlugInInterface plugIn = Open();
             ViewDOType view = new ViewDOType { ViewName = "V1", ViewSQL = "SELECT Name FROM T WHERE Qty > 10" };

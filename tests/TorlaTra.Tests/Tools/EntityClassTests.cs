@@ -8,7 +8,7 @@ using Xunit;
 namespace TorlaTra.Tests.Tools
 {
     /// <summary>
-    /// J28 behind the edition gate, at CSharpEntityClassGenerator, on two tables of an SQLite file opened through
+    /// C# entity class generation behind the edition gate, at CSharpEntityClassGenerator, on two tables of an SQLite file opened through
     /// the SQLite plug-in's PlugInImpl.
     /// </summary>
     [Collection("GlobalData")]

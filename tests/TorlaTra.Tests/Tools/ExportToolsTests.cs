@@ -15,9 +15,9 @@ using Xunit;
 namespace TorlaTra.Tests.Tools
 {
     /// <summary>
-    /// J26 behind the edition gate. Dms reports each step to ProgressDLG and ImportData pumps the WPF dispatcher
+    /// Exporting tables to another connection, behind the edition gate. Dms reports each step to ProgressDLG and ImportData pumps the WPF dispatcher
     /// per row, so the copy itself can't run here; these tests drive the steps Dms takes, in its order, between
-    /// two SQLite databases opened through the SQLite plug-in's PlugInImpl. J38 (GridUtil, PdfCreator) reads a
+    /// two SQLite databases opened through the SQLite plug-in's PlugInImpl. Grid export (GridUtil, PdfCreator) reads a
     /// WPF DataGrid in every method, so it has no part to run here.
     /// </summary>
     [Collection("GlobalData")]

@@ -16,7 +16,7 @@ using Xunit;
 namespace TorlaTra.Tests.Tools
 {
     /// <summary>
-    /// J19 schema HTML, J20 schema differences and J27 data differences on SQLite files opened through the SQLite
+    /// Schema HTML, schema differences and data differences on SQLite files opened through the SQLite
     /// plug-in's PlugInImpl. Their workers lean on the desktop in ways Linux can't serve: the schema HTML worker
     /// reports each step to its ProgressDLG, FindSchemaDifferences pumps WinForms messages (Application.DoEvents)
     /// before each step, and every HTML run copies its style sheet from WinForms' Application.StartupPath. So each
@@ -95,7 +95,7 @@ namespace TorlaTra.Tests.Tools
         }
 
         [Fact]
-        public void SchemaPagesListTablesColumnsAndIndexes()  // J19
+        public void SchemaPagesListTablesColumnsAndIndexes()
         {
             PlugInInterface db = Open("schema.db", "CREATE TABLE Customer (Id INTEGER NOT NULL, Name VARCHAR(20), PRIMARY KEY (Id))",
                 "CREATE UNIQUE INDEX IX_Customer_Name ON Customer (Name)", "CREATE TABLE Orders (No INTEGER, CustomerId INTEGER)");
@@ -117,7 +117,7 @@ namespace TorlaTra.Tests.Tools
         }
 
         [Fact]
-        public void SchemaDifferencesArePublished()  // J20
+        public void SchemaDifferencesArePublished()
         {
             PlugInInterface baseDb = Open("base.db", "CREATE TABLE Customer (Id INTEGER PRIMARY KEY, Name VARCHAR(20), Phone VARCHAR(10))",
                 "CREATE TABLE Legacy (Id INTEGER)");
@@ -169,7 +169,7 @@ namespace TorlaTra.Tests.Tools
         }
 
         [Fact]
-        public void DataDifferencesArePublished()  // J27
+        public void DataDifferencesArePublished()
         {
             PlugInInterface baseDb = Open("base.db", "CREATE TABLE T (Id INTEGER PRIMARY KEY, Name VARCHAR(20))",
                 "INSERT INTO T (Id, Name) VALUES (1, 'a'), (2, 'b'), (3, 'c')",
