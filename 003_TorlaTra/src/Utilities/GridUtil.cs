@@ -51,6 +51,8 @@ namespace TorlaTra.Utilities
                     int rowNumber = 1;
                     foreach (object item in grid.Items)
                     {
+                        if (item == System.Windows.Data.CollectionView.NewItemPlaceholder)
+                            continue;
                         object value = item is System.Data.DataRowView rowView
                             ? rowView.Row[header]
                             : item.GetType().GetProperty(header)?.GetValue(item, null);
