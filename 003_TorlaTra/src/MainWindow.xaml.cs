@@ -237,8 +237,8 @@ namespace TorlaTra
             if (cmbOpenConnections.SelectedItem != tabItem.Tag)
             {
                 cmbOpenConnections.SelectedItem = tabItem.Tag;
-                CustomizeMainMenuForCurrentOwner();
             }
+            CustomizeMainMenuForCurrentOwner();
         }
 
         private void cmbRememberedConnections_SelectionChanged(object sender, SelectionChangedEventArgs e)
