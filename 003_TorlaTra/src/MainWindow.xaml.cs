@@ -606,6 +606,7 @@ namespace TorlaTra
             }
             else
             {
+                miShowViews.IsEnabled = true;
                 if (GetActiveConnectionTabItemUserControl().Owner.HasCapability(DataSourceCapability.SupportsStoredProcedures))
                 {
                     miShowStoredProcs.IsEnabled = true;
