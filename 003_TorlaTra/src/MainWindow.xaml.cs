@@ -700,6 +700,7 @@ namespace TorlaTra
             var name = string.Empty;
             var catName = GetActiveConnectionTabItemUserControl().CurrentCatalogName;
             var schName = GetActiveConnectionTabItemUserControl().CurrentSchemaName;
+            miRefreshCatalogs.IsEnabled = true;
             // Choice of the displayed name: the catalog name if SupportsCatalogs is set,
             // else the schema name if SupportsSchemas is set, else the connection title. An
             // empty result shows the "<No database selected>" placeholder.
