@@ -277,14 +277,15 @@ namespace TorlaTra.Public
             catch(Exception exc)
             {
                 // This handles failures outside the per-row handling; the dbCopyStatus counts are
-                // not set in that case.
-                // Without the log file, as when it cannot be created, the error goes to the caller.
+                // not set in that case. The error is logged where the log file exists and always
+                // goes to the caller.
                 if (streamWriter == null)
                 {
                     throw;
                 }
                 streamWriter.Write("Exception: " + exc.Message + Environment.NewLine + exc.StackTrace);
                 WriteRecordValues(reader, streamWriter);
+                throw;
             }
             finally
             {

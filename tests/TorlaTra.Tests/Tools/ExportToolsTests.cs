@@ -141,6 +141,10 @@ namespace TorlaTra.Tests.Tools
             batch.Rows.Clear();
             batch.Rows.Add(5, "e", 50);
             Assert.Equal(0, writer.ExecuteSQLMultiple(writer.GetFactory(), writer.GetConnectionString(), null, null, "Missing", batch));
+
+            // ImportData into that missing table fails before any row: the error reaches Dms, which logs it for the table
+            using (DbConnection conn = source.GetConnection())
+                Assert.ThrowsAny<DbException>(() => target.ImportData(null, null, "Missing", source.GetReader("SELECT * FROM T", conn), 500, 0, new DbCopyStatus(), null));
         }
 
         /// <summary>
