@@ -180,7 +180,7 @@ namespace TorlaTra.Dialogs
             string fullyQualifiedTo = GlobalData.CurrentOwner.GetFullyQualifiedTableName(_catalogName, _schemaName, tableName);
             string columnName = ((ListOfColumnsDOType)cmbColumns.SelectedItem).ColumnName;
 
-            string selectSQL = $"SELECT DISTINCT({columnName}) FROM {fullyQualifiedTo}";
+            string selectSQL = $"SELECT DISTINCT({GlobalData.CurrentOwner.GetColumnNamePrefix()}{columnName}{GlobalData.CurrentOwner.GetColumnNameSuffix()}) FROM {fullyQualifiedTo}";
 
             SQLStatementType selectSQLDO = new SQLStatementType(selectSQL);
 
