@@ -408,8 +408,8 @@ namespace RenneLorFirebirdPlugIn
                 ColumnDefinitionType columnDef = (ColumnDefinitionType)newColumnDefinitionHashTable[columnKey.ToLower()];
                 ColumnDefinitionType existingColumnDef = (ColumnDefinitionType)existingColumnDefinitionHashTable[columnKey.ToLower()];
                 
-                //check for dataType change
-                if (existingColumnDef.DataTypeName != columnDef.DataTypeName)
+                //check for dataType, length or scale change
+                if (existingColumnDef.DataTypeName != columnDef.DataTypeName || existingColumnDef.MaxSize != columnDef.MaxSize || existingColumnDef.DecimalDigits != columnDef.DecimalDigits)
                 {
                     listOfSQLToExecuteToEditThisTable.Add(this.GetModifiedColumnSqlForDataType(columnDef, existingColumnDef, mapOfDataTypeToRow));
                 }

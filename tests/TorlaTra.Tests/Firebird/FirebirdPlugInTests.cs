@@ -209,6 +209,11 @@ namespace TorlaTra.Tests.Firebird
             Assert.Equal("x |y n/a", Rows(p, "SELECT * FROM PARTS ORDER BY CODE"));
             TableDefinitionType edited = p.GetTableDefinition(null, null, "PARTS");
             Assert.Equal("a note", edited.ColumnDefinitions[1].Description);
+
+            // a length-only change is applied
+            edited.ColumnDefinitions[0].MaxSize = 30;
+            p.EditTable(edited);
+            Assert.Equal(30, p.GetTableDefinition(null, null, "PARTS").ColumnDefinitions[0].MaxSize);
         }
 
         [Fact]
