@@ -447,17 +447,16 @@ namespace RenneLorFirebirdPlugIn
                 string actualSQLToExecute = "ALTER TABLE " + this.GetSchemaSeparatorPrefix() + newTableDef.TableName + this.GetSchemaSeparatorSuffix() + " \r\n\t" + sqlCmd;
                 actualSQLExecutedCombined += actualSQLToExecute + "\r\n";
 
-                //Execute each statement individually and catch the exceptions here so that
-                // an error in one statement does not stop the execution of the next statements
+                //Execute each statement individually; an error in one statement is logged and
+                // passed on to the caller, so the next statements are not executed
                 try
                 {
                     this.ExecuteSQL(actualSQLToExecute);
                 }
                 catch (Exception exc)
                 {
-                    // Failures are logged and then swallowed. The returned SQL text still includes
-                    // statements that failed.
                     Utils.LogIt(exc);
+                    throw;
                 }
             }
 

@@ -210,10 +210,12 @@ namespace TorlaTra.Tests.Firebird
             TableDefinitionType edited = p.GetTableDefinition(null, null, "PARTS");
             Assert.Equal("a note", edited.ColumnDefinitions[1].Description);
 
-            // a length-only change is applied
+            // a length-only change is applied; a change the server refuses is reported
             edited.ColumnDefinitions[0].MaxSize = 30;
             p.EditTable(edited);
             Assert.Equal(30, p.GetTableDefinition(null, null, "PARTS").ColumnDefinitions[0].MaxSize);
+            edited.ColumnDefinitions[0].DataTypeName = "integer";
+            Assert.ThrowsAny<Exception>(() => p.EditTable(edited));
         }
 
         [Fact]
