@@ -1756,9 +1756,8 @@ namespace RenneLorAccessPlugIn
 
                 sb.Append(actualSql).Append(Environment.NewLine);
 
-                // Each statement runs on its own. A failure is logged and the loop continues, so
-                // the table can end up partly changed. The returned text lists every generated
-                // statement, including any that failed.
+                // Each statement runs on its own. A failure is logged and passed on to the caller,
+                // so the statements after it do not run and the table can end up partly changed.
                 try
                 {
                     ExecuteSQL(actualSql);
@@ -1766,6 +1765,7 @@ namespace RenneLorAccessPlugIn
                 catch (Exception ex)
                 {
                     Utils.LogIt(ex);
+                    throw;
                 }
             }
 
