@@ -1631,16 +1631,14 @@ namespace RenneLorFirebirdPlugIn
         private string GetModifiedColumnSqlForChangeToNULL(string tableName, ColumnDefinitionType columnDef)
         {
             // Flips the nullability flag by writing the system table directly instead of using
-            // ALTER TABLE. The name is wrapped in the identifier quote characters inside the
-            // string literal, so it only matches a stored name that literally contains those quote
-            // characters.
-            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = NULL WHERE RDB$FIELD_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(columnDef.ColumnName) + this.GetSchemaSeparatorSuffix() + "' AND RDB$RELATION_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(tableName) + this.GetSchemaSeparatorSuffix() + "';";
+            // ALTER TABLE. The names are compared as stored, without identifier quote characters.
+            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = NULL WHERE RDB$FIELD_NAME = '" + EscapeSqlLiteral(columnDef.ColumnName) + "' AND RDB$RELATION_NAME = '" + EscapeSqlLiteral(tableName) + "';";
             return actualSQLToExecute;
         }
 
         private string GetModifiedColumnSqlForChangeToNotNULL(string tableName, ColumnDefinitionType columnDef)
         {
-            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = 1 WHERE RDB$FIELD_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(columnDef.ColumnName) + this.GetSchemaSeparatorSuffix() + "' AND RDB$RELATION_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(tableName) + this.GetSchemaSeparatorSuffix() + "';";
+            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = 1 WHERE RDB$FIELD_NAME = '" + EscapeSqlLiteral(columnDef.ColumnName) + "' AND RDB$RELATION_NAME = '" + EscapeSqlLiteral(tableName) + "';";
             return actualSQLToExecute;
         }
 
