@@ -761,8 +761,10 @@ namespace RenneLorFirebirdPlugIn
 
                 tempOrdinalPos = minOrdinalPos;
 
-                //The ordinal positions do not necessarily start at zero, so loop from the lowest one found
-                for (int ordinalPos = minOrdinalPos; ordinalPos < (minOrdinalPos + dt.Rows.Count); ordinalPos++)
+                //The ordinal positions are taken in ascending order, so gaps between them are allowed
+                List<int> ordinals = new List<int>(rowByOrdinalPosKeys.Keys);
+                ordinals.Sort();
+                foreach (int ordinalPos in ordinals)
                 {
                     DataRow drOrderPos = rowByOrdinalPosKeys[ordinalPos];
                     dtResult.ImportRow(drOrderPos);

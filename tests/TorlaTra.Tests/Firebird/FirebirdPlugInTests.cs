@@ -226,6 +226,8 @@ namespace TorlaTra.Tests.Firebird
             Assert.Equal(new[] { "ID", "NAME", "QTY" }, columns.Select(c => c.ColumnName));
             Assert.True(columns[0].IsPrimaryKey);
             Assert.False(columns[1].IsNullable);
+            p.ExecuteSQL("ALTER TABLE ITEMS ADD MAKER_ID INTEGER");
+            Assert.Equal(new[] { "ID", "MAKER_ID" }, p.GetTableColumnsEx(null, null, "ITEMS", "id").Select(c => c.ColumnName));
 
             Assert.Equal("\"ID\"", p.GetPrimaryKeys(null, null, "ITEMS").IndexFields);
             List<IndexDO> indexes = p.GetIndexesEx(null, null, "ITEMS");
