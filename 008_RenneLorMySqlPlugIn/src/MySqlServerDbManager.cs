@@ -691,15 +691,14 @@ namespace RenneLorMySqlPlugIn
 
             // The table name is not schema-qualified, so the statement targets the connection's
             // current database. The DROP COLUMN statement, by contrast, uses a qualified name. The
-            // default is inserted unquoted, so it must already be a valid SQL literal or
-            // expression such as '0'. For the size suffix, MaxSize 10 with DecimalDigits 2 gives
-            // "(10,2) " and MaxSize 50 alone gives "(50) ". MaxSize 0 gives no suffix, whatever
-            // DecimalDigits holds.
+            // default is written as a quoted string literal, as in CREATE TABLE. For the size
+            // suffix, MaxSize 10 with DecimalDigits 2 gives "(10,2) " and MaxSize 50 alone gives
+            // "(50) ". MaxSize 0 gives no suffix, whatever DecimalDigits holds.
             string retVal = "ALTER TABLE " + GetSchemaSeparatorPrefix() + tableName + GetSchemaSeparatorSuffix() + " ADD " +
                                 GetSchemaSeparatorPrefix() + columnDef.ColumnName + GetSchemaSeparatorSuffix() + " " + columnDef.DataTypeName + " " +
                                 (columnDef.MaxSize > 0 ? (columnDef.DecimalDigits > 0 ? "(" + columnDef.MaxSize + "," + columnDef.DecimalDigits + ") " : "(" + columnDef.MaxSize + ") ") : "") +
                                 nullOption +
-                                (columnDef.DefaultValue != null ? " DEFAULT " + columnDef.DefaultValue : "") +
+                                (columnDef.DefaultValue != null ? " DEFAULT '" + EscapeSqlLiteral(columnDef.DefaultValue) + "'" : "") +
                                 (columnDef.Description != null ? " COMMENT '" + EscapeSqlLiteral(columnDef.Description) + "'" : "");
 
             return retVal;
@@ -711,7 +710,7 @@ namespace RenneLorMySqlPlugIn
             if (columnDef.IsNullable)
                 nullOption = "NULL";
 
-            // The size and unquoted-default rules are the same as for ADD, with two differences:
+            // The size and quoted-default rules are the same as for ADD, with two differences:
             // an empty default is left out, and AUTO_INCREMENT is written for identity columns.
             // The column name stays as it is, because EditTable only modifies columns whose names
             // match.
@@ -719,7 +718,7 @@ namespace RenneLorMySqlPlugIn
                                 GetSchemaSeparatorPrefix() + columnDef.ColumnName + GetSchemaSeparatorSuffix() + " " + columnDef.DataTypeName + " " +
                                 (columnDef.MaxSize > 0 ? (columnDef.DecimalDigits > 0 ? "(" + columnDef.MaxSize + "," + columnDef.DecimalDigits + ") " : "(" + columnDef.MaxSize + ") ") : "") +
                                 nullOption +
-                                (columnDef.DefaultValue != null && columnDef.DefaultValue.Length > 0 ? " DEFAULT " + columnDef.DefaultValue : "") +
+                                (columnDef.DefaultValue != null && columnDef.DefaultValue.Length > 0 ? " DEFAULT '" + EscapeSqlLiteral(columnDef.DefaultValue) + "'" : "") +
                                 (columnDef.IsIdentity ? " AUTO_INCREMENT" : "") +
                                 (columnDef.Description != null ? " COMMENT '" + EscapeSqlLiteral(columnDef.Description) + "'" : "");
             return retVal;

@@ -217,6 +217,15 @@ namespace TorlaTra.Tests.MySql
             P.ExecuteSQL("ALTER TABLE parts ADD stock INT UNSIGNED NULL");
             P.EditTable(P.GetTableDefinition(null, name, "parts"));
             Assert.EndsWith("unsigned", Convert.ToString(Scalar("SELECT COLUMN_TYPE FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = 'parts' AND COLUMN_NAME = 'stock'")));
+
+            // a text column with a text default is resized, and one is added
+            P.ExecuteSQL("ALTER TABLE parts ADD code VARCHAR(5) NOT NULL DEFAULT 'x'");
+            TableDefinitionType withCode = P.GetTableDefinition(null, name, "parts");
+            withCode.ColumnDefinitions[3].MaxSize = 8;
+            withCode.AddColumn(new ColumnDefinitionType("kind", "VARCHAR", 10, 0, false, "k", false));
+            P.EditTable(withCode);
+            P.ExecuteSQL("INSERT INTO parts (weight) VALUES (1)");
+            Assert.Equal("x k 8", string.Join(" ", ((DataTable)P.ExecuteSelectSQL("SELECT code, kind, CHARACTER_MAXIMUM_LENGTH FROM parts, information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = 'parts' AND COLUMN_NAME = 'code'", null)).Rows[0].ItemArray));
         }
 
         [Fact]
