@@ -408,8 +408,8 @@ namespace RenneLorFirebirdPlugIn
                 ColumnDefinitionType columnDef = (ColumnDefinitionType)newColumnDefinitionHashTable[columnKey.ToLower()];
                 ColumnDefinitionType existingColumnDef = (ColumnDefinitionType)existingColumnDefinitionHashTable[columnKey.ToLower()];
                 
-                //check for dataType change
-                if (existingColumnDef.DataTypeName != columnDef.DataTypeName)
+                //check for dataType, length or scale change
+                if (existingColumnDef.DataTypeName != columnDef.DataTypeName || existingColumnDef.MaxSize != columnDef.MaxSize || existingColumnDef.DecimalDigits != columnDef.DecimalDigits)
                 {
                     listOfSQLToExecuteToEditThisTable.Add(this.GetModifiedColumnSqlForDataType(columnDef, existingColumnDef, mapOfDataTypeToRow));
                 }
@@ -447,17 +447,16 @@ namespace RenneLorFirebirdPlugIn
                 string actualSQLToExecute = "ALTER TABLE " + this.GetSchemaSeparatorPrefix() + newTableDef.TableName + this.GetSchemaSeparatorSuffix() + " \r\n\t" + sqlCmd;
                 actualSQLExecutedCombined += actualSQLToExecute + "\r\n";
 
-                //Execute each statement individually and catch the exceptions here so that
-                // an error in one statement does not stop the execution of the next statements
+                //Execute each statement individually; an error in one statement is logged and
+                // passed on to the caller, so the next statements are not executed
                 try
                 {
                     this.ExecuteSQL(actualSQLToExecute);
                 }
                 catch (Exception exc)
                 {
-                    // Failures are logged and then swallowed. The returned SQL text still includes
-                    // statements that failed.
                     Utils.LogIt(exc);
+                    throw;
                 }
             }
 
@@ -762,8 +761,10 @@ namespace RenneLorFirebirdPlugIn
 
                 tempOrdinalPos = minOrdinalPos;
 
-                //The ordinal positions do not necessarily start at zero, so loop from the lowest one found
-                for (int ordinalPos = minOrdinalPos; ordinalPos < (minOrdinalPos + dt.Rows.Count); ordinalPos++)
+                //The ordinal positions are taken in ascending order, so gaps between them are allowed
+                List<int> ordinals = new List<int>(rowByOrdinalPosKeys.Keys);
+                ordinals.Sort();
+                foreach (int ordinalPos in ordinals)
                 {
                     DataRow drOrderPos = rowByOrdinalPosKeys[ordinalPos];
                     dtResult.ImportRow(drOrderPos);
@@ -1632,16 +1633,14 @@ namespace RenneLorFirebirdPlugIn
         private string GetModifiedColumnSqlForChangeToNULL(string tableName, ColumnDefinitionType columnDef)
         {
             // Flips the nullability flag by writing the system table directly instead of using
-            // ALTER TABLE. The name is wrapped in the identifier quote characters inside the
-            // string literal, so it only matches a stored name that literally contains those quote
-            // characters.
-            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = NULL WHERE RDB$FIELD_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(columnDef.ColumnName) + this.GetSchemaSeparatorSuffix() + "' AND RDB$RELATION_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(tableName) + this.GetSchemaSeparatorSuffix() + "';";
+            // ALTER TABLE. The names are compared as stored, without identifier quote characters.
+            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = NULL WHERE RDB$FIELD_NAME = '" + EscapeSqlLiteral(columnDef.ColumnName) + "' AND RDB$RELATION_NAME = '" + EscapeSqlLiteral(tableName) + "';";
             return actualSQLToExecute;
         }
 
         private string GetModifiedColumnSqlForChangeToNotNULL(string tableName, ColumnDefinitionType columnDef)
         {
-            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = 1 WHERE RDB$FIELD_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(columnDef.ColumnName) + this.GetSchemaSeparatorSuffix() + "' AND RDB$RELATION_NAME = '" + this.GetSchemaSeparatorPrefix() + EscapeSqlLiteral(tableName) + this.GetSchemaSeparatorSuffix() + "';";
+            string actualSQLToExecute = "UPDATE RDB$RELATION_FIELDS SET RDB$NULL_FLAG = 1 WHERE RDB$FIELD_NAME = '" + EscapeSqlLiteral(columnDef.ColumnName) + "' AND RDB$RELATION_NAME = '" + EscapeSqlLiteral(tableName) + "';";
             return actualSQLToExecute;
         }
 

@@ -209,6 +209,13 @@ namespace TorlaTra.Tests.Firebird
             Assert.Equal("x |y n/a", Rows(p, "SELECT * FROM PARTS ORDER BY CODE"));
             TableDefinitionType edited = p.GetTableDefinition(null, null, "PARTS");
             Assert.Equal("a note", edited.ColumnDefinitions[1].Description);
+
+            // a length-only change is applied; a change the server refuses is reported
+            edited.ColumnDefinitions[0].MaxSize = 30;
+            p.EditTable(edited);
+            Assert.Equal(30, p.GetTableDefinition(null, null, "PARTS").ColumnDefinitions[0].MaxSize);
+            edited.ColumnDefinitions[0].DataTypeName = "integer";
+            Assert.ThrowsAny<Exception>(() => p.EditTable(edited));
         }
 
         [Fact]
@@ -219,6 +226,8 @@ namespace TorlaTra.Tests.Firebird
             Assert.Equal(new[] { "ID", "NAME", "QTY" }, columns.Select(c => c.ColumnName));
             Assert.True(columns[0].IsPrimaryKey);
             Assert.False(columns[1].IsNullable);
+            p.ExecuteSQL("ALTER TABLE ITEMS ADD MAKER_ID INTEGER");
+            Assert.Equal(new[] { "ID", "MAKER_ID" }, p.GetTableColumnsEx(null, null, "ITEMS", "id").Select(c => c.ColumnName));
 
             Assert.Equal("\"ID\"", p.GetPrimaryKeys(null, null, "ITEMS").IndexFields);
             List<IndexDO> indexes = p.GetIndexesEx(null, null, "ITEMS");
