@@ -1123,6 +1123,8 @@ namespace Solvofen.Shared
             // stays open.
             using (DbConnection conn = GetConnection())  //Close connection after GetSchema()
             {
+                if (conn == null)
+                    return null;
                 if (conn.State != ConnectionState.Open)
                     conn.Open();
 

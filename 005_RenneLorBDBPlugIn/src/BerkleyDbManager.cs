@@ -156,6 +156,8 @@ namespace RenneLorBDBPlugIn
             // the table is returned.
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 switch(collectionIdEnum)
                 {
                     case CollectionIdEnumType.MetaDataCollections:
@@ -210,6 +212,8 @@ namespace RenneLorBDBPlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("MetaDataCollections");
             }
 
@@ -234,6 +238,8 @@ namespace RenneLorBDBPlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("DataSourceInformation");
             }
 
@@ -246,6 +252,8 @@ namespace RenneLorBDBPlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("DataTypes");
             }
 
@@ -280,6 +288,8 @@ namespace RenneLorBDBPlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("ReservedWords");
             }
 
@@ -499,6 +509,8 @@ namespace RenneLorBDBPlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = { catalog, schema, viewName };
                 schemaTable = conn.GetSchema("Views", restrictions);
             }
@@ -532,6 +544,8 @@ namespace RenneLorBDBPlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = { catalog, schema, viewName, null };
                 schemaTable = conn.GetSchema("ViewColumns", restrictions);
             }
@@ -552,6 +566,8 @@ namespace RenneLorBDBPlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[2];
                 
                 schemaTable = conn.GetSchema("Triggers");
@@ -1020,6 +1036,8 @@ namespace RenneLorBDBPlugIn
             //Berkley does not support table properties();
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = { catalog, schema, pTableName, null };
                 schemaTable = conn.GetSchema("Tables",restrictions);
             }
@@ -1060,6 +1078,8 @@ namespace RenneLorBDBPlugIn
             //Berkley does not support table properties();
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = { null, null, tableName, null };
                 schemaTable = conn.GetSchema("Tables",restrictions);
             }
@@ -1074,6 +1094,8 @@ namespace RenneLorBDBPlugIn
             //Berkley does not support table properties();
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 // The catalog and schema arguments are ignored, and only the table name restricts
                 // the columns returned.
                 string[] restrictions = { null, null, tableName, null };
@@ -1422,6 +1444,8 @@ namespace RenneLorBDBPlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 // Only the table name restricts the result, and the catalog and schema arguments
                 // are ignored. A null table name returns the indexes of every table.
                 string[] restrictions = { null, null, tableName, null };
@@ -1437,6 +1461,8 @@ namespace RenneLorBDBPlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = { null, null, tableName, indexName };
                 schemaTable = conn.GetSchema("IndexColumns",restrictions);
             }

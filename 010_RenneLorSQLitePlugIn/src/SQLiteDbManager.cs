@@ -147,6 +147,8 @@ namespace RenneLorSQLitePlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 switch (collectionIdEnum)
                 {
                     case TorlaTra.Public.CollectionIdEnumType.MetaDataCollections:
@@ -215,6 +217,8 @@ namespace RenneLorSQLitePlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("MetaDataCollections");
             }
             return schemaTable;
@@ -235,6 +239,8 @@ namespace RenneLorSQLitePlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("DataSourceInformation");
             }
             return schemaTable;
@@ -246,6 +252,8 @@ namespace RenneLorSQLitePlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("DataTypes");
             }
             return schemaTable;
@@ -276,6 +284,8 @@ namespace RenneLorSQLitePlugIn
             DataTable schemaTable = null;
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("ReservedWords");
             }
             return schemaTable;
@@ -482,6 +492,8 @@ namespace RenneLorSQLitePlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("Views", new string[] { catalog, schema, viewName });
             }
             return schemaTable;
@@ -521,6 +533,8 @@ namespace RenneLorSQLitePlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("ViewColumns", new string[] { catalog, schema, viewName, viewColumnName });
             }
             return schemaTable;
@@ -538,6 +552,8 @@ namespace RenneLorSQLitePlugIn
             
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemaTable = conn.GetSchema("Triggers");
             }
             return schemaTable;
@@ -1016,6 +1032,8 @@ namespace RenneLorSQLitePlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
 
                 // A null table name leaves that restriction open, so every table is returned.
                 string[] restrictions = { null, // Catalog
@@ -1063,6 +1081,8 @@ namespace RenneLorSQLitePlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
 
                 string[] restrictions = { null, // Catalog
                                           null, // Schema
@@ -1082,6 +1102,8 @@ namespace RenneLorSQLitePlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = { null,
                                           null,
                                           tableName,
@@ -1391,6 +1413,8 @@ namespace RenneLorSQLitePlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = { null,
                                           null,
                                           tableName,
@@ -1413,6 +1437,8 @@ namespace RenneLorSQLitePlugIn
 
             using (SQLiteConnection conn = (SQLiteConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = { null,
                                           null,
                                           tableName,

@@ -97,6 +97,16 @@ namespace TorlaTra.Tests.SQLite
         }
 
         [Fact]
+        public void FileThatCanNoLongerBeOpenedListsNothing()
+        {
+            PlugInInterface plugIn = Open();
+            System.Data.SQLite.SQLiteConnection.ClearAllPools();
+            File.WriteAllText(DbPath("a.db"), new string('x', 4096));
+            Assert.Null(plugIn.GetTablesEx(null, null));
+            Assert.Null(plugIn.GetCatalogNames());
+        }
+
+        [Fact]
         public void CatalogsTablesViewsAndTriggersAreListed()
         {
             PlugInInterface plugIn = Open();
