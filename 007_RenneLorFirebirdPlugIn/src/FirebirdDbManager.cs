@@ -111,8 +111,7 @@ namespace RenneLorFirebirdPlugIn
             }
 
             // LastErrorMessage is cleared on success, so the error box only appears when every try
-            // failed, and then null is returned. Callers that wrap the result in using and cast it
-            // will throw on that null.
+            // failed, and then null is returned. The metadata readers then return null as well.
             if (!string.IsNullOrEmpty(base.LastErrorMessage))
             {
                 ShowMessage.ShowError(base.LastErrorMessage);
@@ -518,6 +517,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3] 
                 {
                     null,
@@ -609,6 +610,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema();
             }
 
@@ -621,6 +624,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema(DbMetaDataCollectionNames.Restrictions);
             }
 
@@ -633,6 +638,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema(DbMetaDataCollectionNames.DataSourceInformation);
             }
 
@@ -652,6 +659,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema(DbMetaDataCollectionNames.DataTypes);
             }
 
@@ -689,6 +698,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema(DbMetaDataCollectionNames.ReservedWords);
             }
 
@@ -705,6 +716,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     null, 
@@ -788,6 +801,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     catalog, 
@@ -846,6 +861,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     null,
@@ -875,6 +892,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[5] 
                 {
                     null,
@@ -896,6 +915,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection()) 
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3] 
                 {
                     catalog,
@@ -955,6 +976,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dtResult = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     catalog, 
@@ -974,6 +997,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3] 
                 {
                     null, 
@@ -992,6 +1017,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3] 
                 {
                     null, 
@@ -1015,6 +1042,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     null, 
@@ -1071,6 +1100,8 @@ namespace RenneLorFirebirdPlugIn
         internal ListOfTablesDOType[] GetTablesEx(string catalog, string schema, bool fillColumnDetails = true, bool fillRowCounts = true, bool getTableComments = true, string tableName = null)
         {
             DataTable dt = this.GetTables(catalog, schema, tableName);
+            if (dt == null)
+                return null;
 
             ListOfTablesDOType[] tables = new ListOfTablesDOType[dt.Rows.Count];
             int n = 0;

@@ -62,6 +62,15 @@ namespace TorlaTra.Tests.Firebird
         }
 
         [Fact]
+        public void Errors_DatabaseThatCanNoLongerBeReachedListsNothing()
+        {
+            FirebirdTestDatabase gone = new FirebirdTestDatabase();
+            PlugInInterface p = gone.Connect();
+            gone.Dispose();
+            Assert.Null(p.GetTablesEx(null, null));
+        }
+
+        [Fact]
         public void Errors_BadSqlAndMissingTableAreReported()
         {
             PlugInInterface p = Open();
