@@ -155,6 +155,8 @@ namespace RenneLorAccessPlugIn
             bool fillColumnDetails = true, bool fillRowCounts=true, bool getTableComments = true, string tableName = null)
         {
             DataTable listOfTables = GetTables(catalog, schema, tableName);
+            if (listOfTables == null)
+                return null;
             ListOfTablesDOType[] retVal = new ListOfTablesDOType[listOfTables.Rows.Count];
 
             int i = 0;
@@ -986,6 +988,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 // The OLE DB Tables restrictions are catalog, schema, table name and table type.
                 // Limiting the type to TABLE leaves out views and system tables.
                 string[] restrictions = new string[4];
@@ -1035,6 +1039,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 // Only the table-name restriction is applied, so a null name returns the columns
                 // of every table.
                 string[] restrictions = new string[4];
@@ -1149,6 +1155,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection)GetConnection())
             {
+                if (connection == null)
+                    return null;
                 dataTypes = connection.GetSchema("DataTypes");
             }
 
@@ -1308,6 +1316,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 string[] restrictions = new string[5]; 
 
                 restrictions[4] = tableName;
@@ -1344,6 +1354,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 // The Foreign_Keys restrictions are PK catalog, schema and table, then FK catalog,
                 // schema and table; position 5 picks the keys declared on this table.
                 string[] restrictions = new string[6];
@@ -1430,6 +1442,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 dataTypes = connection.GetSchema("DataSourceInformation");
             }
 
@@ -1497,6 +1511,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 dataTypes = connection.GetSchema();
             }
 
@@ -1509,6 +1525,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 dataTypes = connection.GetSchema("Restrictions");
             }
 
@@ -1522,6 +1540,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 dataTypes = connection.GetSchema("ReservedWords");
             }
 
@@ -1536,6 +1556,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 // The Views restrictions are catalog, schema and view name. A null entry leaves
                 // that part unrestricted.
                 string [] restrictions  = new string[3]  {catalog, schema, viewName};
@@ -1583,6 +1605,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 // All restrictions are null, so every procedure is returned whatever catalog and
                 // schema are passed.
                 object[] restrictions = new object[3];
@@ -2014,6 +2038,8 @@ namespace RenneLorAccessPlugIn
 
             using (OleDbConnection connection = (OleDbConnection) GetConnection())
             {
+                if (connection == null)
+                    return null;
                 string[] restrictions = new string[3]; 
 
                 // The Primary_Keys restrictions are catalog, schema and table name.
