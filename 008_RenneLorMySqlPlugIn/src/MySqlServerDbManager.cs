@@ -78,11 +78,12 @@ namespace RenneLorMySqlPlugIn
         {
             DataTable dataTypes = null;
 
-            // When every attempt fails, GetConnection returns null. The using block accepts null,
-            // but GetSchema then throws NullReferenceException. This holds for every method here
-            // that opens a connection, except GetTables, which returns null instead.
+            // When every attempt fails, GetConnection returns null; this method then returns null,
+            // as do the other schema readers here.
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dataTypes = conn.GetSchema("DataTypes");
             }
             
@@ -98,6 +99,8 @@ namespace RenneLorMySqlPlugIn
 
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 schemas = conn.GetSchema("Databases");
             }
 
@@ -164,6 +167,8 @@ namespace RenneLorMySqlPlugIn
             // used for filtering the result set: { catalog, owner, table, type }
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[] { null, schema, tableName, null };
                 tableDetails = conn.GetSchema("Tables", restrictions);
             }
@@ -177,6 +182,8 @@ namespace RenneLorMySqlPlugIn
             // used for filtering the result set: { catalog, owner, table, column }
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[] { null, schema, tableName, columnNamePattern };
                 columns = conn.GetSchema("Columns", restrictions);
             }
@@ -348,6 +355,8 @@ namespace RenneLorMySqlPlugIn
             // used for filtering the result set: { catalog, owner, table, index }
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[] { null, schema, tableName, null };
                 indexes = conn.GetSchema("Indexes", restrictions);
             }
@@ -797,6 +806,11 @@ namespace RenneLorMySqlPlugIn
             DataTable dataTable = null;
             using (MySqlConnection conn = (MySqlConnection)this.GetConnection())
             {
+                if (conn == null)
+                {
+                    this.InitialCatalog = temp;
+                    return null;
+                }
                 switch (collectionIdEnum)
                 {
                     case CollectionIdEnumType.MetaDataCollections:
@@ -867,6 +881,8 @@ namespace RenneLorMySqlPlugIn
             DataTable metaDataCollectionsTable = null;
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 metaDataCollectionsTable =  conn.GetSchema("MetaDataCollections");
             }
             return metaDataCollectionsTable;
@@ -877,6 +893,8 @@ namespace RenneLorMySqlPlugIn
             DataTable restrictions = null;
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 restrictions = conn.GetSchema("Restrictions");
             }
             return restrictions;
@@ -888,6 +906,8 @@ namespace RenneLorMySqlPlugIn
             DataTable api = null;
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 api = conn.GetSchema("DataSourceInformation");
             }
             return api;
@@ -916,6 +936,8 @@ namespace RenneLorMySqlPlugIn
             DataTable reservedWords = null;
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 reservedWords = conn.GetSchema("ReservedWords");
             }
             return reservedWords;
@@ -934,6 +956,8 @@ namespace RenneLorMySqlPlugIn
         {
             // catalogName is ignored, and each database is returned as a schema name.
             DataTable schemas = GetSchemas();
+            if (schemas == null)
+                return null;
             string[] retVal = new string[schemas.Rows.Count];
             int i = 0;
             foreach (DataRow schemaRow in schemas.Rows) // Iterate the rows in the schemas collection.
@@ -1212,6 +1236,8 @@ namespace RenneLorMySqlPlugIn
             // used for filtering the result set: { catalog, owner, view }
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 // Unlike the other lookups, this one passes the catalog argument through as the
                 // first restriction.
                 string[] restrictions = new string[] { catalog, schema, viewName };
@@ -1250,6 +1276,8 @@ namespace RenneLorMySqlPlugIn
             // used for filtering the result set: { catalog, owner, view, column }
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[] { null, schema, viewName, viewColumnName };
                 viewColumns = conn.GetSchema("ViewColumns", restrictions);
             }
@@ -1264,6 +1292,8 @@ namespace RenneLorMySqlPlugIn
             // used for filtering the result set: { catalog, owner, name, type }
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[] { null, schema, null, null };
                 storedProcedures = conn.GetSchema("Procedures", restrictions);
             }
@@ -1283,6 +1313,8 @@ namespace RenneLorMySqlPlugIn
             // used for filtering the result set: { catalog, owner, table, trigger }
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[] { null, schema, null, null };
                 triggers = conn.GetSchema("Triggers", restrictions);
             }
@@ -1299,6 +1331,8 @@ namespace RenneLorMySqlPlugIn
             // schema, so all of them are listed.
             using (MySqlConnection conn = (MySqlConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 users = conn.GetSchema("Users");
             }
 
