@@ -326,6 +326,8 @@ namespace RenneLorOraclePlugIn
             DataTable notSortedUserTabCols = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3];
                 restrictions[0] = schema;
                 restrictions[1] = tableName;
@@ -538,6 +540,8 @@ namespace RenneLorOraclePlugIn
             DataTable notSortedUserTables = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[1];
                 restrictions[0] = schema;
                 notSortedUserTables = conn.GetSchema("Tables", restrictions);
@@ -674,6 +678,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4];
                 restrictions[2] = schema;
                 restrictions[3] = tableName;
@@ -687,6 +693,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4];
                 restrictions[1] = indexName;
                 restrictions[2] = schema;
@@ -746,6 +754,8 @@ namespace RenneLorOraclePlugIn
             {
                 using (OracleConnection conn = (OracleConnection)GetConnection())
                 {
+                    if (conn == null)
+                        return null;
                     switch (collectionIdEnum)
                     {
                         case CollectionIdEnumType.MetaDataCollections: dataTable = conn.GetSchema("MetaDataCollections"); break;
@@ -785,6 +795,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dt = conn.GetSchema("MetaDataCollections");
             }
             return dt;
@@ -795,6 +807,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dt = conn.GetSchema("Restrictions");
             }
             return dt;
@@ -805,6 +819,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dt = conn.GetSchema("DataSourceInformation");
             }
             return dt;
@@ -815,6 +831,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dt = conn.GetSchema("DataTypes");
             }
             return dt;
@@ -846,6 +864,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dt = conn.GetSchema("ReservedWords");
             }
             return dt;
@@ -959,6 +979,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3];
                 restrictions[0] = schema;
                 restrictions[1] = tableName;
@@ -1028,6 +1050,8 @@ namespace RenneLorOraclePlugIn
             DataTable notSortedUserViews = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[2];
                 restrictions[0] = schema;
                 restrictions[1] = viewName;
@@ -1081,6 +1105,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3];
                 restrictions[0] = schema;
                 restrictions[1] = viewName;
@@ -1096,6 +1122,8 @@ namespace RenneLorOraclePlugIn
 
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[1];
                 restrictions[0] = schema;
                 notSortedUserProcedures = conn.GetSchema("Procedures", restrictions);
@@ -1134,6 +1162,8 @@ namespace RenneLorOraclePlugIn
             DataTable dt = null;
             using (OracleConnection conn = (OracleConnection)GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[1];
                 restrictions[0] = schema;
                 dt = conn.GetSchema("Users", restrictions);
