@@ -111,8 +111,7 @@ namespace RenneLorFirebirdPlugIn
             }
 
             // LastErrorMessage is cleared on success, so the error box only appears when every try
-            // failed, and then null is returned. Callers that wrap the result in using and cast it
-            // will throw on that null.
+            // failed, and then null is returned. The metadata readers then return null as well.
             if (!string.IsNullOrEmpty(base.LastErrorMessage))
             {
                 ShowMessage.ShowError(base.LastErrorMessage);
@@ -517,6 +516,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3] 
                 {
                     null,
@@ -608,6 +609,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema();
             }
 
@@ -620,6 +623,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema(DbMetaDataCollectionNames.Restrictions);
             }
 
@@ -632,6 +637,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema(DbMetaDataCollectionNames.DataSourceInformation);
             }
 
@@ -651,6 +658,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema(DbMetaDataCollectionNames.DataTypes);
             }
 
@@ -688,6 +697,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 dtResult = conn.GetSchema(DbMetaDataCollectionNames.ReservedWords);
             }
 
@@ -704,6 +715,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     null, 
@@ -789,6 +802,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     catalog, 
@@ -847,6 +862,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     null,
@@ -876,6 +893,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[5] 
                 {
                     null,
@@ -897,6 +916,8 @@ namespace RenneLorFirebirdPlugIn
 
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection()) 
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3] 
                 {
                     catalog,
@@ -956,6 +977,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dtResult = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     catalog, 
@@ -975,6 +998,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3] 
                 {
                     null, 
@@ -993,6 +1018,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[3] 
                 {
                     null, 
@@ -1016,6 +1043,8 @@ namespace RenneLorFirebirdPlugIn
             DataTable dt = null;
             using (FirebirdSql.Data.FirebirdClient.FbConnection conn = (FirebirdSql.Data.FirebirdClient.FbConnection)this.GetConnection())
             {
+                if (conn == null)
+                    return null;
                 string[] restrictions = new string[4] 
                 {
                     null, 
@@ -1072,6 +1101,8 @@ namespace RenneLorFirebirdPlugIn
         internal ListOfTablesDOType[] GetTablesEx(string catalog, string schema, bool fillColumnDetails = true, bool fillRowCounts = true, bool getTableComments = true, string tableName = null)
         {
             DataTable dt = this.GetTables(catalog, schema, tableName);
+            if (dt == null)
+                return null;
 
             ListOfTablesDOType[] tables = new ListOfTablesDOType[dt.Rows.Count];
             int n = 0;
