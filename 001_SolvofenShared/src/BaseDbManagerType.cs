@@ -2082,7 +2082,13 @@ namespace Solvofen.Shared
                     // EndTransaction clears both fields.
                     _cachedConnection = GetConnection();
                     if (_cachedConnection != null)
-                       _cachedTransaction = _cachedConnection.BeginTransaction();
+                    {
+                        // GetConnection may hand back a closed connection, and a transaction can
+                        // only begin on an open one.
+                        if (_cachedConnection.State != ConnectionState.Open)
+                            _cachedConnection.Open();
+                        _cachedTransaction = _cachedConnection.BeginTransaction();
+                    }
                 }
 
                 retConn = _cachedConnection;

@@ -1,12 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
+using System.Data;
 using Solvofen.Shared;
+using TorlaTra.Tests.Repository;
 using Xunit;
 
 namespace TorlaTra.Tests.Shared
 {
+    [Collection("Repository")]
     public class SharedLibraryTests
     {
         [Fact]
@@ -73,6 +77,23 @@ namespace TorlaTra.Tests.Shared
 
             Assert.Equal("[A], [B], [C]", index.IndexFields);
             Assert.Equal(new[] { "A", "B", "C" }, Array.ConvertAll(index.GetIndexFields(), f => f.ColumnName));
+        }
+
+        [Fact]
+        public void TransactionModeWorksWhereGetConnectionGivesAClosedConnection()
+        {
+            // the repository's manager hands out its SQLite connections unopened
+            using (TempRepository repo = new TempRepository())
+            {
+                repo.Manager.ExecuteSQL("CREATE TABLE TX (Id INT)");
+                repo.Manager.StartTransaction();
+                repo.Manager.ExecuteSQL("INSERT INTO TX (Id) VALUES (1)");
+                repo.Manager.EndTransaction(false);
+                repo.Manager.StartTransaction();
+                repo.Manager.ExecuteBatch(new List<SQLStatementType> { new SQLStatementType("INSERT INTO TX (Id) VALUES (2)", null) });
+                repo.Manager.EndTransaction(true);
+                Assert.Equal(2L, Convert.ToInt64(((DataTable)repo.Manager.ExecuteSelectSQL("SELECT SUM(Id) FROM TX")).Rows[0][0]));
+            }
         }
     }
 }
