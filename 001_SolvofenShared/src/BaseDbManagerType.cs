@@ -2053,6 +2053,10 @@ namespace Solvofen.Shared
             // leaves transaction mode even when Commit or Rollback throws.
             try
             {
+                // With no statement run since StartTransaction no transaction was begun.
+                if (_cachedTransaction == null)
+                    return;
+
                 if (commitTransaction)
                     _cachedTransaction.Commit();
                 else

@@ -181,6 +181,8 @@ namespace TorlaTra.Tests.SQLite
         {
             PlugInInterface plugIn = Open("pw");
             plugIn.StartTransaction();
+            plugIn.CommitTransaction();
+            plugIn.StartTransaction();
             plugIn.ExecuteSQL("DELETE FROM T");
             plugIn.RollbackTransaction();
             Assert.Equal(3, Count(plugIn));
