@@ -158,9 +158,9 @@ namespace Solvofen.Shared
             Int64 lRetVal = 0;
             DbCommand cmd = null;
   
-            try
+            using (DbConnection conn = factory.CreateConnection())
             {
-                using (DbConnection conn = factory.CreateConnection())
+                try
                 {
                     conn.ConnectionString = connectionString;
 
@@ -206,13 +206,14 @@ namespace Solvofen.Shared
                             lRetVal++;
                     }
                 }
-            }
-             catch(Exception)
-            {
-                // Any failure rolls back the whole transaction opened above, and the method then
-                // returns the count gathered so far, normally 0.
-                if ((cmd != null) && (cmd.Transaction != null))
-                    cmd.Transaction.Rollback();
+                catch(Exception)
+                {
+                    // Any failure rolls back the whole transaction opened above, while its
+                    // connection is still open, and the method then returns the count gathered so
+                    // far, normally 0.
+                    if ((cmd != null) && (cmd.Transaction != null))
+                        cmd.Transaction.Rollback();
+                }
             }
             return lRetVal;
         }

@@ -141,6 +141,15 @@ namespace TorlaTra.Tests.Tools
             batch.Rows.Clear();
             batch.Rows.Add(5, "e", 50);
             Assert.Equal(0, writer.ExecuteSQLMultiple(writer.GetFactory(), writer.GetConnectionString(), null, null, "Missing", batch));
+
+            // a commit refused because a reader still holds the file rolls the batch back and writes nothing
+            using (DbConnection conn = target.GetConnection())
+            using (DbDataReader reader = target.GetReader("SELECT * FROM T", conn))
+            {
+                Assert.True(reader.Read());
+                Assert.Equal(0, writer.ExecuteSQLMultiple(writer.GetFactory(), writer.GetConnectionString() + "Default Timeout=1;", null, null, "T", batch));
+            }
+            Assert.Equal(3, Count(target));
         }
 
         /// <summary>
