@@ -350,9 +350,10 @@ namespace Solvofen.Shared
                     }
                     else
                     {
+                        DbDataReader dbDataReader = null;
                         try
                         {
-                            var dbDataReader = cmd.ExecuteReader();
+                            dbDataReader = cmd.ExecuteReader();
                             solvofenDataTableReturned.BeginLoadData();
                             solvofenDataTableReturned.Load(dbDataReader);
                             solvofenDataTableReturned.EndLoadData();
@@ -360,8 +361,14 @@ namespace Solvofen.Shared
                         }
                         catch(Exception)
                         {
-                            // If reading a result set fails, the command is run as a non-query and
-                            // an empty table is returned.
+                            // If no result set can be opened, the command is run as a non-query and
+                            // an empty table is returned. A failure while reading one comes after
+                            // the command ran, so the reader is closed and the error passed on.
+                            if (dbDataReader != null)
+                            {
+                                dbDataReader.Close();
+                                throw;
+                            }
                             cmd.ExecuteNonQuery();
                         }
                     }

@@ -136,6 +136,10 @@ namespace TorlaTra.Tests.SQLite
             qd = new QueryData { SqlStatement = "SELECT * FROM Missing" };
             Assert.Null(plugIn.ExecuteQuery(qd));
             Assert.Contains("Missing", qd.ErrorMessage);
+            // a query that fails on its second row reports its own error
+            qd = new QueryData { SqlStatement = "WITH R(X) AS (VALUES (1), (-9223372036854775807 - 1)) SELECT abs(X) FROM R" };
+            Assert.Null(plugIn.ExecuteQuery(qd));
+            Assert.Contains("overflow", qd.ErrorMessage);
             Assert.False(plugIn.DoesTableExist(null, null, "Missing"));
             Assert.True(plugIn.DoesTableExist(null, null, "T"));
         }
