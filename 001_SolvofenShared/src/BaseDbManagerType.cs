@@ -158,9 +158,9 @@ namespace Solvofen.Shared
             Int64 lRetVal = 0;
             DbCommand cmd = null;
   
-            try
+            using (DbConnection conn = factory.CreateConnection())
             {
-                using (DbConnection conn = factory.CreateConnection())
+                try
                 {
                     conn.ConnectionString = connectionString;
 
@@ -206,13 +206,14 @@ namespace Solvofen.Shared
                             lRetVal++;
                     }
                 }
-            }
-             catch(Exception)
-            {
-                // Any failure rolls back the whole transaction opened above, and the method then
-                // returns the count gathered so far, normally 0.
-                if ((cmd != null) && (cmd.Transaction != null))
-                    cmd.Transaction.Rollback();
+                catch(Exception)
+                {
+                    // Any failure rolls back the whole transaction opened above, while its
+                    // connection is still open, and the method then returns the count gathered so
+                    // far, normally 0.
+                    if ((cmd != null) && (cmd.Transaction != null))
+                        cmd.Transaction.Rollback();
+                }
             }
             return lRetVal;
         }
@@ -349,9 +350,10 @@ namespace Solvofen.Shared
                     }
                     else
                     {
+                        DbDataReader dbDataReader = null;
                         try
                         {
-                            var dbDataReader = cmd.ExecuteReader();
+                            dbDataReader = cmd.ExecuteReader();
                             solvofenDataTableReturned.BeginLoadData();
                             solvofenDataTableReturned.Load(dbDataReader);
                             solvofenDataTableReturned.EndLoadData();
@@ -359,8 +361,14 @@ namespace Solvofen.Shared
                         }
                         catch(Exception)
                         {
-                            // If reading a result set fails, the command is run as a non-query and
-                            // an empty table is returned.
+                            // If no result set can be opened, the command is run as a non-query and
+                            // an empty table is returned. A failure while reading one comes after
+                            // the command ran, so the reader is closed and the error passed on.
+                            if (dbDataReader != null)
+                            {
+                                dbDataReader.Close();
+                                throw;
+                            }
                             cmd.ExecuteNonQuery();
                         }
                     }
@@ -2055,6 +2063,10 @@ namespace Solvofen.Shared
             // leaves transaction mode even when Commit or Rollback throws.
             try
             {
+                // With no statement run since StartTransaction no transaction was begun.
+                if (_cachedTransaction == null)
+                    return;
+
                 if (commitTransaction)
                     _cachedTransaction.Commit();
                 else
@@ -2084,7 +2096,13 @@ namespace Solvofen.Shared
                     // EndTransaction clears both fields.
                     _cachedConnection = GetConnection();
                     if (_cachedConnection != null)
-                       _cachedTransaction = _cachedConnection.BeginTransaction();
+                    {
+                        // GetConnection may hand back a closed connection, and a transaction can
+                        // only begin on an open one.
+                        if (_cachedConnection.State != ConnectionState.Open)
+                            _cachedConnection.Open();
+                        _cachedTransaction = _cachedConnection.BeginTransaction();
+                    }
                 }
 
                 retConn = _cachedConnection;

@@ -145,6 +145,15 @@ namespace TorlaTra.Tests.Tools
             // ImportData into that missing table fails before any row: the error reaches Dms, which logs it for the table
             using (DbConnection conn = source.GetConnection())
                 Assert.ThrowsAny<DbException>(() => target.ImportData(null, null, "Missing", source.GetReader("SELECT * FROM T", conn), 500, 0, new DbCopyStatus(), null));
+
+            // a commit refused because a reader still holds the file rolls the batch back and writes nothing
+            using (DbConnection conn = target.GetConnection())
+            using (DbDataReader reader = target.GetReader("SELECT * FROM T", conn))
+            {
+                Assert.True(reader.Read());
+                Assert.Equal(0, writer.ExecuteSQLMultiple(writer.GetFactory(), writer.GetConnectionString() + "Default Timeout=1;", null, null, "T", batch));
+            }
+            Assert.Equal(3, Count(target));
         }
 
         /// <summary>
