@@ -756,23 +756,16 @@ namespace RenneLorFirebirdPlugIn
 
                 //table rows and and sort by ORDINAL_POSITION
                 Dictionary<int, DataRow> rowByOrdinalPosKeys = new Dictionary<int, DataRow>(dt.Rows.Count);
-                int minOrdinalPos = Int32.MaxValue;
                 int tempOrdinalPos = 0;
 
                 foreach (DataRow dr in dt.Rows)
                 {
                     tempOrdinalPos = Convert.ToInt32(dr["ORDINAL_POSITION"]);
-                    if (tempOrdinalPos < minOrdinalPos)
-                    {
-                        minOrdinalPos = tempOrdinalPos;
-                    }
                     // Keys on ordinal position, so two rows with the same ordinal make Add throw
                     // ArgumentException. This only happens when no table name is given and rows
                     // from many tables are mixed, and that case returns before reaching here.
                     rowByOrdinalPosKeys.Add(tempOrdinalPos, dr);
                 }
-
-                tempOrdinalPos = minOrdinalPos;
 
                 //The ordinal positions are taken in ascending order, so gaps between them are allowed
                 List<int> ordinals = new List<int>(rowByOrdinalPosKeys.Keys);
